@@ -1,0 +1,10 @@
+namespace Types
+{
+    /// <summary>
+    /// Popup icon choices.
+    /// </summary>
+    public enum PopupIcons
+    {
+        Energy
+    }
+}
