@@ -39,30 +39,30 @@ namespace Data
         [OnDeserialized]
         internal void OnDeserialized(StreamingContext context)
         {
-            // Only a Likes target adds a Main offer; other target types add nothing here.
+            // Only a Likes target adds a BeforeLevel offer; other target types add nothing here.
             switch (Parameters.Target.Type)
             {
                 case LevelTargetType.Likes:
-                    // Dictionary.Add throws if the JSON already listed a Main offer for this
-                    // level.
-                    Boosters.Add(BoosterOfferTypes.Main, new List<string>() { "ExtraLikes" });
+                    // Dictionary.Add throws if the JSON already listed a BeforeLevel offer for
+                    // this level.
+                    Boosters.Add(BoosterOfferTypes.BeforeLevel, new List<string>() { "ExtraLikes" });
                     break;
             }
 
-            // Clients and Time conditions each add matching Lose and Extra offers; other condition
-            // types leave them unset.
+            // Characters and Time conditions each add matching OnFail and OnLevel offers; other
+            // condition types leave them unset.
             switch (Parameters.Condition.Type)
             {
-                case LevelConditionType.Clients:
-                    // Add throws on a duplicate key, so the JSON must not also define Lose or
-                    // Extra for these conditions.
-                    Boosters.Add(BoosterOfferTypes.Lose, new List<string>() { "ExtraClients" });
-                    Boosters.Add(BoosterOfferTypes.Extra, new List<string>() { "ExtraClients" });
+                case LevelConditionType.Characters:
+                    // Add throws on a duplicate key, so the JSON must not also define OnFail or
+                    // OnLevel for these conditions.
+                    Boosters.Add(BoosterOfferTypes.OnFail, new List<string>() { "ExtraClients" });
+                    Boosters.Add(BoosterOfferTypes.OnLevel, new List<string>() { "ExtraClients" });
                     break;
 
                 case LevelConditionType.Time:
-                    Boosters.Add(BoosterOfferTypes.Lose, new List<string>() { "ExtraTime" });
-                    Boosters.Add(BoosterOfferTypes.Extra, new List<string>() { "ExtraTime" });
+                    Boosters.Add(BoosterOfferTypes.OnFail, new List<string>() { "ExtraTime" });
+                    Boosters.Add(BoosterOfferTypes.OnLevel, new List<string>() { "ExtraTime" });
                     break;
             }
         }

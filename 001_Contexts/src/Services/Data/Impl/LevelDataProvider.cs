@@ -6,6 +6,8 @@ using Data.PlayerSaves;
 using Kernel.ServiceLocator;
 using Services.GameCore;
 using Types;
+using LevelData = Data.LevelData;
+using UnlockData = Data.UnlockData;
 
 namespace Services.Data.Impl
 {

@@ -1,0 +1,8 @@
+using Kernel.ServiceLocator;
+
+namespace Services.GameCore
+{
+    public interface IMapVariables : IService
+    {
+    }
+}

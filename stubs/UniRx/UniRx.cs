@@ -1,0 +1,104 @@
+// Stand-in for UniRx, the reactive extensions library: CompositeDisposable, the AddTo extension
+// and MainThreadDispatcher, which runs coroutines on the Unity stand-in's player loop (on a
+// hidden behaviour kept across scene loads; PlayerLoop.Frame() steps them).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UniRx
+{
+    /// <summary>
+    /// Holds disposables and disposes them together. Clear disposes what it holds and stays usable;
+    /// Dispose is for good: anything added afterwards is disposed at once.
+    /// </summary>
+    public sealed class CompositeDisposable : IDisposable, ICollection<IDisposable>
+    {
+        private readonly List<IDisposable> _items = new List<IDisposable>();
+
+        public bool IsDisposed { get; private set; }
+        public int Count => _items.Count;
+        public bool IsReadOnly => false;
+
+        public void Add(IDisposable item)
+        {
+            if (item == null)
+                throw new ArgumentNullException(nameof(item));
+            if (IsDisposed)
+                item.Dispose();
+            else
+                _items.Add(item);
+        }
+
+        public bool Remove(IDisposable item)
+        {
+            if (!_items.Remove(item))
+                return false;
+            item.Dispose();
+            return true;
+        }
+
+        public void Clear()
+        {
+            var items = _items.ToArray();
+            _items.Clear();
+            foreach (var item in items)
+                item.Dispose();
+        }
+
+        public void Dispose()
+        {
+            if (IsDisposed)
+                return;
+            IsDisposed = true;
+            Clear();
+        }
+
+        public bool Contains(IDisposable item) => _items.Contains(item);
+        public void CopyTo(IDisposable[] array, int arrayIndex) => _items.CopyTo(array, arrayIndex);
+        public IEnumerator<IDisposable> GetEnumerator() => ((IEnumerable<IDisposable>)_items.ToArray()).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public static class DisposableExtensions
+    {
+        /// <summary>Adds the disposable to the container and returns it.</summary>
+        public static T AddTo<T>(this T disposable, ICollection<IDisposable> container) where T : IDisposable
+        {
+            if (container == null)
+                throw new ArgumentNullException(nameof(container));
+            container.Add(disposable);
+            return disposable;
+        }
+    }
+
+    /// <summary>
+    /// Runs coroutines for code that has no behaviour of its own, on one object kept across scene
+    /// loads (made again if the engine was reset).
+    /// </summary>
+    public sealed class MainThreadDispatcher : MonoBehaviour
+    {
+        private static MainThreadDispatcher _instance;
+
+        private static MainThreadDispatcher Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    var go = new GameObject("MainThreadDispatcher");
+                    DontDestroyOnLoad(go);
+                    _instance = go.AddComponent<MainThreadDispatcher>();
+                }
+                return _instance;
+            }
+        }
+
+        public new static Coroutine StartCoroutine(IEnumerator routine) => Instance.Run(routine);
+
+        /// <summary>Here the same as StartCoroutine: stepped once a frame by the player loop.</summary>
+        public static void StartUpdateMicroCoroutine(IEnumerator routine) => Instance.Run(routine);
+
+        private Coroutine Run(IEnumerator routine) => base.StartCoroutine(routine);
+    }
+}

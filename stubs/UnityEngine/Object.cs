@@ -1,0 +1,503 @@
+// Stand-in for the Unity engine's object model (UnityEngine.Object, GameObject, Component,
+// Behaviour, MonoBehaviour, Transform, RectTransform). Plain: objects live in memory, draw
+// nothing, and get their Unity messages from PlayerLoop (PlayerLoop.cs).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public partial class Object
+    {
+        private static int _nextId;
+        private readonly int _id = ++_nextId;
+        internal bool Destroyed;
+
+        public string name { get; set; }
+
+        public int GetInstanceID() => _id;
+
+        public override string ToString() => name + " (" + GetType().Name + ")";
+
+        private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.Destroyed;
+
+        public static bool operator ==(Object a, Object b)
+        {
+            if (IsNull(a) || IsNull(b))
+                return IsNull(a) && IsNull(b);
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+
+        public static implicit operator bool(Object o) => !IsNull(o);
+
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
+
+        public override int GetHashCode() => _id;
+
+        public static void Destroy(Object obj, float t = 0f)
+        {
+            if (IsNull(obj))
+                return;
+            if (t > 0f)
+                PlayerLoop.After(t, () => Destroy(obj));
+            else if (obj is GameObject go)
+                go.DestroyTree();
+            else if (obj is Component c)
+                c.gameObject?.RemoveComponent(c);
+            else
+                obj.Destroyed = true;
+        }
+
+        public static void DestroyImmediate(Object obj) => Destroy(obj);
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            var go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null)
+                go.transform.root.gameObject.MoveToScene(SceneManager.DontDestroyOnLoadScene);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            var copy = Instantiate(original, parent, false);
+            var t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
+            if (t != null)
+            {
+                t.position = position;
+                t.rotation = rotation;
+            }
+            return copy;
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
+        {
+            if (IsNull(original))
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is GameObject go)
+                return (T)(Object)go.Clone(parent);
+            if (original is Component c)
+            {
+                var clone = c.gameObject.Clone(parent);
+                return (T)(Object)clone.Components[c.gameObject.Components.IndexOf(c)];
+            }
+            var copy = (T)original.MemberwiseClone();
+            copy.Destroyed = false;
+            return copy;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            SceneManager.AllRoots().SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(c => c.gameObject.activeInHierarchy)
+                .Cast<Object>().Concat(SceneManager.AllRoots()).OfType<T>().Distinct().ToArray();
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> Components = new List<Component>();
+        internal SceneData Scene;
+        private bool _activeSelf = true;
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            AddComponent(components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform));
+            MoveToScene(SceneManager.SceneForNewObjects);
+            foreach (var type in components.Where(t => !typeof(Transform).IsAssignableFrom(t)))
+                AddComponent(type);
+        }
+
+        public Transform transform => (Transform)Components[0];
+        public GameObject gameObject => this;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool activeSelf => _activeSelf;
+        public bool activeInHierarchy => !Destroyed && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public Scene scene => new Scene(transform.root.gameObject.Scene);
+
+        public bool CompareTag(string t) => tag == t;
+
+        public static GameObject Find(string name) =>
+            SceneManager.AllRoots().SelectMany(r => r.transform.Descendants()).Select(t => t.gameObject)
+                .FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            if (typeof(Transform).IsAssignableFrom(type) && Components.Count > 0)
+                return type.IsInstanceOfType(Components[0]) ? Components[0] : ReplaceTransform((Transform)Activator.CreateInstance(type, true));
+            var component = (Component)Activator.CreateInstance(type, true);
+            component.gameObject = this;
+            component.name = name;
+            Components.Add(component);
+            PlayerLoop.Register(component);
+            return component;
+        }
+
+        private Transform ReplaceTransform(Transform replacement)
+        {
+            var old = transform;
+            replacement.gameObject = this;
+            replacement.name = name;
+            replacement.CopyFrom(old);
+            Components[0] = replacement;
+            var parent = old.parent;
+            old.parent?.Children.Remove(old);
+            if (parent != null)
+                parent.Children.Add(replacement);
+            replacement.SetParentRaw(parent);
+            foreach (var child in old.Children.ToList())
+                child.SetParentRaw(replacement);
+            replacement.Children.AddRange(old.Children);
+            return replacement;
+        }
+
+        internal void RemoveComponent(Component c)
+        {
+            PlayerLoop.Deactivate(c);
+            PlayerLoop.Destroyed(c);
+            Components.Remove(c);
+        }
+
+        public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
+        public Component GetComponent(Type type) => Components.FirstOrDefault(type.IsInstanceOfType);
+        public T[] GetComponents<T>() => Components.OfType<T>().ToArray();
+        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
+            transform.Descendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
+                .SelectMany(t => t.gameObject.Components.OfType<T>()).ToArray();
+        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (var t = transform; t != null; t = t.parent)
+                list.AddRange(t.gameObject.Components.OfType<T>());
+            return list.ToArray();
+        }
+
+        public void SetActive(bool value)
+        {
+            if (value == _activeSelf)
+                return;
+            var before = transform.Descendants().Where(t => t.gameObject.activeInHierarchy).ToList();
+            _activeSelf = value;
+            if (value)
+                PlayerLoop.Activate(transform);
+            else
+                foreach (var t in before)
+                    foreach (var c in t.gameObject.Components.ToList())
+                        PlayerLoop.Deactivate(c);
+        }
+
+        internal void MoveToScene(SceneData scene)
+        {
+            Scene?.Roots.Remove(this);
+            Scene = scene;
+            if (scene != null && transform.parent == null)
+                scene.Roots.Add(this);
+        }
+
+        internal void DestroyTree()
+        {
+            foreach (var t in transform.Children.ToList())
+                t.gameObject.DestroyTree();
+            foreach (var c in Components.ToList())
+                PlayerLoop.Deactivate(c);
+            foreach (var c in Components.ToList())
+            {
+                PlayerLoop.Destroyed(c);
+                c.Destroyed = true;
+            }
+            transform.SetParent(null);
+            Scene?.Roots.Remove(this);
+            Destroyed = true;
+        }
+
+        internal GameObject Clone(Transform parent)
+        {
+            var map = new Dictionary<Object, Object>();
+            var clone = CloneTree(map, parent);
+            foreach (var c in map.Values.OfType<Component>())
+                foreach (var field in PlayerLoop.Fields(c.GetType()))
+                    if (field.GetValue(c) is Object o && map.TryGetValue(o, out var mapped))
+                        field.SetValue(c, mapped);
+            if (clone.activeInHierarchy)
+                PlayerLoop.Activate(clone.transform);
+            return clone;
+        }
+
+        private GameObject CloneTree(Dictionary<Object, Object> map, Transform parent)
+        {
+            var clone = new GameObject(name.EndsWith("(Clone)") || parent != null && map.Count > 0 ? name : name + "(Clone)") { tag = tag, layer = layer };
+            clone._activeSelf = false;
+            clone.transform.SetParent(parent, false);
+            map[this] = clone;
+            clone.transform.CopyFrom(transform);
+            map[transform] = clone.transform;
+            foreach (var c in Components.Skip(1))
+            {
+                var copy = c.CloneInto(clone);
+                map[c] = copy;
+            }
+            foreach (var child in transform.Children)
+                child.gameObject.CloneTree(map, clone.transform);
+            clone._activeSelf = _activeSelf;
+            return clone;
+        }
+    }
+
+    public class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject?.transform;
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+
+        public bool CompareTag(string t) => gameObject.CompareTag(t);
+        public T GetComponent<T>() => gameObject != null ? gameObject.GetComponent<T>() : default;
+        public Component GetComponent(Type type) => gameObject?.GetComponent(type);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
+
+        internal virtual Component CloneInto(GameObject target)
+        {
+            var copy = (Component)MemberwiseClone();
+            copy.gameObject = target;
+            copy.Destroyed = false;
+            copy.ResetLife();
+            target.Components.Add(copy);
+            PlayerLoop.Register(copy);
+            return copy;
+        }
+
+        internal virtual void ResetLife() { }
+    }
+
+    public class Behaviour : Component
+    {
+        private bool _enabled = true;
+
+        public bool enabled
+        {
+            get => _enabled;
+            set
+            {
+                if (_enabled == value)
+                    return;
+                _enabled = value;
+                if (value)
+                    PlayerLoop.Activate(this);
+                else
+                    PlayerLoop.Deactivate(this);
+            }
+        }
+
+        public bool isActiveAndEnabled => _enabled && (gameObject == null || gameObject.activeInHierarchy);
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool Awoken, Started, OnEnableCalled;
+
+        internal override void ResetLife()
+        {
+            Awoken = Started = OnEnableCalled = false;
+        }
+
+        public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(string methodName) =>
+            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, PlayerLoop.AnyInstance).Invoke(this, null));
+        public void StopCoroutine(Coroutine routine) => PlayerLoop.StopCoroutine(routine);
+        public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutine(this, routine);
+        public void StopAllCoroutines() => PlayerLoop.StopAllCoroutines(this);
+        public void Invoke(string methodName, float time) =>
+            PlayerLoop.After(time, () => GetType().GetMethod(methodName, PlayerLoop.AnyInstance)?.Invoke(this, null));
+        public void CancelInvoke() { }
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> Children = new List<Transform>();
+        private Transform _parent;
+
+        public Vector3 position;
+        public Vector3 localPosition;
+        public Quaternion rotation = Quaternion.identity;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
+        public Vector3 eulerAngles;
+        public Vector3 localEulerAngles;
+        public Vector3 lossyScale => localScale;
+        public Vector3 forward => new Vector3(0, 0, 1);
+        public Vector3 up => new Vector3(0, 1, 0);
+        public Vector3 right => new Vector3(1, 0, 0);
+
+        public Transform parent
+        {
+            get => _parent;
+            set => SetParent(value);
+        }
+
+        internal void SetParentRaw(Transform p) => _parent = p;
+
+        public Transform root => _parent == null ? this : _parent.root;
+        public int childCount => Children.Count;
+        public bool hasChanged { get; set; }
+
+        public Transform GetChild(int index) => Children[index];
+
+        public void SetParent(Transform newParent) => SetParent(newParent, true);
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            if (_parent == newParent)
+                return;
+            bool wasActive = gameObject.activeInHierarchy;
+            _parent?.Children.Remove(this);
+            _parent = newParent;
+            if (newParent != null)
+            {
+                newParent.Children.Add(this);
+                gameObject.Scene?.Roots.Remove(gameObject);
+                gameObject.Scene = null;
+            }
+            else
+                gameObject.MoveToScene(SceneManager.SceneForNewObjects);
+            if (!wasActive && gameObject.activeInHierarchy)
+                PlayerLoop.Activate(this);
+            else if (wasActive && !gameObject.activeInHierarchy)
+                foreach (var c in Descendants().SelectMany(t => t.gameObject.Components).ToList())
+                    PlayerLoop.Deactivate(c);
+        }
+
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (var part in path.Split('/'))
+            {
+                current = current.Children.FirstOrDefault(c => c.name == part || c.gameObject.name == part);
+                if (current == null)
+                    return null;
+            }
+            return current;
+        }
+
+        public int GetSiblingIndex() => _parent?.Children.IndexOf(this) ?? 0;
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent == null)
+                return;
+            _parent.Children.Remove(this);
+            _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
+        }
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public bool IsChildOf(Transform other) => this == other || (_parent != null && _parent.IsChildOf(other));
+        public void DetachChildren()
+        {
+            foreach (var child in Children.ToList())
+                child.SetParent(null);
+        }
+
+        public void SetPositionAndRotation(Vector3 p, Quaternion r)
+        {
+            position = p;
+            rotation = r;
+        }
+        public void Translate(Vector3 delta) => position += delta;
+        public void Rotate(Vector3 euler) => eulerAngles += euler;
+        public void LookAt(Vector3 target) { }
+        public Vector3 TransformPoint(Vector3 p) => p + position;
+        public Vector3 InverseTransformPoint(Vector3 p) => p - position;
+        public Vector3 TransformVector(Vector3 v) => v;
+        public Vector3 InverseTransformVector(Vector3 v) => v;
+        public Vector3 TransformDirection(Vector3 v) => v;
+        public Vector3 InverseTransformDirection(Vector3 v) => v;
+
+        public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
+
+        internal IEnumerable<Transform> Descendants()
+        {
+            yield return this;
+            foreach (var child in Children.ToList())
+                foreach (var t in child.Descendants())
+                    yield return t;
+        }
+
+        internal virtual void CopyFrom(Transform other)
+        {
+            position = other.position;
+            localPosition = other.localPosition;
+            rotation = other.rotation;
+            localRotation = other.localRotation;
+            localScale = other.localScale;
+            eulerAngles = other.eulerAngles;
+            localEulerAngles = other.localEulerAngles;
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 sizeDelta;
+        public Vector2 anchoredPosition;
+        public Vector3 anchoredPosition3D;
+        public Vector2 anchorMin;
+        public Vector2 anchorMax;
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 offsetMin;
+        public Vector2 offsetMax;
+        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
+
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            var r = rect;
+            corners[0] = position + new Vector3(r.xMin, r.yMin, 0);
+            corners[1] = position + new Vector3(r.xMin, r.yMax, 0);
+            corners[2] = position + new Vector3(r.xMax, r.yMax, 0);
+            corners[3] = position + new Vector3(r.xMax, r.yMin, 0);
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            if (axis == Axis.Horizontal)
+                sizeDelta.x = size;
+            else
+                sizeDelta.y = size;
+        }
+
+        internal override void CopyFrom(Transform other)
+        {
+            base.CopyFrom(other);
+            if (other is RectTransform r)
+            {
+                sizeDelta = r.sizeDelta;
+                anchoredPosition = r.anchoredPosition;
+                anchorMin = r.anchorMin;
+                anchorMax = r.anchorMax;
+                pivot = r.pivot;
+                offsetMin = r.offsetMin;
+                offsetMax = r.offsetMax;
+            }
+        }
+
+        public enum Axis { Horizontal, Vertical }
+    }
+}

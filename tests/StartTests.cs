@@ -1,0 +1,49 @@
+using System.IO;
+using Kernel.Core;
+using Kernel.ServiceLocator;
+using Services.Data;
+using Services.GameCore;
+using Services.IAP;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void NewPlayerBootsThroughTheKernelIntoTheFirstLevel()
+    {
+        TestEngine.FreshDataFolder();
+
+        Assert.Equal(Scenes.Game, TestEngine.Boot());
+
+        var data = Locator.Resolve<IDataService>();
+        Assert.True(KernelApplication.IsLoaded);
+        Assert.True(data.IsLoaded);
+        Assert.NotEmpty(data.Segments[0].Levels);
+        Assert.NotNull(Locator.Resolve<IIAPService>().GetProduct(data.IAPsData.IAPs[0].Id));
+        var saves = Locator.Resolve<IPlayerSaves>();
+        Assert.True(File.Exists(Path.Combine(saves.SavesFolderPath, "common.json")));
+        Assert.Equal(5, Locator.Resolve<ICommonDataProvider>().Lives);
+    }
+
+    [Fact]
+    public void PlayerWithTheFirstLevelCompletedStartsOnTheMap()
+    {
+        TestEngine.FreshDataFolder();
+        TestEngine.Boot();
+        Locator.Resolve<IMapDataProvider>().CompleteLevel(0, 0);
+
+        Assert.Equal(Scenes.Map, TestEngine.Boot());
+    }
+
+    [Fact]
+    public void DisabledVersionAsksForNoScene()
+    {
+        TestEngine.FreshDataFolder();
+        TestEngine.Boot();
+        Locator.Resolve<IGameInstance>().VersionEnabled = false;
+
+        Assert.Null(TestEngine.Boot());
+        Assert.True(KernelApplication.IsLoaded);
+        Assert.False(Locator.Resolve<IGameInstance>().VersionEnabled);
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The engine's static state is shared: tests run one at a time, each on a fresh data folder.</summary>
+public static class TestEngine
+{
+    /// <summary>No test reaches the server address in the code: a closed port on this machine stands in.</summary>
+    [ModuleInitializer]
+    internal static void PointServerAtThisMachine()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_IP", "127.0.0.1");
+        Environment.SetEnvironmentVariable("GAME_SERVER_PORT", "9");
+    }
+
+    public static string FreshDataFolder()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = folder;
+        return folder;
+    }
+
+    /// <summary>Starts the program on the current data folder; the name of the first scene asked for, or null.</summary>
+    public static string Boot() => EngineScenes.Run();
+}
