@@ -43,17 +43,9 @@ namespace Kernel.ServiceLocator
                 if (attributes.Length == 0)
                     continue;
 
-                if (type.IsAbstract || type.ContainsGenericParameters)
-                    throw new InvalidOperationException("[RegisterSingleton] needs a concrete class: " + type.FullName);
-
                 var instance = Create(type);
                 foreach (var attribute in attributes)
-                {
-                    if (attribute.ServiceType == null || !attribute.ServiceType.IsAssignableFrom(type))
-                        throw new InvalidOperationException(type.FullName + " is not a " + attribute.ServiceType);
-
                     Register(attribute.ServiceType, instance);
-                }
             }
         }
 

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using Kernel.HSM;
+using Kernel.ServiceLocator;
+using Utilities;
+using Xunit;
+
+public interface ICounterService : IService
+{
+    int Awakened { get; }
+}
+
+[RegisterSingleton(typeof(ICounterService))]
+public class CounterService : ICounterService
+{
+    public int Awakened { get; private set; }
+    public void Awake() => Awakened++;
+    public void Destroy() { }
+    public void Reset() { }
+}
+
+public class KernelTests
+{
+    [StaticInject] private static ICounterService _counter;
+    [StaticInject] private static KernelTests _unregistered = null;
+
+    [Fact]
+    public void RegisteredSingletonsAreInjectedIntoStaticsAndAwakenedOnce()
+    {
+        Locator.Destroy();
+        var assemblies = new[] { typeof(KernelTests).Assembly };
+        var fields = Locator.FindStaticFields(assemblies);
+
+        Locator.RegisterSingletons(assemblies);
+        Locator.InjectStaticFields(fields);
+        Locator.ExecuteServices();
+        Locator.ExecuteServices();
+
+        Assert.Same(Locator.Resolve<ICounterService>(), _counter);
+        Assert.Null(_unregistered);
+        Assert.Equal(1, _counter.Awakened);
+
+        Locator.RegisterSingleton<ICounterService, CounterService>();
+        Locator.InjectStaticFields(fields);
+        Locator.ExecuteServices();
+        Assert.Equal(1, _counter.Awakened);
+        Assert.Same(Locator.Resolve<ICounterService>(), _counter);
+        Locator.Destroy();
+    }
+
+    [Fact]
+    public void MessagesReachTheHandlersSubscribedWhenTheyArePublished()
+    {
+        var received = new List<string>();
+        IDisposable late = null;
+        var first = MessageRouter.Subscribe<string>(m =>
+        {
+            received.Add("first " + m);
+            late ??= MessageRouter.Subscribe<string>(n => received.Add("late " + n));
+        });
+
+        MessageRouter.Publish("a");
+        first.Dispose();
+        MessageRouter.Publish("b");
+        MessageRouter.Publish(1);
+        late.Dispose();
+
+        Assert.Equal(new[] { "first a", "late b" }, received);
+    }
+
+    [Fact]
+    public void EncryptedTextDecryptsOnlyWithItsKey()
+    {
+        var encrypted = CryptoUtility.Encrypt("{\"ConfigVersion\":2}", "CONFIG_ENCRYPTION_KEY_PLACEHOLDER");
+
+        Assert.Equal("{\"ConfigVersion\":2}", CryptoUtility.DecryptFromBase64String(Convert.ToBase64String(encrypted)));
+        Assert.NotEqual("{\"ConfigVersion\":2}", Decrypt(encrypted, "another key"));
+    }
+
+    private static string Decrypt(byte[] data, string key)
+    {
+        try
+        {
+            return CryptoUtility.Decrypt(data, key);
+        }
+        catch (System.Security.Cryptography.CryptographicException)
+        {
+            return null;
+        }
+    }
+}
