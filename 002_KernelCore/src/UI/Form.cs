@@ -11,7 +11,7 @@ namespace Kernel.UI
     /// </summary>
     public class Form : MonoBehaviour
     {
-        private readonly List<IFormMediator> _mediators = new List<IFormMediator>();
+        private readonly List<Mediator> _mediators = new List<Mediator>();
         private bool _destroyed;
 
         public bool IsOpen { get; private set; }
@@ -138,11 +138,11 @@ namespace Kernel.UI
         /// </summary>
         internal void FindMediators()
         {
-            foreach (var mediator in GetComponents<MonoBehaviour>().OfType<IFormMediator>())
+            foreach (var mediator in GetComponents<Mediator>())
                 AddMediator(mediator);
         }
 
-        internal void AddMediator(IFormMediator mediator)
+        internal void AddMediator(Mediator mediator)
         {
             if (_mediators.Contains(mediator))
                 return;
@@ -152,7 +152,7 @@ namespace Kernel.UI
             mediator.Initialize();
         }
 
-        internal void RemoveMediator(IFormMediator mediator)
+        internal void RemoveMediator(Mediator mediator)
         {
             if (_mediators.Remove(mediator))
                 mediator.Deinitialize();

@@ -13,7 +13,7 @@ namespace Kernel.UI
     {
         private const string ContentsPath = "UI/Forms/Contents/";
 
-        private readonly List<IFormMediator> _contentMediators = new List<IFormMediator>();
+        private readonly List<Mediator> _contentMediators = new List<Mediator>();
         private GameObject _content;
         private string _loadedContentName;
 
@@ -38,7 +38,7 @@ namespace Kernel.UI
             _content = Instantiate(prefab, transform, false);
             _content.name = contentName;
 
-            foreach (var mediator in _content.GetComponentsInChildren<MonoBehaviour>(true).OfType<IFormMediator>())
+            foreach (var mediator in _content.GetComponentsInChildren<Mediator>(true))
             {
                 _contentMediators.Add(mediator);
                 AddMediator(mediator);
