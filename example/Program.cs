@@ -9,9 +9,11 @@ using System.Linq;
 using System.Reflection;
 using Contexts;
 using Contexts.Entry;
+using GameServer;
 using DarkTonic.MasterAudio;
 using Kernel.Core;
 using Kernel.ServiceLocator;
+using Newtonsoft.Json.Linq;
 using Services.Data;
 using Services.IAP;
 using TMPro;
@@ -81,12 +83,27 @@ public static class EngineScenes
 
 public static class Program
 {
-    public static int Main()
+    public static int Main(string[] args)
     {
         // The game server setting points at this machine unless the caller names another.
         if (Environment.GetEnvironmentVariable("GAME_SERVER_IP") == null)
             Environment.SetEnvironmentVariable("GAME_SERVER_IP", "127.0.0.1");
+        LocalGameServer server = null;
+        if (args.Contains("--server"))
+        {
+            // The game server stand-in on this machine, holding the build's world config as the next version.
+            server = new LocalGameServer();
+            var world = JObject.Parse(Resources.Load<TextAsset>("Data/World").text);
+            world["ConfigVersion"] = (int)world["ConfigVersion"] + 1;
+            server.SetConfig((int)world["ConfigVersion"], world.ToString());
+            Environment.SetEnvironmentVariable("GAME_SERVER_IP", "127.0.0.1");
+            Environment.SetEnvironmentVariable("GAME_SERVER_PORT", server.Port.ToString());
+            Console.WriteLine($"Game server stand-in on 127.0.0.1:{server.Port}, world config {world["ConfigVersion"]}");
+        }
         Console.WriteLine("Data folder: " + Application.persistentDataPath);
+        var cachedConfigPath = Path.Combine(Application.persistentDataPath, "Configs", "World.cfg");
+        byte[] CachedConfig() => File.Exists(cachedConfigPath) ? File.ReadAllBytes(cachedConfigPath) : null;
+        var cachedBefore = CachedConfig();
         var firstScene = EngineScenes.Run();
 
         var data = Locator.Resolve<IDataService>();
@@ -98,7 +115,10 @@ public static class Program
         Console.WriteLine();
         Console.WriteLine("Services registered: " + string.Join(", ", new object[] { data, saves, common, settings, iap,
             Locator.Resolve<IMapDataProvider>(), Locator.Resolve<Services.GameCore.IGameInstance>() }.Select(s => s?.GetType().Name ?? "none")));
-        Console.WriteLine($"World config {data.ConfigVersion} loaded: {data.Segments?.Count ?? 0} segments, {data.Segments?.Sum(s => s.Levels.Count) ?? 0} levels");
+        // World.cfg is written again only for a server copy; otherwise the newer of file and build is used.
+        var source = CachedConfig() is byte[] cached && !cached.AsSpan().SequenceEqual(cachedBefore) ? "the server's newer copy"
+            : data.ConfigVersion > (int)JObject.Parse(Resources.Load<TextAsset>("Data/World").text)["ConfigVersion"] ? "the cached file" : "the build";
+        Console.WriteLine($"World config {data.ConfigVersion} loaded from {source}: {data.Segments?.Count ?? 0} segments, {data.Segments?.Sum(s => s.Levels.Count) ?? 0} levels");
         Console.WriteLine("Save files: " + string.Join(", ", Directory.Exists(saves.SavesFolderPath) ? Directory.GetFiles(saves.SavesFolderPath) : new string[0]));
         Console.WriteLine($"Gold: {common.Gold}, lives: {common.Lives}");
         Console.WriteLine("IAP products initialised: " + string.Join(", ", data.IAPsData.IAPs.Where(i => iap.GetProduct(i.Id) != null).Select(i => i.Id)));
@@ -106,6 +126,7 @@ public static class Program
         Console.WriteLine($"Music: {(settings.IsMusicEnabled ? "on" : "off")} (playlists muted: {MasterAudio.PlaylistsMuted}), sounds: {(settings.IsSoundsEnabled ? "on" : "off")} (mixer muted: {MasterAudio.MixerMuted})");
         Console.WriteLine("First scene asked for: " + (firstScene ?? "none (the version is disabled)"));
         PlayerLoop.Quit();
+        server?.Dispose();
         return 0;
     }
 }
