@@ -83,3 +83,70 @@ public class TutorialCompletedMessage
 {
     public string Id { get; set; }
 }
+
+public class OpenShopGoldMessage
+{
+}
+
+public class OpenSettingsMessage
+{
+}
+
+public class LoadLobbyMessage
+{
+}
+
+public class LoadShopMessage
+{
+}
+
+public class LoadHomeMessage
+{
+}
+
+public class LoadPlainMapMessage
+{
+}
+
+/// <summary>
+/// Id is the IAP product id (IAPData.Id).
+/// </summary>
+public class BuyIAPMessage
+{
+    public string Id { get; set; }
+}
+
+/// <summary>
+/// Count lives for Price gold (ShopGoldData.LivesAddCount, LivesPrice).
+/// </summary>
+public class BuyLivesMessage
+{
+    public int Count { get; set; }
+    public int Price { get; set; }
+}
+
+public class SocialLoginMessage
+{
+}
+
+public class SocialLoginCompleteMessage
+{
+    public bool IsLoggedIn { get; set; }
+}
+
+public class SocialLogoutMessage
+{
+}
+
+public class SocialLogoutCompleteMessage
+{
+}
+
+public class LoadCloudSavesCompleteMessage
+{
+    public bool CloudSavesLoaded { get; set; }
+}
+
+public class ShownBoostersPanelMessage
+{
+}

@@ -20,8 +20,41 @@ namespace UI.HUD { }
 namespace UI.NavigationPanel { }
 namespace Kernel.SaveData { }
 namespace Kernel.Extensions { }
+namespace Kernel.FSM { }
+namespace Kernel.Features { }
+namespace Kernel.Message { }
+namespace Kernel.Utils { }
+namespace Kernel.UI.Utils { }
+namespace Services.Common { }
+namespace Services.Effects { }
+namespace Services.Level { }
+namespace Services.Analytics.Definitions { }
+namespace Services.Analytics.Parameters { }
+namespace Contexts.IAP { }
+namespace Contexts.Level.Messages { }
+namespace Contexts.Map.Contracts { }
+namespace Models { }
+namespace Stores.Model { }
+namespace Stores.Model.Environments { }
+namespace UI.Messages { }
+namespace UI.Views { }
+namespace Utilities.HSM { }
+namespace UnityEngine.Rendering { }
+namespace UnityEngine.Serialization { }
+namespace Sirenix.OdinInspector { }
 
 // Filled by files that Game.csproj does not compile yet; these lines can go once it compiles them.
 namespace Contexts.Game { }
-namespace UI.Behaviours { }
-namespace UI.Components { }
+namespace Contexts.Shop { }
+
+// Types that compiled files name but whose own files Game.csproj does not compile yet (or that no
+// file declares yet); declared empty here, these lines go once the real ones compile.
+namespace Contexts.Game.Systems
+{
+    public class GameSystem { }
+    public class CharactersSystem { }
+}
+namespace Contexts.Home
+{
+    public class PlayLevelMessage { }
+}

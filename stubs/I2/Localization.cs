@@ -31,6 +31,9 @@ namespace I2.Loc
     {
         private static LanguageSourceData _source;
 
+        /// <summary>The language chosen; the shipped data holds the English texts only.</summary>
+        public static string CurrentLanguage { get; set; } = "English";
+
         /// <summary>The shipped language data, read on first use; null while the file is missing.</summary>
         public static LanguageSourceData Source => _source ??= LanguageSourceData.Load("I2Languages");
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityWebRequest: real HTTP, handed on to System.Net.Http. Ping touches no
-// network (its reply never comes), and WWW downloads the bytes but decodes no image.
+// network (it answers on the next frame), and WWW downloads the bytes but decodes no image.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -97,12 +97,15 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
+    /// <summary>Touches no network: the answer comes on the next frame.</summary>
     public sealed class Ping
     {
+        private readonly float _sentAt = Time.unscaledTime;
+
         public Ping(string address) => ip = address;
         public string ip { get; }
-        public bool isDone => false;
-        public int time => -1;
+        public bool isDone => Time.unscaledTime > _sentAt;
+        public int time => isDone ? 0 : -1;
     }
 
     public class WWW : CustomYieldInstruction, IDisposable

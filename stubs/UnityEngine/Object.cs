@@ -139,6 +139,10 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type) && Components.Count > 0)
                 return type.IsInstanceOfType(Components[0]) ? Components[0] : ReplaceTransform((Transform)Activator.CreateInstance(type, true));
+            // The components a type requires are added with it, as the engine does.
+            foreach (var required in type.GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>().SelectMany(r => r.Types))
+                if (GetComponent(required) == null)
+                    AddComponent(required);
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
             component.name = name;
@@ -233,16 +237,40 @@ namespace UnityEngine
             var clone = CloneTree(map, parent);
             foreach (var c in map.Values.OfType<Component>())
                 foreach (var field in PlayerLoop.Fields(c.GetType()))
-                    if (field.GetValue(c) is Object o && map.TryGetValue(o, out var mapped))
-                        field.SetValue(c, mapped);
+                    field.SetValue(c, Remap(field.GetValue(c), map));
             if (clone.activeInHierarchy)
                 PlayerLoop.Activate(clone.transform);
             return clone;
         }
 
+        /// <summary>
+        /// A reference into the copied tree points at the copy; arrays and lists of objects are
+        /// copied, their references mapped the same way.
+        /// </summary>
+        private static object Remap(object value, Dictionary<Object, Object> map)
+        {
+            if (value is Object o)
+                return map.TryGetValue(o, out var mapped) ? mapped : o;
+            if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
+            {
+                var copy = (Array)array.Clone();
+                for (var i = 0; i < copy.Length; i++)
+                    copy.SetValue(Remap(copy.GetValue(i), map), i);
+                return copy;
+            }
+            if (value is IList list && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
+            {
+                var copy = (IList)Activator.CreateInstance(value.GetType());
+                foreach (var item in list)
+                    copy.Add(Remap(item, map));
+                return copy;
+            }
+            return value;
+        }
+
         private GameObject CloneTree(Dictionary<Object, Object> map, Transform parent)
         {
-            var clone = new GameObject(name.EndsWith("(Clone)") || parent != null && map.Count > 0 ? name : name + "(Clone)") { tag = tag, layer = layer };
+            var clone = new GameObject(name.EndsWith("(Clone)") || parent != null && map.Count > 0 ? name : name + "(Clone)", transform.GetType()) { tag = tag, layer = layer };
             clone._activeSelf = false;
             clone.transform.SetParent(parent, false);
             map[this] = clone;
@@ -279,6 +307,12 @@ namespace UnityEngine
         internal virtual Component CloneInto(GameObject target)
         {
             var copy = (Component)MemberwiseClone();
+            // Runtime state the engine does not serialize (collections, event handlers, other
+            // objects a field made) starts afresh, as in a newly made component.
+            var fresh = Activator.CreateInstance(GetType(), true);
+            foreach (var field in PlayerLoop.Fields(GetType()).Where(f => !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)
+                && !f.FieldType.IsValueType && f.FieldType != typeof(string) && !typeof(Object).IsAssignableFrom(f.FieldType)))
+                field.SetValue(copy, field.GetValue(fresh));
             copy.gameObject = target;
             copy.Destroyed = false;
             copy.ResetLife();
@@ -424,6 +458,7 @@ namespace UnityEngine
         }
         public void Translate(Vector3 delta) => position += delta;
         public void Rotate(Vector3 euler) => eulerAngles += euler;
+        public void Rotate(Vector3 axis, float angle) => rotation *= Quaternion.AngleAxis(angle, axis);
         public void LookAt(Vector3 target) { }
         public Vector3 TransformPoint(Vector3 p) => p + position;
         public Vector3 InverseTransformPoint(Vector3 p) => p - position;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity runtime services the game calls: Resources (text assets read from the
-// shipped Resources folder; other assets are missing art), PlayerPrefs (a file under
-// persistentDataPath), Application, Screen and Debug (the console).
+// shipped Resources folder; other assets are missing art unless the host registers them),
+// PlayerPrefs (a file under persistentDataPath), Application, Screen and Debug (the console).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,8 +14,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public RequireComponent(Type type) { }
-        public RequireComponent(Type type, Type type2) { }
+        internal readonly Type[] Types;
+
+        public RequireComponent(Type type) => Types = new[] { type };
+        public RequireComponent(Type type, Type type2) => Types = new[] { type, type2 };
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -62,8 +64,18 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
 
+        private static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+
+        /// <summary>
+        /// Host side: an engine asset (a prefab or sprite the host built) that Load returns for the
+        /// path, or the component of the asked type on it; it is gone once the object is destroyed.
+        /// </summary>
+        public static void Register(string path, Object asset) => Assets[path] = asset;
+
         public static Object Load(string path, Type type)
         {
+            if (Assets.TryGetValue(path, out var asset) && asset != null)
+                return type.IsInstanceOfType(asset) ? asset : (asset as GameObject)?.GetComponent(type);
             if (!typeof(TextAsset).IsAssignableFrom(type) && type != typeof(Object))
                 return null; // sprites, prefabs, clips: engine assets, missing here
             foreach (var ext in new[] { ".json", ".txt", ".bytes", ".csv" })

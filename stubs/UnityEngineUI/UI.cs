@@ -1,13 +1,127 @@
 // Stand-in for Unity UI (namespaces UnityEngine.UI and UnityEngine.EventSystems): the widgets the
-// start path names, as plain components that draw nothing and get no input.
+// game names, as plain components that keep their values, draw nothing and get no input. Pointer
+// events reach a handler only when the host calls it; the event system finds nothing under a
+// pointer, as nothing is drawn.
+using System.Collections.Generic;
+
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
+
+    public interface IEventSystemHandler { }
+
+    public interface IPointerDownHandler : IEventSystemHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IInitializePotentialDragHandler : IEventSystemHandler
+    {
+        void OnInitializePotentialDrag(PointerEventData eventData);
+    }
+
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public int pointerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        private static EventSystem _current;
+
+        /// <summary>The scene's event system, made on first use when the scene has none.</summary>
+        public static EventSystem current
+        {
+            get
+            {
+                if (_current == null)
+                    _current = new GameObject("EventSystem").AddComponent<EventSystem>();
+                return _current;
+            }
+            set => _current = value;
+        }
+
+        /// <summary>Nothing is drawn, so nothing is ever under the pointer.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
+    }
+
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } =
+            (handler, eventData) => handler.OnPointerClick((PointerEventData)eventData);
+
+        /// <summary>Calls the function on the object's first component that handles T; false when none does.</summary>
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            var handler = target != null ? target.GetComponent<T>() : default;
+            if (handler == null)
+                return false;
+            functor(handler, eventData);
+            return true;
+        }
+    }
 }
 
 namespace UnityEngine.UI
 {
-    public class Selectable : EventSystems.UIBehaviour { }
+    public class Graphic : EventSystems.UIBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
+        public RectTransform rectTransform => transform as RectTransform;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite { get; set; }
+        public float fillAmount { get; set; } = 1f;
+    }
+
+    public class Selectable : EventSystems.UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
 
     public class Button : Selectable { }
+
+    public class Toggle : Selectable
+    {
+        public bool isOn { get; set; }
+    }
 }

@@ -4,6 +4,8 @@ using System.Linq;
 using Components;
 using Data;
 using DG.Tweening;
+using Kernel.HSM;
+using Kernel.ServiceLocator;
 using Lean.Pool;
 using Managers;
 using Services.Data;

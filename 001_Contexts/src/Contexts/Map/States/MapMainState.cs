@@ -1,4 +1,5 @@
 using System;
+using Contexts.Map.Components;
 using Kernel.ServiceLocator;
 using Kernel.HSM;
 using Kernel.UI;

@@ -1,0 +1,83 @@
+using UnityEngine;
+
+// Global namespace: the map, tutorial and form callers share no namespace of ours.
+public static class TransformExtensions
+{
+    public static void SetXLocalPosition(this Transform transform, float x)
+    {
+        var position = transform.localPosition;
+        position.x = x;
+        transform.localPosition = position;
+    }
+}
+
+public static class SpriteRendererExtensions
+{
+    public static void SetColorA(this SpriteRenderer spriteRenderer, float alpha)
+    {
+        var color = spriteRenderer.color;
+        color.a = alpha;
+        spriteRenderer.color = color;
+    }
+}
+
+public static class CameraExtensions
+{
+    /// <summary>
+    /// The world area an orthographic camera shows.
+    /// </summary>
+    public static Rect GetScreenWorldRect(this Camera camera)
+    {
+        var height = camera.orthographicSize * 2;
+        var width = height * camera.aspect;
+        var center = camera.transform.position;
+        return new Rect(center.x - width / 2, center.y - height / 2, width, height);
+    }
+}
+
+public static class RectExtensions
+{
+    /// <summary>
+    /// The world rect between the transform's corners.
+    /// </summary>
+    public static Rect GetWorldRect(this RectTransform rectTransform)
+    {
+        var corners = new Vector3[4];
+        rectTransform.GetWorldCorners(corners);
+        return new Rect(corners[0], corners[2] - corners[0]);
+    }
+
+    /// <summary>
+    /// The world rect of the object's RectTransform; an object without one is a point at its
+    /// position.
+    /// </summary>
+    public static Rect GetWorldRect(this GameObject gameObject)
+    {
+        var rectTransform = gameObject.transform as RectTransform;
+        return rectTransform != null ? rectTransform.GetWorldRect() : new Rect(gameObject.transform.position, Vector2.zero);
+    }
+}
+
+public static class GameObjectExtensions
+{
+    /// <summary>
+    /// Moves the object and its children to the UI layer, so the UI camera draws them.
+    /// </summary>
+    public static void SetAsUIObject(this GameObject gameObject)
+    {
+        var layer = LayerMask.NameToLayer(Consts.Layers.UI);
+        foreach (var transform in gameObject.GetComponentsInChildren<Transform>(true))
+            transform.gameObject.layer = layer;
+    }
+}
+
+public static class Vector2Extensions
+{
+    /// <summary>
+    /// A random value between x and y.
+    /// </summary>
+    public static float GetRandom(this Vector2 range)
+    {
+        return Random.Range(range.x, range.y);
+    }
+}
