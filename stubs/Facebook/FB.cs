@@ -2,6 +2,7 @@
 // Init succeeds and the player stays logged out; a login answers cancelled unless a test sets
 // FB.NextLoginSucceeds, which logs in with a made-up token and user id. App events go to the log.
 // The Graph API answers /me with the made-up user's name and everything else with an error.
+// Canvas payments always answer unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +27,8 @@ namespace Facebook.Unity
     public interface ILoginResult : IResult { }
 
     public interface IGraphResult : IResult { }
+
+    public interface IPayResult : IResult { }
 
     public class AccessToken
     {
@@ -111,10 +114,22 @@ namespace Facebook.Unity
         public static void LogPurchase(float amount, string currency = null, Dictionary<string, object> parameters = null) =>
             Debug.Log($"Facebook purchase: {amount} {currency}" + Describe(parameters));
 
+        public static class Canvas
+        {
+            /// <summary>Payments are a billing stand-in: the answer is always unpaid (cancelled).</summary>
+            public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null,
+                int? quantityMax = null, string requestId = null, string pricepointId = null, string testCurrency = null,
+                FacebookDelegate<IPayResult> callback = null)
+            {
+                Debug.Log("Facebook: payment for " + product + " not made (stand-in)");
+                callback?.Invoke(new Result(null, true, new Dictionary<string, object> { ["cancelled"] = true }));
+            }
+        }
+
         private static string Describe(Dictionary<string, object> parameters) =>
             parameters == null ? "" : " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}";
 
-        private sealed class Result : ILoginResult, IGraphResult
+        private sealed class Result : ILoginResult, IGraphResult, IPayResult
         {
             public Result(string error, bool cancelled, IDictionary<string, object> dictionary)
             {

@@ -1,5 +1,6 @@
 // Stand-in for Master Audio (DarkTonic), the audio manager: plays nothing; keeps the mute flags,
 // the current playlist and the sounds asked for, for tests and the example to read.
+using System;
 using System.Collections.Generic;
 
 namespace DarkTonic.MasterAudio
@@ -41,4 +42,8 @@ namespace DarkTonic.MasterAudio
             Played.Clear();
         }
     }
+
+    /// <summary>Marks a string field as the name of a sound group (an inspector picker in the editor).</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SoundGroupAttribute : Attribute { }
 }

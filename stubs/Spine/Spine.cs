@@ -49,7 +49,10 @@ namespace Spine.Unity
         [SerializeField] public string AnimationName;
         [SerializeField] public bool loop;
 
+        [SerializeField] public float timeScale = 1f;
+
         public Spine.AnimationState AnimationState { get; } = new Spine.AnimationState();
+        public Spine.AnimationState state => AnimationState;
 
         private void OnEnable()
         {

@@ -82,6 +82,12 @@ namespace UnityEngine
     public static class GUILayout
     {
         public static void Box(string text) { }
+        public static void Space(float pixels) { }
+    }
+
+    public static class GUI
+    {
+        public static void Box(Rect position, string text) { }
     }
 
     public struct LayerMask

@@ -118,10 +118,50 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
-    public class Button : Selectable { }
+    public class Button : Selectable
+    {
+        public Events.UnityEvent onClick { get; } = new Events.UnityEvent();
+    }
 
     public class Toggle : Selectable
     {
-        public bool isOn { get; set; }
+        private bool _isOn;
+
+        public Events.UnityEvent<bool> onValueChanged { get; } = new Events.UnityEvent<bool>();
+
+        public bool isOn
+        {
+            get => _isOn;
+            set
+            {
+                if (_isOn == value)
+                    return;
+                _isOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        private UnityAction _listeners;
+        public void AddListener(UnityAction call) => _listeners += call;
+        public void RemoveListener(UnityAction call) => _listeners -= call;
+        public void Invoke() => _listeners?.Invoke();
+    }
+
+    public class UnityEvent<T0>
+    {
+        private UnityAction<T0> _listeners;
+        public void AddListener(UnityAction<T0> call) => _listeners += call;
+        public void RemoveListener(UnityAction<T0> call) => _listeners -= call;
+        public void Invoke(T0 arg0) => _listeners?.Invoke(arg0);
     }
 }
