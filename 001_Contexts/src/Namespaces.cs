@@ -42,6 +42,11 @@ namespace Utilities.HSM { }
 namespace UnityEngine.Rendering { }
 namespace UnityEngine.Serialization { }
 namespace Sirenix.OdinInspector { }
+namespace Common.Saves { }
+namespace Components.Constants { }
+namespace UI.Cameras { }
+namespace UI.Screens { }
+namespace Utilities.Extensions { }
 
 // Filled by files that Game.csproj does not compile yet; these lines can go once it compiles them.
 namespace Contexts.Game { }
@@ -53,8 +58,4 @@ namespace Contexts.Game.Systems
 {
     public class GameSystem { }
     public class CharactersSystem { }
-}
-namespace Contexts.Home
-{
-    public class PlayLevelMessage { }
 }

@@ -1,8 +1,8 @@
 // Stand-in for the Unity rendering, 2D physics and input types the game's code names (Camera,
 // SpriteRenderer, Sprite, Material, Canvas, CanvasGroup, BoxCollider2D, AnimationCurve,
-// RectTransformUtility, GUILayout, Input, LayerMask): they keep their values and draw nothing; no
-// key is ever pressed. A camera maps screen pixels to world units as an orthographic camera at its
-// position.
+// ParticleSystem, RectTransformUtility, GUILayout, RectOffset, Input, LayerMask): they keep their
+// values and draw nothing; no key is ever pressed. A camera maps screen pixels to world units as an
+// orthographic camera at its position.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -65,6 +65,16 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
+    }
+
+    public class ParticleSystem : Component
+    {
+    }
+
+    public class RectOffset
+    {
+        public int left { get; set; }
+        public int right { get; set; }
     }
 
     public static class RectTransformUtility

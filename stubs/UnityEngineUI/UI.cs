@@ -124,4 +124,17 @@ namespace UnityEngine.UI
     {
         public bool isOn { get; set; }
     }
+
+    /// <summary>Lays out nothing: it keeps its padding.</summary>
+    public class LayoutGroup : EventSystems.UIBehaviour
+    {
+        public RectOffset padding { get; set; } = new RectOffset();
+    }
+
+    public class HorizontalLayoutGroup : LayoutGroup { }
+
+    public class ScrollRect : EventSystems.UIBehaviour
+    {
+        public class ScrollRectEvent { }
+    }
 }
