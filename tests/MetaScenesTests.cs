@@ -1,0 +1,108 @@
+using System.IO;
+using System.Linq;
+using Contexts.Lobby.Components;
+using Contexts.Shop.Components;
+using Kernel.ServiceLocator;
+using Newtonsoft.Json.Linq;
+using Scripts.UI.Components;
+using Services.Data;
+using Services.GameCore;
+using Types;
+using UI.Components;
+using UI.Forms;
+using UI.Forms.Contents;
+using UnityEngine;
+using Utilities;
+using Xunit;
+
+/// <summary>The Lobby, Shop, Home and PlainMap scenes' jobs, through their states and services as their contexts join them.</summary>
+public class MetaScenesTests
+{
+    private static IPlayerSaves Saves => Locator.Resolve<IPlayerSaves>();
+
+    /// <summary>A fresh player who has won the first levels (0-based, up to lastLevel) and unlocked their stations.</summary>
+    private static void Boot(int lastLevel, int gold = 0)
+    {
+        TestEngine.FreshDataFolder();
+        TestEngine.Boot();
+        for (var level = 0; level <= lastLevel; level++)
+        {
+            Locator.Resolve<IMapDataProvider>().CompleteLevel(0, level);
+            Locator.Resolve<IEntitiesDataProvider>().UnlockLevelEntities(0, level);
+        }
+        Locator.Resolve<ICommonDataProvider>().GoldAccrual(gold, GoldAccrualType.Purchase);
+    }
+
+    [Fact]
+    public void ASkinPickedInTheLobbyIsSavedAndShown()
+    {
+        Boot(lastLevel: 0);
+        MetaScenes.Lobby("Dress_1", "Shoes_1");
+        var skins = Object.FindObjectsOfType<UISkinItem>();
+        Assert.Equal(new[] { "Dress_1", "Dress_1_Blue" }, skins.Select(s => s.SkinId).OrderBy(s => s));
+        Assert.Equal("2", Object.FindObjectOfType<UIUnlockLevel>().GetComponentInChildren<TMPro.TMP_Text>().text);
+
+        skins.Single(s => s.SkinId == "Dress_1_Blue").OnPointerClick(null);
+        var dress = Object.FindObjectsOfType<SkinItemView>().Single(v => v.Id == "Dress_1");
+        Assert.Equal("Dress_1_Blue", dress.Pivot.GetChild(0).name.Replace("(Clone)", ""));
+
+        MetaScenes.Content<FormLobbyHUD>().MapButtonClickedExecute();
+        MetaScenes.Frames(3);
+        Assert.Equal(Scenes.Map, MetaScenes.NextScene);
+        TestEngine.Boot();
+        Assert.Equal("Dress_1_Blue", Locator.Resolve<ISkinsService>().GetUsedSkin("Dress_1"));
+    }
+
+    [Fact]
+    public void AShopUpgradeSpendsGoldAndRaisesTheItemLevel()
+    {
+        Boot(lastLevel: 2, gold: 60);
+        MetaScenes.Shop("DressRack");
+        Object.FindObjectOfType<ShopEntity>().OnPointerDown(null);
+        var upgrade = MetaScenes.Content<FormContentUpgradeShopItem>();
+        upgrade.UpgradeClickedExecute();
+
+        Assert.Null(MetaScenes.Content<FormContentUpgradeShopItem>());
+        Assert.Equal(10, Locator.Resolve<ICommonDataProvider>().Gold);
+        Saves.LoadCity("Paris");
+        Assert.Equal(2, Locator.Resolve<IEntitiesDataProvider>().GetEntityUpgradeLevel("DressRack", 0));
+    }
+
+    [Fact]
+    public void HomePlaysTheNextLevelOfTheCurrentSegment()
+    {
+        Boot(lastLevel: 1);
+        MetaScenes.Home();
+        var home = MetaScenes.Content<FormHomeUI>();
+        Assert.Equal("Level 3", home.GetComponentInChildren<TMPro.TMP_Text>().text);
+
+        home.LevelButtonClickedExecute();
+        Assert.Equal("LevelStart", MetaScenes.State);
+        MetaScenes.Content<FormContentLevelStart>().PlayLevelExecute();
+        MetaScenes.Frames(3);
+
+        Assert.Equal(Scenes.Game, MetaScenes.NextScene);
+        Assert.Equal(2, Locator.Resolve<IGameInstance>().CurrentLevel);
+    }
+
+    [Fact]
+    public void ThePlainMapMakesThePickedSegmentCurrent()
+    {
+        var folder = TestEngine.FreshDataFolder();
+        var world = JObject.Parse(Resources.Load<TextAsset>("Data/World").text);
+        ((JArray)world["City"]["Paris"]["Segments"]).Add(world["City"]["Paris"]["Segments"][0].DeepClone());
+        world["ConfigVersion"] = (int)world["ConfigVersion"] + 1;
+        Directory.CreateDirectory(Path.Combine(folder, "Configs"));
+        File.WriteAllBytes(Path.Combine(folder, "Configs/World.cfg"), CryptoUtility.Encrypt(world.ToString(), "CONFIG_ENCRYPTION_KEY_PLACEHOLDER"));
+        TestEngine.Boot();
+        MetaScenes.PlainMap();
+        var segments = Object.FindObjectsOfType<UIPlainMapSegment>();
+        Assert.Equal(2, segments.Length);
+
+        segments.Single(s => s.SegmentIndex == 1).OnPointerClick(null);
+        MetaScenes.Frames(3);
+
+        Assert.Equal(Scenes.Home, MetaScenes.NextScene);
+        Assert.Equal(1, Locator.Resolve<IGameInstance>().CurrentSegment);
+    }
+}
