@@ -3,7 +3,6 @@ using System.Linq;
 using Kernel.ServiceLocator;
 using Data;
 using Services.GameCore;
-using SkinsData = Data.SkinsData;
 
 namespace Services.Data.Impl
 {
