@@ -42,10 +42,14 @@ namespace Utilities.HSM { }
 namespace UnityEngine.Rendering { }
 namespace UnityEngine.Serialization { }
 namespace Sirenix.OdinInspector { }
+namespace Common.Saves { }
+namespace Components.Constants { }
+namespace UI.Cameras { }
+namespace UI.Screens { }
+namespace Utilities.Extensions { }
 
 // Filled by files that Game.csproj does not compile yet; these lines can go once it compiles them.
 namespace Contexts.Game { }
-namespace Contexts.Shop { }
 
 // Types that compiled files name but whose own files Game.csproj does not compile yet (or that no
 // file declares yet); declared empty here, these lines go once the real ones compile.
@@ -53,8 +57,4 @@ namespace Contexts.Game.Systems
 {
     public class GameSystem { }
     public class CharactersSystem { }
-}
-namespace Contexts.Home
-{
-    public class PlayLevelMessage { }
 }

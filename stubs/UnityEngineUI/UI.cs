@@ -123,6 +123,19 @@ namespace UnityEngine.UI
         public Events.UnityEvent onClick { get; } = new Events.UnityEvent();
     }
 
+    /// <summary>Lays out nothing: it keeps its padding.</summary>
+    public class LayoutGroup : EventSystems.UIBehaviour
+    {
+        public RectOffset padding { get; set; } = new RectOffset();
+    }
+
+    public class HorizontalLayoutGroup : LayoutGroup { }
+
+    public class ScrollRect : EventSystems.UIBehaviour
+    {
+        public class ScrollRectEvent { }
+    }
+
     public class Toggle : Selectable
     {
         private bool _isOn;
