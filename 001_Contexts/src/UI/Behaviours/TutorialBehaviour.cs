@@ -15,6 +15,11 @@ namespace UI.Behaviours {
 		public static event Action ClosedEvent;
 
 		/// <summary>
+		/// The event a running tutorial state machine is given when the tutorial closes.
+		/// </summary>
+		public const string TUTORIAL_CLOSED = "TUTORIAL_CLOSED";
+
+		/// <summary>
 		/// Has no instance check, so it needs an instance to exist.
 		/// </summary>
 		public static bool IsOpen => Instance._mediator.View.IsOpen;

@@ -110,8 +110,8 @@ namespace Services.Data.Impl
         }
 
         /// <summary>
-        /// The level must be in the listed state; a level already completed instead completes the
-        /// tutorial when the data asks for that, so it is never shown.
+        /// The level must be in one of the listed states (a mask); a level already completed
+        /// instead completes the tutorial when the data asks for that, so it is never shown.
         /// </summary>
         private bool IsLevelConditionMet(string id, TutorialMapLevelData levelData)
         {
@@ -119,13 +119,13 @@ namespace Services.Data.Impl
                 return true;
 
             var state = _mapDataProvider.GetLevelState(levelData.SegmentIndex, levelData.Index);
-            if (state == LevelStates.Completed && levelData.State != LevelStates.Completed && levelData.CompleteTutorOnCompletedState)
+            if (state == LevelStates.Completed && !levelData.State.HasFlag(state) && levelData.CompleteTutorOnCompletedState)
             {
                 CompleteTutorial(id);
                 return false;
             }
 
-            return state == levelData.State;
+            return levelData.State.HasFlag(state);
         }
 
         private bool IsEntityConditionMet(TutorialShopEntityData entityData)
