@@ -41,14 +41,18 @@ public static class MapScene
     private static RootState Fsm => (RootState)typeof(LocalSceneContext).GetProperty("FSM", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Context);
 
     /// <summary>
-    /// After a boot: the player has completed level 1 and seen level 2 open, then the kernel loads
-    /// the Map scene and runs it until its state machine runs.
+    /// After a boot: the player has completed level 1 and seen level 2 open (and done the map's
+    /// tutorials, unless the test runs them), then the kernel loads the Map scene and runs it
+    /// until its state machine runs.
     /// </summary>
-    public static void Load()
+    public static void Load(bool tutorials = false)
     {
         var map = Locator.Resolve<IMapDataProvider>();
         map.CompleteLevel(0, 0);
         map.SetLevelPresented(0, 1);
+        if (!tutorials)
+            foreach (var id in Locator.Resolve<IDataService>().TutorialData.MapStates.Select(s => s.Id).Append(Tutorials.Map_LostLife))
+                Locator.Resolve<ITutorialService>().CompleteTutorial(id);
         NextScene = null;
         RegisterPrefabs();
         SceneManager.RegisterBuilder(Scenes.Map, Build);
