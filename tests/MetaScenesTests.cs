@@ -61,6 +61,7 @@ public class MetaScenesTests
         Object.FindObjectOfType<ShopEntity>().OnPointerDown(null);
         var upgrade = MetaScenes.Content<FormContentUpgradeShopItem>();
         upgrade.UpgradeClickedExecute();
+        MetaScenes.Frames(1);
 
         Assert.Null(MetaScenes.Content<FormContentUpgradeShopItem>());
         Assert.Equal(10, Locator.Resolve<ICommonDataProvider>().Gold);

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -13,6 +14,7 @@ namespace Kernel.UI
     {
         private readonly List<Mediator> _mediators = new List<Mediator>();
         private bool _destroyed;
+        private System.Action _afterTransition;
 
         public bool IsOpen { get; private set; }
 
@@ -31,8 +33,9 @@ namespace Kernel.UI
         }
 
         /// <summary>
-        /// Shows the form: OnOpen(args), then the mediators' OnFormOpen and, as there is no open
-        /// transition here, OnFormOpened at once. On an open form only OnOpen(args) runs again.
+        /// Shows the form: OnOpen(args), then the mediators' OnFormOpen and, once the open
+        /// transition ends (the next frame here: no animation plays), OnFormOpened. On an open form
+        /// only OnOpen(args) runs again.
         /// </summary>
         public void Open(params object[] args)
         {
@@ -43,6 +46,7 @@ namespace Kernel.UI
                 return;
             }
 
+            FinishTransition();
             IsOpen = true;
             PrepareOpen();
             gameObject.SetActive(true);
@@ -54,11 +58,14 @@ namespace Kernel.UI
                     mediator.FormOpen();
             }
 
-            foreach (var mediator in _mediators.ToList())
+            Transit(() =>
             {
-                if (IsOpen)
-                    mediator.FormOpened();
-            }
+                foreach (var mediator in _mediators.ToList())
+                {
+                    if (IsOpen)
+                        mediator.FormOpened();
+                }
+            });
         }
 
         /// <summary>
@@ -77,32 +84,39 @@ namespace Kernel.UI
         }
 
         /// <summary>
-        /// Hides an open form: the mediators' OnFormClose, then OnFormClosed and OnClosed.
+        /// Hides an open form: the mediators' OnFormClose, then, once the close transition ends,
+        /// the form is hidden and OnFormClosed and OnClosed run.
         /// </summary>
         public virtual void Close()
         {
             if (!IsOpen)
                 return;
 
+            FinishTransition();
             IsOpen = false;
             foreach (var mediator in _mediators.ToList())
                 mediator.FormClose();
 
-            if (!_destroyed)
-                gameObject.SetActive(false);
+            Transit(() =>
+            {
+                if (!_destroyed)
+                    gameObject.SetActive(false);
 
-            foreach (var mediator in _mediators.ToList())
-                mediator.FormClosed();
+                foreach (var mediator in _mediators.ToList())
+                    mediator.FormClosed();
 
-            OnClosed();
+                OnClosed();
+            });
         }
 
         /// <summary>
-        /// Closes without a transition; there is no transition here, so this is Close().
+        /// Closes; when immediate, without waiting for the close transition.
         /// </summary>
         public void Close(bool immediate)
         {
             Close();
+            if (immediate)
+                FinishTransition();
         }
 
         public virtual void OnClosed()
@@ -119,10 +133,38 @@ namespace Kernel.UI
 
             _destroyed = true;
             IsOpen = false;
+            FinishTransition();
             foreach (var mediator in _mediators.ToList())
                 mediator.Deinitialize();
 
             Object.Destroy(gameObject);
+        }
+
+        /// <summary>
+        /// What follows a transition runs when it ends, on the next frame, or sooner when the form
+        /// is opened, closed or destroyed again; a form in a hidden hierarchy plays none.
+        /// </summary>
+        private void Transit(System.Action after)
+        {
+            _afterTransition = after;
+            if (gameObject.activeInHierarchy)
+                StartCoroutine(EndTransition(after));
+            else
+                FinishTransition();
+        }
+
+        private IEnumerator EndTransition(System.Action after)
+        {
+            yield return null;
+            if (_afterTransition == after)
+                FinishTransition();
+        }
+
+        private void FinishTransition()
+        {
+            var after = _afterTransition;
+            _afterTransition = null;
+            after?.Invoke();
         }
 
         /// <summary>
