@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Contexts.Map.Components;
+using Contexts.Shop.Components;
+using Kernel.HSM;
+using Kernel.ServiceLocator;
+using Newtonsoft.Json.Linq;
+using Services.Data;
+using UniRx;
+using UI.Behaviours;
+using UI.Forms;
+using UI.Forms.Contents;
+using UnityEngine;
+using Utilities;
+using Xunit;
+
+/// <summary>
+/// The tutorials of each scope, through TutorialService and the tutorial states as the scene
+/// contexts create them from the shipped tutorial data.
+/// </summary>
+public class TutorialTests
+{
+    private static IPlayerSaves Saves => Locator.Resolve<IPlayerSaves>();
+
+    /// <summary>What the tutorials announce: "started:", "step:" and "completed:" with the id.</summary>
+    private static IDisposable Listen(List<string> heard) => new CompositeDisposable
+    {
+        MessageRouter.Subscribe<TutorialStartedMessage>(m => heard.Add("started:" + m.Id)),
+        MessageRouter.Subscribe<TutorialStepMessage>(m => heard.Add("step:" + m.Id)),
+        MessageRouter.Subscribe<TutorialCompletedMessage>(m => heard.Add("completed:" + m.Id)),
+    };
+
+    private static bool IsSaved(string id)
+    {
+        Saves.LoadCommon();
+        return Saves.Data.Common.Tutorial.CompletedTutorials.Contains(id);
+    }
+
+    [Fact]
+    public void TheMapBeginningTutorialPointsAtTheOpenLevelUntilItIsChosenThenNeverAgain()
+    {
+        TestEngine.FreshDataFolder();
+        TestEngine.Boot();
+        var heard = new List<string>();
+        using (Listen(heard))
+        {
+            MapScene.Load(tutorials: true);
+            Assert.Contains("started:Map_Beginning", heard);
+            Assert.Equal("step:Map_Beginning_1", heard.Last());
+            Assert.True(TutorialBehaviour.IsOpen);
+            Assert.Equal("Main", MapScene.State);
+
+            UnityEngine.Object.FindObjectsOfType<MapLevel>().Single(l => l.Index == 1).OnPointerClick(null);
+            Assert.False(TutorialBehaviour.IsOpen);
+            Assert.Equal("LevelStart", MapScene.State);
+            Assert.Equal("completed:Map_Beginning", heard.Last());
+            Assert.True(IsSaved("Map_Beginning"));
+
+            heard.Clear();
+            MapScene.Reload();
+            Assert.DoesNotContain("started:Map_Beginning", heard);
+            Assert.False(TutorialBehaviour.IsOpen);
+            Assert.Equal("LevelStart", MapScene.State);
+        }
+    }
+
+    [Fact]
+    public void TheShopTutorialLeadsThroughTwoUpgradesAndIsThenDone()
+    {
+        // The world's first segment also holds the two shop items the tutorial names, built like
+        // the dress rack: unlocked free by level 1, upgradable once level 3 is won.
+        var folder = TestEngine.FreshDataFolder();
+        var world = JObject.Parse(Resources.Load<TextAsset>("Data/World").text);
+        var entities = (JObject)world["City"]["Paris"]["Segments"][0]["Entities"];
+        entities["DressDummy"] = entities["DressRack"].DeepClone();
+        entities["Steamer"] = entities["DressRack"].DeepClone();
+        world["ConfigVersion"] = (int)world["ConfigVersion"] + 1;
+        Directory.CreateDirectory(Path.Combine(folder, "Configs"));
+        File.WriteAllBytes(Path.Combine(folder, "Configs/World.cfg"), CryptoUtility.Encrypt(world.ToString(), "CONFIG_ENCRYPTION_KEY_PLACEHOLDER"));
+        TestEngine.Boot();
+        for (var level = 0; level <= 2; level++)
+        {
+            Locator.Resolve<IMapDataProvider>().CompleteLevel(0, level);
+            Locator.Resolve<IEntitiesDataProvider>().UnlockLevelEntities(0, level);
+        }
+        var common = Locator.Resolve<ICommonDataProvider>();
+        var heard = new List<string>();
+        using (Listen(heard))
+        {
+            MetaScenes.Shop("DressDummy", "Steamer");
+            Assert.Equal(new[] { "started:Shop_UpgradeItems", "step:Shop_UpgradeItems_01" }, heard);
+
+            foreach (var id in new[] { "DressDummy", "Steamer" })
+            {
+                UnityEngine.Object.FindObjectsOfType<ShopEntity>().Single(e => e.Id == id).OnPointerDown(null);
+                MetaScenes.Frames(3);
+                Assert.Equal(50, common.Gold);
+                MetaScenes.Content<FormContentUpgradeShopItem>().UpgradeClickedExecute();
+                MetaScenes.Frames(3);
+                Assert.Equal(0, common.Gold);
+                Assert.Equal(2, Locator.Resolve<IEntitiesDataProvider>().GetEntityUpgradeLevel(id));
+            }
+            Assert.Equal(new[] { "01", "02", "03", "04", "05" }, heard.Where(h => h.StartsWith("step:")).Select(h => h.Substring(h.Length - 2)));
+            Assert.True(TutorialBehaviour.IsOpen);
+
+            MetaScenes.Content<FormTopMostHUD>().OpenHomeClickedExecute();
+            MetaScenes.Frames(3);
+            Assert.Equal(new[] { "completed:Shop_UpgradeItems", "completed:Map_UpgradeItems" }, heard.Skip(heard.Count - 2));
+            Assert.Equal(Scenes.Map, MetaScenes.NextScene);
+            Assert.True(IsSaved("Shop_UpgradeItems") && IsSaved("Map_UpgradeItems"));
+
+            heard.Clear();
+            MetaScenes.Shop("DressDummy", "Steamer");
+            Assert.Empty(heard);
+        }
+    }
+}
