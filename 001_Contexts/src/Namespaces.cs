@@ -41,19 +41,32 @@ namespace UI.Views { }
 namespace Utilities.HSM { }
 namespace UnityEngine.Rendering { }
 namespace UnityEngine.Serialization { }
+namespace UnityEngine.Assertions { }
+namespace Shared.Data.DataComponents { }
+namespace Kernel.ErrorHandling { }
+namespace Kernel.Utilities { }
+namespace Kernel.UI.Components { }
+namespace Kernel.UI.Managers { }
+namespace Services.Audio { }
+namespace Services.Gui { }
+namespace Contexts.Systems { }
+namespace Contexts.Cache.States { }
+namespace Contexts.Game.Configs { }
+namespace Contexts.Game.Messages { }
+namespace Contexts.Game.Utils { }
+namespace UI.Popups { }
+namespace UI.Factories { }
+namespace UI.Templates { }
+namespace UI.Tutorial { }
+namespace UI.Components.Panels { }
+namespace UI.Components.Windows { }
+namespace Extensions { }
+namespace Model.Main { }
+namespace Components.Navigation { }
 namespace Sirenix.OdinInspector { }
-
-// Filled by files that Game.csproj does not compile yet; these lines can go once it compiles them.
-namespace Contexts.Game { }
-namespace Contexts.Shop { }
 
 // Types that compiled files name but whose own files Game.csproj does not compile yet (or that no
 // file declares yet); declared empty here, these lines go once the real ones compile.
-namespace Contexts.Game.Systems
-{
-    public class GameSystem { }
-    public class CharactersSystem { }
-}
 namespace Contexts.Home
 {
     public class PlayLevelMessage { }

@@ -3,7 +3,7 @@
 // the frame after it is made, waits its delay, lasts its duration (scaled time unless SetUpdate
 // (true)), then takes its end value and calls OnComplete. Nothing is drawn, so the values between
 // start and end are not computed; eases are kept and not applied. A sequence plays its steps one
-// after another.
+// after another; a joined or inserted tween plays alongside the step it joins.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,6 +27,7 @@ namespace DG.Tweening
         internal bool IgnoreTimeScale;
         internal bool IsPlaying = true;
         internal bool Killed;
+        internal bool Relative;
         internal int MadeOnFrame = Time.frameCount;
         internal TweenCallback Started;
         internal TweenCallback Completed;
@@ -95,11 +96,55 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         private readonly Queue<Tween> _steps = new Queue<Tween>();
+        private Together _first, _last;
 
         internal void Add(Tween step)
         {
             DOTween.Active.Remove(step);
-            _steps.Enqueue(step);
+            _last = new Together(step);
+            _first = _first ?? _last;
+            _steps.Enqueue(_last);
+        }
+
+        /// <summary>Plays the tween alongside the last step (the first one when at the start).</summary>
+        internal void AddAlongside(Tween step, bool atStart)
+        {
+            var with = atStart ? _first : _last;
+            if (with == null || (atStart && _steps.Count > 0 && _steps.Peek() != _first))
+            {
+                Add(step);
+                return;
+            }
+            DOTween.Active.Remove(step);
+            with.Tweens.Add(step);
+        }
+
+        /// <summary>Tweens that play at the same time; done when all are.</summary>
+        private sealed class Together : Tween
+        {
+            internal readonly List<Tween> Tweens = new List<Tween>();
+            private readonly HashSet<Tween> _done = new HashSet<Tween>();
+
+            public Together(Tween first) => Tweens.Add(first);
+
+            internal override bool Advance(ref float dt)
+            {
+                var left = dt;
+                foreach (var tween in Tweens.Where(t => !_done.Contains(t)).ToList())
+                {
+                    var step = dt;
+                    if (tween.Advance(ref step))
+                        _done.Add(tween);
+                    left = Math.Min(left, step);
+                }
+                if (_done.Count < Tweens.Count)
+                {
+                    dt = 0;
+                    return false;
+                }
+                dt = left;
+                return true;
+            }
         }
 
         internal override bool Advance(ref float dt)
@@ -137,6 +182,21 @@ namespace DG.Tweening
             }
             return killed.Count;
         }
+
+        public static bool IsTweening(object targetOrId) => Active.Any(t => !t.Killed && Equals(t.Target, targetOrId));
+
+        /// <summary>Tweens the alpha of the colour the getter and setter reach.</summary>
+        public static Tweener ToAlpha(Core.DOGetter<Color> getter, Core.DOSetter<Color> setter, float endValue, float duration) =>
+            Start(new Tweener
+            {
+                Duration = duration,
+                Apply = () =>
+                {
+                    var color = getter();
+                    color.a = endValue;
+                    setter(color);
+                }
+            });
 
         internal static T Start<T>(T tween) where T : Tween
         {
@@ -197,7 +257,7 @@ namespace DG.Tweening
         }
 
         /// <summary>-1 loops for ever: the tween never completes.</summary>
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
         {
             t.Loops = loops;
             return t;
@@ -233,6 +293,27 @@ namespace DG.Tweening
             return s;
         }
 
+        /// <summary>The end value is added to the start value.</summary>
+        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
+        {
+            t.Relative = isRelative;
+            return t;
+        }
+
+        public static Sequence Join(this Sequence s, Tween t)
+        {
+            s.AddAlongside(t, false);
+            return s;
+        }
+
+        /// <summary>Here the tween starts with the sequence and waits atPosition first.</summary>
+        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
+        {
+            t.Delay += atPosition;
+            s.AddAlongside(t, true);
+            return s;
+        }
+
         public static Sequence AppendInterval(this Sequence s, float interval)
         {
             s.Add(new Tweener { Duration = interval });
@@ -246,6 +327,11 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        public static float Duration(this Tween t, bool includeLoops = true) => includeLoops && t.Loops > 0 ? t.Duration * t.Loops : t.Duration;
+    }
+
     public static class ShortcutExtensions
     {
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
@@ -253,6 +339,45 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
             To(target, duration, () => target.color = new Color(target.color.r, target.color.g, target.color.b, endValue));
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
+            To(target, duration, () => target.color = new Color(target.color.r, target.color.g, target.color.b, endValue));
+
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration) =>
+            To(target, duration, () => target.color = endValue);
+
+        public static Tweener DOValue(this Slider target, float endValue, float duration) =>
+            To(target, duration, () => target.value = endValue);
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration) =>
+            To(target, duration, () => target.localScale = Vector3.one * endValue);
+
+        public static Tweener DOScaleX(this Transform target, float endValue, float duration) =>
+            To(target, duration, () => target.localScale = new Vector3(endValue, target.localScale.y, target.localScale.z));
+
+        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration) =>
+            DOTween.Sequence().Append(target.DOMove(endValue, duration)).SetTarget(target);
+
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration) =>
+            To(target, duration, () => target.anchoredPosition = endValue);
+
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
+        {
+            var start = 0f;
+            var tween = To(target, duration, null);
+            tween.Started = () => start = target.anchoredPosition.x;
+            tween.Apply = () => target.anchoredPosition = new Vector2((tween.Relative ? start : 0f) + endValue, target.anchoredPosition.y);
+            return tween;
+        }
+
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
+        {
+            var start = 0f;
+            var tween = To(target, duration, null);
+            tween.Started = () => start = target.anchoredPosition.y;
+            tween.Apply = () => target.anchoredPosition = new Vector2(target.anchoredPosition.x, (tween.Relative ? start : 0f) + endValue);
+            return tween;
+        }
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
             To(target, duration, () => target.fillAmount = endValue);
@@ -269,10 +394,23 @@ namespace DG.Tweening
         public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration) =>
             To(target, duration, () => target.rotation = endValue);
 
-        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration) =>
-            To(target, duration, () => target.sizeDelta = endValue);
+        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
+        {
+            var start = Vector2.zero;
+            var tween = To(target, duration, null);
+            tween.Started = () => start = target.sizeDelta;
+            tween.Apply = () => target.sizeDelta = (tween.Relative ? start : Vector2.zero) + endValue;
+            return tween;
+        }
 
         private static Tweener To(object target, float duration, Action apply) =>
             DOTween.Start(new Tweener { Target = target, Duration = duration, Apply = apply });
     }
+}
+
+namespace DG.Tweening.Core
+{
+    public delegate T DOGetter<out T>();
+
+    public delegate void DOSetter<in T>(T pNewValue);
 }

@@ -65,6 +65,10 @@ namespace Lean.Pool
             return pool.Spawn<T>(position, rotation, parent);
         }
 
+        public static T Spawn<T>(T prefab, Transform parent = null) where T : Component => Spawn(prefab, Vector3.zero, Quaternion.identity, parent);
+
+        public static void Despawn(Component clone) => Despawn(clone != null ? clone.gameObject : null);
+
         /// <summary>Back to its pool; an object no pool made is destroyed.</summary>
         public static void Despawn(GameObject clone)
         {

@@ -1,5 +1,6 @@
-// Stand-in for UniRx, the reactive extensions library: CompositeDisposable, the AddTo extension
-// and MainThreadDispatcher, which runs coroutines on the Unity stand-in's player loop (on a
+// Stand-in for UniRx, the reactive extensions library: CompositeDisposable, the AddTo extension,
+// ReactiveProperty (a value whose subscribers get the current value at once and every change) and
+// MainThreadDispatcher, which runs coroutines on the Unity stand-in's player loop (on a
 // hidden behaviour kept across scene loads; PlayerLoop.Frame() steps them).
 using System;
 using System.Collections;
@@ -69,6 +70,66 @@ namespace UniRx
                 throw new ArgumentNullException(nameof(container));
             container.Add(disposable);
             return disposable;
+        }
+    }
+
+    /// <summary>
+    /// A value that tells its subscribers: at once the current value, then each new value set that
+    /// differs from the one before.
+    /// </summary>
+    public class ReactiveProperty<T> : IObservable<T>
+    {
+        private readonly List<IObserver<T>> _observers = new List<IObserver<T>>();
+        private T _value;
+
+        public ReactiveProperty() { }
+
+        public ReactiveProperty(T initialValue) => _value = initialValue;
+
+        public T Value
+        {
+            get => _value;
+            set
+            {
+                if (EqualityComparer<T>.Default.Equals(_value, value))
+                    return;
+                _value = value;
+                foreach (var observer in _observers.ToArray())
+                    observer.OnNext(value);
+            }
+        }
+
+        public IDisposable Subscribe(IObserver<T> observer)
+        {
+            _observers.Add(observer);
+            observer.OnNext(_value);
+            return new Subscription(() => _observers.Remove(observer));
+        }
+
+        private sealed class Subscription : IDisposable
+        {
+            private Action _dispose;
+            public Subscription(Action dispose) => _dispose = dispose;
+            public void Dispose()
+            {
+                _dispose?.Invoke();
+                _dispose = null;
+            }
+        }
+    }
+
+    public static class ObservableExtensions
+    {
+        /// <summary>Calls onNext with each value the source sends until the result is disposed.</summary>
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => source.Subscribe(new Observer<T>(onNext));
+
+        private sealed class Observer<T> : IObserver<T>
+        {
+            private readonly Action<T> _onNext;
+            public Observer(Action<T> onNext) => _onNext = onNext;
+            public void OnNext(T value) => _onNext(value);
+            public void OnError(Exception error) => throw error;
+            public void OnCompleted() { }
         }
     }
 

@@ -1,8 +1,8 @@
 // Stand-in for the Unity rendering, 2D physics and input types the game's code names (Camera,
 // SpriteRenderer, Sprite, Material, Canvas, CanvasGroup, BoxCollider2D, AnimationCurve,
-// RectTransformUtility, GUILayout, Input, LayerMask): they keep their values and draw nothing; no
-// key is ever pressed. A camera maps screen pixels to world units as an orthographic camera at its
-// position.
+// ParticleSystem, RectTransformUtility, GUILayout, RectOffset, Input, LayerMask): they keep their
+// values and draw nothing; no key is ever pressed. A camera maps screen pixels to world units as an
+// orthographic camera at its position.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -38,6 +38,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material { get; set; } = new Material();
+        public int sortingOrder { get; set; }
     }
 
     public class SpriteRenderer : Renderer
@@ -67,6 +68,16 @@ namespace UnityEngine
     {
     }
 
+    public class ParticleSystem : Component
+    {
+    }
+
+    public class RectOffset
+    {
+        public int left { get; set; }
+        public int right { get; set; }
+    }
+
     public static class RectTransformUtility
     {
         /// <summary>With no camera (an overlay canvas) world positions are screen positions.</summary>
@@ -82,6 +93,12 @@ namespace UnityEngine
     public static class GUILayout
     {
         public static void Box(string text) { }
+        public static void Space(float pixels) { }
+    }
+
+    public static class GUI
+    {
+        public static void Box(Rect position, string text) { }
     }
 
     public struct LayerMask

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
-// Global namespace: EntryContext and FormDialogSimple share no namespace of ours.
+// Global namespace: EntryContext, FormDialogSimple and the game's UI components share no namespace
+// of ours.
 
 public static class ComponentExtensions
 {
@@ -18,5 +21,18 @@ public static class ComponentExtensions
         {
             Object.Destroy(transform.GetChild(i).gameObject);
         }
+    }
+
+    /// <summary>
+    /// The components of type T below the component's object, not on the object itself.
+    /// </summary>
+    public static IEnumerable<T> GetComponentsOnlyInChildren<T>(this Component component, bool includeInactive = false)
+    {
+        return component.GetComponentsInChildren<T>(includeInactive).Where(c => (c as Component).gameObject != component.gameObject);
+    }
+
+    public static RectTransform GetRectTransform(this Component component)
+    {
+        return component.transform as RectTransform;
     }
 }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 
-// Global namespace: the callers (data providers, analytics services) share no namespace of ours.
+// Global namespace: the callers (data providers, analytics services, game systems, pawns) share no
+// namespace of ours.
 
 public static class ListAndDictionaryExtensions
 {
@@ -18,5 +20,30 @@ public static class ListAndDictionaryExtensions
         {
             target[pair.Key] = pair.Value;
         }
+    }
+
+    /// <summary>
+    /// A random item of the list; the default value for an empty list.
+    /// </summary>
+    public static T GetRandom<T>(this IList<T> list)
+    {
+        return list.Count == 0 ? default : list[UnityEngine.Random.Range(0, list.Count)];
+    }
+
+    /// <summary>
+    /// The key's position in the dictionary's enumeration order; -1 when it is not there.
+    /// </summary>
+    public static int GetIndexByKey<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key)
+    {
+        return dictionary.Keys.ToList().IndexOf(key);
+    }
+
+    /// <summary>
+    /// Moves the item to the end of the list.
+    /// </summary>
+    public static void SetAsLast<T>(this List<T> list, T item)
+    {
+        list.Remove(item);
+        list.Add(item);
     }
 }

@@ -9,6 +9,63 @@ public static class TransformExtensions
         position.x = x;
         transform.localPosition = position;
     }
+
+    /// <summary>
+    /// The first descendant with the name, searched depth first; null when there is none.
+    /// </summary>
+    public static Transform FindDeepChild(this Transform transform, string name)
+    {
+        foreach (Transform child in transform)
+        {
+            if (child.name == name)
+                return child;
+            var found = child.FindDeepChild(name);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+}
+
+public static class RectTransformExtensions
+{
+    /// <summary>
+    /// Fills the parent: anchors at its corners, no offsets.
+    /// </summary>
+    public static void Stretch(this RectTransform rectTransform)
+    {
+        rectTransform.anchorMin = Vector2.zero;
+        rectTransform.anchorMax = Vector2.one;
+        rectTransform.offsetMin = Vector2.zero;
+        rectTransform.offsetMax = Vector2.zero;
+    }
+
+    public static void SetSizeDeltaX(this RectTransform rectTransform, float x)
+    {
+        rectTransform.sizeDelta = new Vector2(x, rectTransform.sizeDelta.y);
+    }
+}
+
+public static class CanvasGroupExtensions
+{
+    /// <summary>
+    /// Sets interactable on the group and on every group below it.
+    /// </summary>
+    public static void SetDeepInteractable(this CanvasGroup canvasGroup, bool interactable)
+    {
+        foreach (var group in canvasGroup.GetComponentsInChildren<CanvasGroup>(true))
+            group.interactable = interactable;
+    }
+}
+
+public static class GraphicExtensions
+{
+    public static void SetA(this UnityEngine.UI.Graphic graphic, float alpha)
+    {
+        var color = graphic.color;
+        color.a = alpha;
+        graphic.color = color;
+    }
 }
 
 public static class SpriteRendererExtensions

@@ -80,7 +80,7 @@ namespace Contexts.Game.States
                 {
                     // Breakage outside active play (for example after the level ended) must not
                     // open a hint or change the pause count.
-                    if (_gameSystem.GameState != GameState.Game)
+                    if (_gameSystem.GameState != GameState.Play)
                     {
                         return;
                     }
