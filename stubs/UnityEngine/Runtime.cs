@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -87,7 +88,10 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        /// <summary>The host's assets in the folder at path (and below it) that are, or carry, a T.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object =>
+            Assets.Where(a => a.Key.StartsWith(path.TrimEnd('/') + "/") && a.Value != null)
+                .Select(a => (T)Load(a.Key, typeof(T))).Where(a => a != null).ToArray();
 
         public static void UnloadUnusedAssets() { }
     }

@@ -1,0 +1,192 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using Components;
+using Contexts;
+using Contexts.Game;
+using Contexts.Game.Components;
+using Contexts.Game.Components.Pawn;
+using Data;
+using Kernel.Core;
+using Kernel.HSM;
+using Kernel.ServiceLocator;
+using Newtonsoft.Json;
+using Services.Data;
+using UI.Behaviours;
+using UI.Components;
+using UI.Forms;
+using UI.Forms.Contents;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The engine's part for the Game scene of Paris segment 0: what the scene file holds (camera and
+/// GameContext) and the prefabs it loads (forms, UI elements, the segment's scene with its
+/// waypoints, the customer and its figure), built as the engine holds them and handed to the
+/// Resources stand-in; the kernel loads the scene as the game does. The scene holds no stations.
+/// </summary>
+public static class GameScene
+{
+    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    private static GameObject _prefabs;
+
+    /// <summary>The other scene asked for, if any.</summary>
+    public static string NextScene { get; private set; }
+
+    public static GameContext Context { get; private set; }
+
+    /// <summary>The name of the game's current (deepest) state.</summary>
+    public static string State => Fsm.CurrentState.Name;
+
+    private static RootState Fsm => (RootState)typeof(LocalSceneContext).GetProperty("FSM", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Context);
+
+    /// <summary>Level 1 of segment 0 becomes the level the test made (its JSON, as the world data holds it).</summary>
+    public static void Level(string json) => Locator.Resolve<IDataService>().Segments[0].Levels[0] = JsonConvert.DeserializeObject<LevelData>(json);
+
+    /// <summary>After a boot: the kernel loads the Game scene and it runs until play starts.</summary>
+    public static void Load()
+    {
+        NextScene = null;
+        RegisterPrefabs();
+        SceneManager.RegisterBuilder(Scenes.Game, Build);
+        SceneManager.RegisterBuilder(Scenes.Map, () => NextScene = Scenes.Map);
+        KernelApplication.LoadScene(Scenes.Game);
+        WaitForPlay();
+    }
+
+    public static void WaitForPlay()
+    {
+        if (!PlayerLoop.RunUntil(() => Context != null && Fsm != null && Fsm.IsRun && State == "Main", 100))
+            throw new InvalidOperationException("The Game scene did not start.");
+    }
+
+    /// <summary>Runs frames of 0.1 s until the condition holds; false when the seconds ran out first.</summary>
+    public static bool RunUntil(Func<bool> condition, float seconds = 30) => PlayerLoop.RunUntil(condition, (int)(seconds * 10), 0.1f);
+
+    public static void Run(float seconds) => RunUntil(() => false, seconds);
+
+    /// <summary>The component of type T on a live (shown) object, such as an open dialog's content.</summary>
+    public static T Content<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
+
+    private static void Build()
+    {
+        new GameObject("Main Camera") { tag = Tags.MainCamera.ToString() }.AddComponent<OrthoCamera>();
+        Context = new GameObject("GameContext").AddComponent<GameContext>();
+    }
+
+    private static void RegisterPrefabs()
+    {
+        _prefabs = new GameObject("Prefabs");
+        _prefabs.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(_prefabs);
+        foreach (var name in new[] { "GameUI", "GameTopUI" })
+            Prefab<FormSceneUI>("UI/Forms/" + name, typeof(UIElementsBehaviour)).GetComponent<UIElementsBehaviour>().With("_name", name);
+        Prefab<FormTutorial>("UI/Forms/Tutorial", typeof(TutorialBehaviour));
+        Prefab<FormScreenBlocker>("UI/Forms/ScreenBlocker", typeof(ScreenBlocker));
+        Prefab<FormTopMostHUD>("UI/Forms/TopMostHUD");
+        Prefab<FormGameHUD>("UI/Forms/GameHUD");
+        Prefab<FormGameNewItems>("UI/Forms/GameNewItems");
+        Prefab<FormGamePause>("UI/Forms/GamePause");
+        Prefab<FormDialogSimple>("UI/Forms/DialogSimple");
+        Prefab<FormDialogConfirmation>("UI/Forms/DialogConfirmation");
+        Prefab<FormContentGameOverWin>("UI/Forms/Contents/GameOverWin");
+        Prefab<FormContentGameOverLose>("UI/Forms/Contents/GameOverLose");
+        Prefab<UIBonus>("UI/UIElements/UIBonus");
+        var feedback = Prefab<UIFeedback>("UI/UIElements/UIFeedback");
+        foreach (var like in new[] { "_likePrefab", "_starPrefab" })
+            feedback.Get<RectTransform>(like).gameObject.AddComponent<CanvasGroup>();
+        // A wish icon of the bubble is an identity, named after its order.
+        Prefab<UIBubble>("UI/UIElements/UIBubble").Get<RectTransform>("_itemContainer").gameObject.AddComponent<Identity>();
+
+        var scene = Asset("Game/Paris/Segment_0/Scene");
+        var path = Named(Child(scene, "Path").AddComponent<Identity>(), "Navigation", "Path").gameObject;
+        foreach (var (id, x) in new[] { ("SceneStart", -6f), ("ScenePoint", 0f), ("ScenePoint", 1f), ("ScenePoint", 2f), ("ScenePoint", 3f), ("ScenePoint", 4f), ("ScenePointCenter", 1f), ("SceneGoal", 6f) })
+            Child(path, id).AddComponent<Waypoint>().With("_id", id).transform.localPosition = new Vector3(x, 0, 0);
+        Named(Child(scene, "Characters").AddComponent<Identity>(), "Layer", "Characters");
+
+        var character = Prefab<Character>("Game/Characters/Character", typeof(Identity), typeof(CharacterNavigation));
+        Named(character.GetComponent<Identity>(), "Character", "Character").With("_manualRegister", true);
+        Prefab<PawnView>("Game/Characters/Figures/Pawn");
+    }
+
+    private static Identity Named(Identity identity, string group, string id) => identity.With("_group", group).With("_id", id);
+
+    private static GameObject Asset(string path)
+    {
+        var go = Child(_prefabs, path.Substring(path.LastIndexOf('/') + 1));
+        Resources.Register(path, go);
+        return go;
+    }
+
+    /// <summary>A prefab: a hidden object with the other components, then T, registered at the path.</summary>
+    private static T Prefab<T>(string path, params Type[] others) where T : Component
+    {
+        var go = Asset(path);
+        foreach (var type in others)
+            go.AddComponent(type);
+        var main = go.AddComponent<T>();
+        foreach (var component in go.GetComponents<MonoBehaviour>())
+            Fill(component);
+        return main;
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    /// <summary>
+    /// Sets every empty serialized reference: a component of that type on the same object (not a
+    /// transform), else a new child object holding one (filled the same way); lists and arrays
+    /// start empty.
+    /// </summary>
+    private static T Fill<T>(T component, int depth = 0) where T : Component
+    {
+        for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+        {
+            foreach (var field in type.GetFields(Fields).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
+            {
+                var fieldType = field.FieldType;
+                if (field.GetValue(component) != null || depth > 3)
+                    continue;
+                if (fieldType.IsArray)
+                    field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+                else if (typeof(IList).IsAssignableFrom(fieldType))
+                    field.SetValue(component, Activator.CreateInstance(fieldType));
+                else if (fieldType == typeof(GameObject))
+                    field.SetValue(component, Child(component.gameObject, field.Name));
+                else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
+                {
+                    var existing = typeof(Transform).IsAssignableFrom(fieldType) ? null : component.GetComponent(fieldType);
+                    if (existing == null)
+                    {
+                        var child = Child(component.gameObject, field.Name);
+                        existing = typeof(Transform).IsAssignableFrom(fieldType) ? child.transform : child.AddComponent(fieldType);
+                        if (existing is MonoBehaviour behaviour)
+                            Fill(behaviour, depth + 1);
+                    }
+                    field.SetValue(component, existing);
+                }
+            }
+        }
+        return component;
+    }
+
+    private static T With<T>(this T target, string field, object value) where T : Component
+    {
+        Field(target.GetType(), field).SetValue(target, value);
+        return target;
+    }
+
+    private static TValue Get<TValue>(this Component target, string field) => (TValue)Field(target.GetType(), field).GetValue(target);
+
+    private static FieldInfo Field(Type type, string field)
+    {
+        while (type.GetField(field, Fields) == null)
+            type = type.BaseType;
+        return type.GetField(field, Fields);
+    }
+}
