@@ -142,7 +142,7 @@ public class GameTests
         Assert.Equal((3, false), (Common.Lives, GameScene.Content<FormContentGameOverLose>().BoostersSectionVisible));
         GameScene.Content<FormContentGameOverLose>().RestartClickedExecute();
         GameScene.WaitForPlay();
-        Assert.Equal((3, 2), (Common.Lives, Instance.CurrentGameAttempt));
+        Assert.Equal((3, 2, null), (Common.Lives, Instance.CurrentGameAttempt, GameScene.NextScene));
     }
 
     [Fact]
