@@ -38,6 +38,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material { get; set; } = new Material();
+        public int sortingOrder { get; set; }
     }
 
     public class SpriteRenderer : Renderer
