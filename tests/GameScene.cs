@@ -44,9 +44,16 @@ public static class GameScene
     /// <summary>Level 1 of segment 0 becomes the level the test made (its JSON, as the world data holds it).</summary>
     public static void Level(string json) => Locator.Resolve<IDataService>().Segments[0].Levels[0] = JsonConvert.DeserializeObject<LevelData>(json);
 
-    /// <summary>After a boot: the kernel loads the Game scene and it runs until play starts.</summary>
-    public static void Load()
+    /// <summary>
+    /// After a boot: the player has done the game's tutorials (unless the test runs them), then
+    /// the kernel loads the Game scene and it runs until play starts.
+    /// </summary>
+    public static void Load(bool tutorials = false)
     {
+        var data = Locator.Resolve<IDataService>();
+        if (!tutorials)
+            foreach (var id in data.TutorialData.GameStates.Concat(data.TutorialCommonData.GameStates).Select(s => s.Id))
+                Locator.Resolve<ITutorialService>().CompleteTutorial(id);
         NextScene = null;
         RegisterPrefabs();
         SceneManager.RegisterBuilder(Scenes.Game, Build);

@@ -69,3 +69,6 @@ namespace Components.Constants { }
 namespace UI.Cameras { }
 namespace UI.Screens { }
 namespace Utilities.Extensions { }
+namespace Services.Tutorial { }
+namespace Stats { }
+namespace Kernel.Context { }
