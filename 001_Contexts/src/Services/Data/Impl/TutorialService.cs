@@ -14,7 +14,8 @@ namespace Services.Data.Impl
     /// <summary>
     /// Completed tutorial ids live in the common save. A scope's tutorial is the first state listed
     /// for it in the tutorial data (the city's for Map, Game and Shop, the common one for the
-    /// shared scopes) that is not completed and whose level or entity condition holds.
+    /// shared scopes) that is not completed and whose level or entity condition holds; the shared
+    /// game hints hold on every level.
     /// </summary>
     [RegisterSingleton(typeof(ITutorialService))]
     class TutorialService : ITutorialService
@@ -51,7 +52,7 @@ namespace Services.Data.Impl
         {
             foreach (var stateData in GetStates(scope))
             {
-                if (IsTutorialCompleted(stateData.Id) || !IsConditionMet(stateData))
+                if (IsTutorialCompleted(stateData.Id) || scope != TutorialScopes.GameShared && !IsConditionMet(stateData))
                     continue;
 
                 var type = Type.GetType(stateData.ClassFullName);
