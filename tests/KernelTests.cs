@@ -27,6 +27,9 @@ public class KernelTests
     [Fact]
     public void RegisteredSingletonsAreInjectedIntoStaticsAndAwakenedOnce()
     {
+        // The last test's engine goes first: its kernel resets the services it registered (a
+        // game's GameSystem drops its subscriptions), then the registry is emptied.
+        UnityEngine.PlayerLoop.Reset();
         Locator.Destroy();
         var assemblies = new[] { typeof(KernelTests).Assembly };
         var fields = Locator.FindStaticFields(assemblies);
