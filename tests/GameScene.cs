@@ -55,6 +55,7 @@ public static class GameScene
             foreach (var id in data.TutorialData.GameStates.Concat(data.TutorialCommonData.GameStates).Select(s => s.Id))
                 Locator.Resolve<ITutorialService>().CompleteTutorial(id);
         NextScene = null;
+        Context = null;
         RegisterPrefabs();
         SceneManager.RegisterBuilder(Scenes.Game, Build);
         SceneManager.RegisterBuilder(Scenes.Map, () => NextScene = Scenes.Map);

@@ -8,6 +8,7 @@ using Kernel.HSM;
 using Kernel.ServiceLocator;
 using Newtonsoft.Json.Linq;
 using Services.Data;
+using Services.GameCore;
 using UniRx;
 using UI.Behaviours;
 using UI.Forms;
@@ -114,6 +115,35 @@ public class TutorialTests
             heard.Clear();
             MetaScenes.Shop("DressDummy", "Steamer");
             Assert.Empty(heard);
+        }
+    }
+
+    [Fact]
+    public void TheOrderUsedTargetTutorialExplainsTheGoalAtTheFirstOrderWhileTheGamePausesThenNeverAgain()
+    {
+        GameTests.Boot();
+        Locator.Resolve<IGameInstance>().CurrentLevel = 3;
+        var heard = new List<string>();
+        using (Listen(heard))
+        {
+            GameScene.Load(tutorials: true);
+            Assert.Equal(new[] { "started:Game_TargetOrderUsed", "started:Game_Common" }, heard);
+
+            Assert.True(GameScene.RunUntil(() => TutorialBehaviour.IsOpen));
+            Assert.Equal(("step:Game_TargetOrderUsed_01", 0f, true), (heard.Last(), Time.timeScale, GameTests.Waiting.Any()));
+            GameScene.Content<FormTutorial>().OnPointerDown(null);
+            Assert.Equal("step:Game_TargetOrderUsed_02", heard.Last());
+            GameScene.Content<FormTutorial>().OnPointerDown(null);
+            Assert.Equal(("completed:Game_TargetOrderUsed", 1f), (heard.Last(), Time.timeScale));
+            GameScene.Run(0.2f);
+            Assert.False(TutorialBehaviour.IsOpen);
+            Assert.True(IsSaved("Game_TargetOrderUsed"));
+
+            heard.Clear();
+            GameScene.Load(tutorials: true);
+            Assert.Equal(new[] { "started:Game_Common" }, heard);
+            Assert.True(GameScene.RunUntil(() => GameTests.Waiting.Any()));
+            Assert.False(TutorialBehaviour.IsOpen);
         }
     }
 }
