@@ -127,7 +127,7 @@ namespace Contexts.Game.Components
                             foreach (var target in GetTargetEntities())
                             {
                                 if (target.CanConsume(_product.Id))
-                                    hadOverflow |= !target.Consume(_product.Id, UpgradeData.ExtraLikes);
+                                    hadOverflow |= target.Consume(_product.Id, UpgradeData.ExtraLikes);
                             }
                         }
                         else
