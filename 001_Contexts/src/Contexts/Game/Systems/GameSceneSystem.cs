@@ -21,6 +21,7 @@ namespace Contexts.Game.Systems
     {
         [StaticInject] private static IGameInstance _gameInstance;
         [StaticInject] private static IEntitiesDataProvider _entitiesDataProvider;
+        [StaticInject] private static ISkinsService _skinsService;
 
         /// <summary>
         /// The stations this level unlocks or upgrades, revealed before play.
@@ -68,7 +69,9 @@ namespace Contexts.Game.Systems
                 entity.Data = unlockedEntities[identity.Id];
                 entity.UpgradeLevel = _entitiesDataProvider.GetEntityUpgradeLevel(identity.Id, segment);
                 entity.UpgradeData = _entitiesDataProvider.GetEntityUpgradeData(identity.Id, entity.UpgradeLevel, segment);
-                var view = ResourcesUtility.Instantiate<Transform>(string.Format(Consts.Resources.Game.SceneItemFormat, city, segment, identity.Id), entity.Pivot);
+                // The view is the station's skin in use (its own id when it has none).
+                var skinId = _skinsService.GetUsedSkin(identity.Id);
+                var view = ResourcesUtility.Instantiate<Transform>(string.Format(Consts.Resources.Game.SceneItemFormat, city, segment, skinId), entity.Pivot);
                 if (view != null)
                     entity.ViewLoadedHandler(view);
                 entity.IsRegistered = true;
