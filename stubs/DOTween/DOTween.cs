@@ -388,6 +388,9 @@ namespace DG.Tweening
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
             To(target, duration, () => target.position = endValue);
 
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration) =>
+            To(target, duration, () => target.position = new Vector3(endValue, target.position.y, target.position.z));
+
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
             To(target, duration, () => target.localPosition = endValue);
 

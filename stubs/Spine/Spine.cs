@@ -33,9 +33,16 @@ namespace Spine
         public bool Loop { get; }
         public float TimeScale { get; set; } = 1f;
 
+        /// <summary>True once the animation has played to its end.</summary>
+        public bool IsComplete { get; private set; }
+
         public event AnimationState.TrackEntryDelegate Complete;
 
-        internal void OnComplete() => Complete?.Invoke(this);
+        internal void OnComplete()
+        {
+            IsComplete = true;
+            Complete?.Invoke(this);
+        }
     }
 
     public class AnimationState

@@ -70,6 +70,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
+        /// <summary>Draws nothing.</summary>
+        public void Play() { }
     }
 
     public class RectOffset

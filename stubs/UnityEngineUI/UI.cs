@@ -52,6 +52,8 @@ namespace UnityEngine.EventSystems
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
+        /// <summary>What the pointer is over: only what the host's call sets.</summary>
+        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 
     public struct RaycastResult
@@ -85,6 +87,9 @@ namespace UnityEngine.EventSystems
 
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } =
             (handler, eventData) => handler.OnPointerClick((PointerEventData)eventData);
+
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } =
+            (handler, eventData) => handler.OnPointerDown((PointerEventData)eventData);
 
         /// <summary>Calls the function on the object's first component that handles T; false when none does.</summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler

@@ -31,6 +31,14 @@ public static class ListAndDictionaryExtensions
     }
 
     /// <summary>
+    /// Count different items of the list in random order; all of them when it holds fewer.
+    /// </summary>
+    public static List<T> GetRandoms<T>(this IList<T> list, int count)
+    {
+        return list.OrderBy(i => UnityEngine.Random.value).Take(count).ToList();
+    }
+
+    /// <summary>
     /// The key's position in the dictionary's enumeration order; -1 when it is not there.
     /// </summary>
     public static int GetIndexByKey<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key)
