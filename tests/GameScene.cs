@@ -7,24 +7,28 @@ using Contexts;
 using Contexts.Game;
 using Contexts.Game.Components;
 using Contexts.Game.Components.Pawn;
+using Managers;
 using Data;
 using Kernel.Core;
 using Kernel.HSM;
 using Kernel.ServiceLocator;
 using Newtonsoft.Json;
 using Services.Data;
+using Types;
 using UI.Behaviours;
 using UI.Components;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The engine's part for the Game scene of Paris segment 0: what the scene file holds (camera and
 /// GameContext) and the prefabs it loads (forms, UI elements, the segment's scene with its
-/// waypoints, the customer and its figure), built as the engine holds them and handed to the
-/// Resources stand-in; the kernel loads the scene as the game does. The scene holds no stations.
+/// waypoints and stations, the stations' and products' views, the customer and its figure), built
+/// as the engine holds them and handed to the Resources stand-in; the kernel loads the scene as
+/// the game does. A station works only when the segment's data declares it (Segment).
 /// </summary>
 public static class GameScene
 {
@@ -43,6 +47,33 @@ public static class GameScene
 
     /// <summary>Level 1 of segment 0 becomes the level the test made (its JSON, as the world data holds it).</summary>
     public static void Level(string json) => Locator.Resolve<IDataService>().Segments[0].Levels[0] = JsonConvert.DeserializeObject<LevelData>(json);
+
+    /// <summary>The live UI elements of exactly type T (not of its subtypes).</summary>
+    public static T[] Elements<T>() where T : UIBehaviourElement => UnityEngine.Object.FindObjectsOfType<T>().Where(e => e.GetType() == typeof(T)).ToArray();
+
+    /// <summary>Adds the entities, orders and product components of the JSON to segment 0's data.</summary>
+    public static void Segment(string json) => JsonConvert.PopulateObject(json, Locator.Resolve<IDataService>().Segments[0]);
+
+    /// <summary>The station with the identity id (and index); the player taps it with Tap, DoubleTap or Click.</summary>
+    public static T Station<T>(string id, int index = 0) where T : Component => IdentityManager.GetIdentity("Entity", id, index).GetComponent<T>();
+
+    public static void Tap(this SceneEntity entity) => entity.OnPointerDown(new PointerEventData(null));
+
+    /// <summary>Two presses at once.</summary>
+    public static void DoubleTap(this SceneEntity entity)
+    {
+        entity.Tap();
+        entity.Tap();
+    }
+
+    public static void Click(this SceneEntity entity) => entity.OnPointerClick(new PointerEventData(null));
+
+    /// <summary>A press on a selector's icon of the product (null: a press beside the icons).</summary>
+    public static void Pick(this UISelector selector, string productId)
+    {
+        var icon = productId == null ? selector.gameObject : selector.GetComponentsInChildren<Transform>().First(t => t.name.StartsWith(productId + "(")).gameObject;
+        selector.OnPointerDown(new PointerEventData(null) { pointerCurrentRaycast = new RaycastResult { gameObject = icon } });
+    }
 
     /// <summary>After a boot: the kernel loads the Game scene and it runs until play starts.</summary>
     public static void Load()
@@ -104,10 +135,65 @@ public static class GameScene
         foreach (var (id, x) in new[] { ("SceneStart", -6f), ("ScenePoint", 0f), ("ScenePoint", 1f), ("ScenePoint", 2f), ("ScenePoint", 3f), ("ScenePoint", 4f), ("ScenePointCenter", 1f), ("SceneGoal", 6f) })
             Child(path, id).AddComponent<Waypoint>().With("_id", id).transform.localPosition = new Vector3(x, 0, 0);
         Named(Child(scene, "Characters").AddComponent<Identity>(), "Layer", "Characters");
+        Stations(scene);
 
         var character = Prefab<Character>("Game/Characters/Character", typeof(Identity), typeof(CharacterNavigation));
         Named(character.GetComponent<Identity>(), "Character", "Character").With("_manualRegister", true);
         Prefab<PawnView>("Game/Characters/Figures/Pawn");
+    }
+
+    /// <summary>
+    /// The segment's stations as its scene prefab holds them, each with its view prefab; the
+    /// products' views on holders and in selectors; the UI elements and icons the stations use.
+    /// </summary>
+    private static void Stations(GameObject scene)
+    {
+        Place<UsableEntity>(scene, "DressStorage", 0, ("_targetId", "Steamer"));
+        Place<ReworkEntity>(scene, "Steamer", 0, ("_targetId", "DressDummy"));
+        Place<UsableEntity>(scene, "DressStyle_1", 0, ("_targetId", "DressDummy"), ("_pingTargetsOnFailed", true));
+        Place<UsableEntity>(scene, "ShoesBox", 0, ("_targetId", "DressDummy"), ("_fillAllTargets", true));
+        Place<UsableEntity>(scene, "HatStand", 0, ("_targetId", "DressDummy"));
+        foreach (var index in new[] { 1, 2 })
+        {
+            Place<DummyEntity>(scene, "DressDummy", index);
+            Place<ShareFactoryEntity>(scene, "DressMaker", index, ("_holderGroup", "Entity"), ("_holderId", "DressHolder"));
+            Place<HolderEntity>(scene, "DressHolder", index);
+        }
+        Place<SelectFactoryEntity>(scene, "ShoesMaker", 0, ("_holderGroup", "Entity"), ("_holderId", "ShoesHolder"));
+        Place<HolderEntity>(scene, "ShoesHolder");
+        Place<ConsumeFactoryEntity>(scene, "PerfumeShelf");
+        Place<RefillEntity>(scene, "RefillItems");
+        Place<DraftFactoryEntity>(scene, "BagMaker", 0, ("_draftId", "BagDraft"), ("_holderGroup", "Entity"), ("_holderId", "BagHolder"));
+        Place<HolderEntity>(scene, "BagHolder");
+        Place<ComponentEntity>(scene, "Cloth_1");
+        Place<HolderEntity>(scene, "ClothHolder", 0, ("_useMode", HolderUseModes.Component));
+        Place<InteractableEntity>(scene, "Makeup_1", 0, ("_characterInteractState", CharacterInteractState.Makeup));
+        Named(Child(scene, "Trash").AddComponent<Identity>(), "Entity", "Trash");
+
+        foreach (var product in new[] { "Dress_1", "Dress_2", "DressStyle_1", "Shoes_1", "Shoes_2", "Perfume_1", "Bag_1", "Makeup_1", "Cloth_1" })
+            Asset("Game/Paris/Segment_0/Holder/" + product);
+        foreach (var icon in new[] { "Dress_1", "Dress_2", "Shoes_1", "Shoes_2", "BagDraft", "Cloth_1" })
+            Asset("Game/Paris/Segment_0/Selector/" + icon);
+        Asset("Game/Paris/RefillItems_AnimIcon");
+        Asset("UI/Icons/Popup/Done");
+        Prefab<UIClockProgress>("UI/UIElements/UIClockProgress");
+        Prefab<UICounter>("UI/UIElements/UICounter");
+        Prefab<UISelector>("UI/UIElements/UISelector");
+        Prefab<UISharedSelector>("UI/UIElements/UISharedSelector");
+        Prefab<UIDraft>("UI/UIElements/UIDraft");
+    }
+
+    private static void Place<T>(GameObject scene, string id, int index = 0, params (string field, object value)[] fields) where T : SceneEntity
+    {
+        var station = Child(scene, id + "_" + index);
+        Named(station.AddComponent<Identity>(), "Entity", id).With("_index", index);
+        station.AddComponent<Collider2D>();
+        var entity = station.AddComponent<T>();
+        foreach (var (field, value) in fields)
+            entity.With(field, value);
+        Fill(entity);
+        if (index <= 1)
+            Asset("Game/Paris/Segment_0/Scene/" + id);
     }
 
     private static Identity Named(Identity identity, string group, string id) => identity.With("_group", group).With("_id", id);
