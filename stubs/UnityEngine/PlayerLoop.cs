@@ -78,8 +78,10 @@ namespace UnityEngine
         /// <summary>Destroys every object and scene and clears the clock: a fresh engine.</summary>
         public static void Reset()
         {
-            foreach (var root in SceneManager.AllRoots().ToList())
-                Object.Destroy(root);
+            // Objects made while others are destroyed (a tween's runner, say) are destroyed too.
+            for (var roots = SceneManager.AllRoots().ToList(); roots.Count > 0; roots = SceneManager.AllRoots().ToList())
+                foreach (var root in roots)
+                    Object.Destroy(root);
             SceneManager.Clear();
             Behaviours.Clear();
             Coroutines.Clear();
