@@ -27,6 +27,8 @@ public class KernelTests
     [Fact]
     public void RegisteredSingletonsAreInjectedIntoStaticsAndAwakenedOnce()
     {
+        // The last test's game is torn down first: its kernel resets the services it leaves.
+        UnityEngine.PlayerLoop.Reset();
         Locator.Destroy();
         var assemblies = new[] { typeof(KernelTests).Assembly };
         var fields = Locator.FindStaticFields(assemblies);
