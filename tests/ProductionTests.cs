@@ -90,4 +90,248 @@ public class ProductionTests
         Assert.Equal((0, 0, 0), (customer.Orders.Count, dummy.Products.Count, holder.Products.Count));
         Assert.Equal((1, 3 + 1), (Game.CharactersOrderSuccess, Game.Likes));
     }
+
+    [Fact]
+    public void AHolderTakesAnOrdersProductsLayerByLayer_ATapHandsOnlyTheOrderItCompleted_ADoubleTapDropsThem()
+    {
+        PlayStations("""["DressStyled"]""");
+        var holder = Station<HolderEntity>("ShoesHolder");
+        var holders = new List<HolderEntity> { holder };
+        var dropped = new List<string>();
+        using var subscription = MessageRouter.Subscribe<HolderEntityDropCompleteMessage>(m => dropped.Add(m.ProductId));
+
+        Assert.False(GameUtility.PassProduct("DressStyle_1", holders));
+        Assert.True(GameUtility.PassProduct("Dress_1", holders));
+        Assert.False(GameUtility.PassProduct("Dress_1", holders));
+        Assert.False(GameUtility.PassProduct("Shoes_2", holders));
+        // Its completed order so far is Dress_1, which the customer does not want.
+        holder.Tap();
+        Assert.True(holder.ContainsProduct("Dress_1"));
+
+        Assert.True(GameUtility.PassProduct("DressStyle_1", holders));
+        Run(0.6f);
+        holder.Tap();
+        Assert.Equal((false, 1), (holder.HasProducts, Game.CharactersOrderSuccess));
+
+        GameUtility.PassProduct("Dress_2", holders);
+        Run(0.6f);
+        holder.DoubleTap();
+        Assert.False(holder.HasProducts);
+        Assert.Equal(new[] { "Dress_2" }, dropped);
+    }
+
+    [Fact]
+    public void AShelfServesFromItsStock_EmptyItCallsTheRefillWhichRestocksItAfterItsTimeAndAHalfSecondMore()
+    {
+        PlayStations("""["Perfume_1"]""", """["Perfume_1"]""", """["Perfume_1"]""");
+        var shelf = Station<ConsumeFactoryEntity>("PerfumeShelf");
+
+        shelf.Tap();
+        shelf.Tap();
+        Assert.Equal((0, 1), (shelf.Count, Waiting.Count(c => c.Orders.Count > 0)));
+        shelf.Tap();
+        Run(2.4f);
+        Assert.Equal(0, shelf.Count);
+        Run(0.2f);
+        Assert.Equal(2, shelf.Count);
+
+        shelf.Tap();
+        shelf.Tap();
+        Assert.Equal(1, shelf.Count);
+        Station<RefillEntity>("RefillItems").Tap();
+        Run(0.9f);
+        Assert.Equal(1, shelf.Count);
+        Run(0.2f);
+        Assert.Equal(2, shelf.Count);
+    }
+
+    [Fact]
+    public void AReworkTakesOneProductAtATime_WorksItThenHoldsItInDangerUntilATapDeliversIt_ElseItBreaksAndADoubleTapBinsIt()
+    {
+        PlayStations("""["Shoes_1"]""");
+        var (storage, steamer) = (Station<UsableEntity>("DressStorage"), Station<ReworkEntity>("Steamer"));
+        // Shoes on both mannequins: nothing can take the dress after them.
+        Station<UsableEntity>("ShoesBox").Tap();
+        var events = new List<string>();
+        using var consumed = MessageRouter.Subscribe<EntityConsumeMessage>(m => events.Add($"{m.Entity.Identity.Id} {m.Success}"));
+        using var worked = MessageRouter.Subscribe<EntityWorkCompleteMessage>(m => events.Add(m.Entity.Identity.Id + " worked"));
+        using var broken = MessageRouter.Subscribe<EntityBrokenMessage>(m => events.Add(m.Entity.Identity.Id + " broken"));
+
+        storage.Tap();
+        Run(1.1f);
+        storage.Tap();
+        Run(1.1f);
+        Assert.Equal(new[] { "DressStorage worked", "DressStorage True", "DressStorage worked", "DressStorage False" }, events);
+
+        Run(1f);
+        Assert.Equal("Steamer worked", events.Last());
+        steamer.Click();
+        Assert.Equal("Steamer False", events.Last());
+        Run(2.6f);
+        Assert.Equal("Steamer False", events.Last());
+        Run(0.4f);
+        Assert.Equal("Steamer broken", events.Last());
+
+        steamer.Click();
+        Assert.Equal((false, 1), (steamer.CanConsume("Dress_1"), steamer.Views.Count));
+        steamer.DoubleTap();
+        Assert.Equal((true, 0), (steamer.CanConsume("Dress_1"), steamer.Views.Count));
+    }
+
+    [Fact]
+    public void AMannequinTakesOnlyProductsThatStillLeadToAnOrder_FillingEveryMannequinSucceedsWhenOneTakesIt_ADoubleTapBinsAll()
+    {
+        PlayStations("""["DressStyled"]""");
+        var (first, second) = (Station<DummyEntity>("DressDummy", 1), Station<DummyEntity>("DressDummy", 2));
+        var results = new List<string>();
+        using var consumed = MessageRouter.Subscribe<EntityConsumeMessage>(m => results.Add($"{m.ProductId} {m.Success}"));
+
+        Station<UsableEntity>("DressStyle_1").Tap();
+        Station<UsableEntity>("ShoesBox").Tap();
+        Station<UsableEntity>("ShoesBox").Tap();
+
+        Assert.Equal(new[] { "DressStyle_1 False", "Shoes_1 True", "Shoes_1 False" }, results);
+        Assert.Equal(("Shoes_1", "Shoes_1"), (first.OrderId, second.OrderId));
+        // The customer wants another order: the mannequin keeps its own.
+        first.Tap();
+        Assert.Equal(new[] { "Shoes_1" }, first.Products);
+        second.DoubleTap();
+        Assert.Equal((0, ""), (second.Products.Count, second.OrderId));
+    }
+
+    [Fact]
+    public void AnOrdersLayersComeInTurnInAnyOrderWithinALayer_OnlyTheWholeStackNamesTheOrder()
+    {
+        Boot();
+        Segment(Stations);
+        List<string> Stack(params string[] products) => products.ToList();
+
+        Assert.True(OrderValidator.CanConsume(Stack("Shoes_2"), "Dress_2"));
+        Assert.False(OrderValidator.CanConsume(Stack("Shoes_2"), "DressStyle_1"));
+        Assert.True(OrderValidator.CanConsume(Stack("Shoes_2", "Dress_2"), "DressStyle_1"));
+        Assert.Equal("Shoes_2", OrderValidator.GetOrderId(Stack("Shoes_2")));
+        Assert.Equal("", OrderValidator.GetOrderId(Stack("Shoes_2", "Dress_2")));
+        Assert.Equal("Look", OrderValidator.GetOrderId(Stack("Shoes_2", "Dress_2", "DressStyle_1")));
+        Assert.Equal("", OrderValidator.GetOrderId(Stack("Shoes_2", "Dress_2", "DressStyle_1", "Shoes_1")));
+    }
+
+    [Fact]
+    public void CustomersAreOfferedOnlyOrdersTheOpenStationsMake_AtMostTwoOfAGroupAndNoneTwice()
+    {
+        Boot();
+        Segment(Stations);
+        Play("""
+            "Target":{"Type":"Likes","Count":100},"Condition":{"Type":"Time","Count":100},"Difficulty":100
+            """);
+        var groups = Locator.Resolve<Services.Data.ILevelDataProvider>().GetDeclaredOrders().ToDictionary(o => o.Key, o => o.Value.Group);
+
+        var draws = Enumerable.Range(0, 30).Select(_ => Locator.Resolve<CharacterOrdersSystem>().GetNextOrder()).ToList();
+
+        Assert.All(draws, orders =>
+        {
+            Assert.Equal(3, orders.Distinct().Count());
+            Assert.DoesNotContain("Hat_1", orders);
+            Assert.All(orders.GroupBy(o => groups[o]), group => Assert.InRange(group.Count(), 1, 2));
+        });
+        Assert.Contains("Look", draws.SelectMany(o => o));
+    }
+
+    [Fact]
+    public void AStationsSelectorClosesOnAPressBesideItsIcons_AndIgnoresAPickWhileItsHoldersAreFull()
+    {
+        PlayStations("""["Shoes_2"]""");
+        var (maker, holder, customer) = (Station<SelectFactoryEntity>("ShoesMaker"), Station<HolderEntity>("ShoesHolder"), Waiting.Single());
+
+        maker.Tap();
+        Elements<UISelector>().Single().Pick(null);
+        Assert.True(maker.IsIdle);
+        Run(0.5f);
+
+        maker.Tap();
+        var selector = Elements<UISelector>().Single();
+        selector.Pick("Shoes_1");
+        Assert.True(RunUntil(() => holder.ContainsProduct("Shoes_1"), 2));
+        maker.Tap();
+        selector = Elements<UISelector>().Single();
+        selector.Pick("Shoes_2");
+        Run(1.1f);
+        Assert.Equal((null, false), (maker.CurrentProductId, holder.ContainsProduct("Shoes_2")));
+
+        holder.DoubleTap();
+        selector.Pick("Shoes_2");
+        Assert.True(RunUntil(() => holder.ContainsProduct("Shoes_2"), 2));
+        holder.Tap();
+        Assert.Empty(customer.Orders);
+    }
+
+    [Fact]
+    public void CopiesOfAStationShareOneSelector_APickGoesToTheFirstIdleCopy_WithNoneIdleItIsDropped()
+    {
+        PlayStations("""["Dress_2"]""");
+        var (first, second) = (Station<ShareFactoryEntity>("DressMaker", 1), Station<ShareFactoryEntity>("DressMaker", 2));
+        var selector = Elements<UISharedSelector>().Single();
+
+        selector.Pick("Dress_1");
+        selector.Pick("Dress_2");
+        selector.Pick("Dress_1");
+        Assert.Equal(("Dress_1", "Dress_2"), (first.CurrentProductId, second.CurrentProductId));
+
+        Run(2.1f);
+        Assert.Equal((true, true), (first.IsIdle, second.IsIdle));
+        Assert.True(Station<HolderEntity>("DressHolder", 1).ContainsProduct("Dress_1"));
+        Assert.True(Station<HolderEntity>("DressHolder", 2).ContainsProduct("Dress_2"));
+    }
+
+    [Fact]
+    public void ADraftTakesOneComponentThatMakesItsProduct_FromTheSceneOrAComponentHolder_AndWorksItOntoItsHolder()
+    {
+        PlayStations("""["Bag_1"]""", """["Bag_1"]""");
+        var (draft, bags, cloths) = (Station<DraftFactoryEntity>("BagMaker"), Station<HolderEntity>("BagHolder"), Station<HolderEntity>("ClothHolder"));
+        var cloth = new List<HolderEntity> { cloths };
+        Assert.False(GameUtility.PassProduct("Dress_1", cloth));
+        Assert.True(GameUtility.PassProduct("Cloth_1", cloth));
+        Assert.False(GameUtility.PassProduct("Cloth_1", cloth));
+        // No draft open: nobody takes the component.
+        cloths.Tap();
+        Assert.True(cloths.HasProducts);
+
+        draft.Tap();
+        Station<ComponentEntity>("Cloth_1").Tap();
+        Assert.Equal("Bag_1", draft.CurrentProductId);
+        Assert.True(RunUntil(() => bags.ContainsProduct("Bag_1"), 2));
+        bags.Tap();
+
+        draft.Tap();
+        cloths.Tap();
+        Assert.False(cloths.HasProducts);
+        Assert.True(RunUntil(() => bags.ContainsProduct("Bag_1"), 2));
+        Run(0.6f);
+        bags.Tap();
+        Assert.Equal(2, Game.CharactersOrderSuccess);
+    }
+
+    [Fact]
+    public void MakeupSeatsACustomerWhoWantsIt_ATapInItsDangerTimeServesTheOrder_LettingThatRunOutFailsIt()
+    {
+        PlayStations("""["Makeup_1","Shoes_1"]""");
+        var (makeup, customer) = (Station<InteractableEntity>("Makeup_1"), Waiting.Single());
+        var broken = 0;
+        using var subscription = MessageRouter.Subscribe<EntityBrokenMessage>(m => broken++);
+
+        makeup.Tap();
+        Assert.Equal(Types.CharacterInteractState.Makeup, customer.Navigation.InteractState);
+        Run(0.5f);
+        makeup.Click();
+        Run(1.6f);
+        Assert.Equal((1, Types.CharacterInteractState.None), (broken, customer.Navigation.InteractState));
+        Assert.Contains("Makeup_1", customer.Orders);
+
+        makeup.Tap();
+        Run(1.1f);
+        makeup.Click();
+        Assert.Equal(Types.CharacterInteractState.None, customer.Navigation.InteractState);
+        Assert.Equal(new[] { "Shoes_1" }, customer.Orders);
+        makeup.Tap();
+        Assert.Equal(Types.CharacterInteractState.None, customer.Navigation.InteractState);
+    }
 }
