@@ -70,7 +70,7 @@ public class ProductionTests
         Assert.Equal(new[] { dummy, Station<DummyEntity>("DressDummy", 2) }, scene.DummyEntities);
         Assert.False(Station<UsableEntity>("HatStand").IsRegistered);
 
-        // A dress taken from the storage is steamed, put on the mannequin and styled there.
+        // A dress taken from the storage (1 s) is steamed (2 s), put on the mannequin and styled there.
         Station<UsableEntity>("DressStorage").Tap();
         Run(3.2f);
         Station<ReworkEntity>("Steamer").Click();
@@ -128,13 +128,16 @@ public class ProductionTests
 
         shelf.Tap();
         shelf.Tap();
-        Assert.Equal((0, 1), (shelf.Count, Waiting.Count(c => c.Orders.Count > 0)));
+        Assert.Equal((0, 1), (shelf.Count, Waiting.Count));
+        // Empty, it serves nobody and its refill starts: the refill's 1 s and 1.5 s more.
         shelf.Tap();
+        Assert.Single(Waiting);
         Run(2.4f);
         Assert.Equal(0, shelf.Count);
         Run(0.2f);
         Assert.Equal(2, shelf.Count);
 
+        // The stock drops only for a customer served; a tap on the refill tops it up in 1 s.
         shelf.Tap();
         shelf.Tap();
         Assert.Equal(1, shelf.Count);
@@ -157,12 +160,14 @@ public class ProductionTests
         using var worked = MessageRouter.Subscribe<EntityWorkCompleteMessage>(m => events.Add(m.Entity.Identity.Id + " worked"));
         using var broken = MessageRouter.Subscribe<EntityBrokenMessage>(m => events.Add(m.Entity.Identity.Id + " broken"));
 
+        // The steamer takes the first dress and refuses the second while it works (2 s).
         storage.Tap();
         Run(1.1f);
         storage.Tap();
         Run(1.1f);
         Assert.Equal(new[] { "DressStorage worked", "DressStorage True", "DressStorage worked", "DressStorage False" }, events);
 
+        // In danger (3 s) a tap that cannot deliver leaves it there, and it breaks.
         Run(1f);
         Assert.Equal("Steamer worked", events.Last());
         steamer.Click();
@@ -186,6 +191,7 @@ public class ProductionTests
         var results = new List<string>();
         using var consumed = MessageRouter.Subscribe<EntityConsumeMessage>(m => results.Add($"{m.ProductId} {m.Success}"));
 
+        // No order begins with the style; the shoe box fills every mannequin, once.
         Station<UsableEntity>("DressStyle_1").Tap();
         Station<UsableEntity>("ShoesBox").Tap();
         Station<UsableEntity>("ShoesBox").Tap();
@@ -225,6 +231,7 @@ public class ProductionTests
             """);
         var groups = Locator.Resolve<Services.Data.ILevelDataProvider>().GetDeclaredOrders().ToDictionary(o => o.Key, o => o.Value.Group);
 
+        // Difficulty 100: three orders each; HatStand, which makes Hat_1, opens at level 2.
         var draws = Enumerable.Range(0, 30).Select(_ => Locator.Resolve<CharacterOrdersSystem>().GetNextOrder()).ToList();
 
         Assert.All(draws, orders =>
@@ -251,6 +258,7 @@ public class ProductionTests
         var selector = Elements<UISelector>().Single();
         selector.Pick("Shoes_1");
         Assert.True(RunUntil(() => holder.ContainsProduct("Shoes_1"), 2));
+        // The holder is full: the pick is ignored and the selector stays for a later one.
         maker.Tap();
         selector = Elements<UISelector>().Single();
         selector.Pick("Shoes_2");
@@ -295,6 +303,7 @@ public class ProductionTests
         cloths.Tap();
         Assert.True(cloths.HasProducts);
 
+        // One draft from the scene's cloth, the next from the holder's.
         draft.Tap();
         Station<ComponentEntity>("Cloth_1").Tap();
         Assert.Equal("Bag_1", draft.CurrentProductId);
@@ -305,7 +314,6 @@ public class ProductionTests
         cloths.Tap();
         Assert.False(cloths.HasProducts);
         Assert.True(RunUntil(() => bags.ContainsProduct("Bag_1"), 2));
-        Run(0.6f);
         bags.Tap();
         Assert.Equal(2, Game.CharactersOrderSuccess);
     }
@@ -318,6 +326,7 @@ public class ProductionTests
         var broken = 0;
         using var subscription = MessageRouter.Subscribe<EntityBrokenMessage>(m => broken++);
 
+        // A tap while it works (1 s) does nothing; its danger time (1 s) then runs out.
         makeup.Tap();
         Assert.Equal(Types.CharacterInteractState.Makeup, customer.Navigation.InteractState);
         Run(0.5f);
