@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Components;
@@ -20,6 +19,7 @@ using UI.Components;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
+using static SceneKit;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
@@ -32,7 +32,6 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public static class GameScene
 {
-    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     private static GameObject _prefabs;
 
     /// <summary>The other scene asked for, if any.</summary>
@@ -113,6 +112,10 @@ public static class GameScene
         new GameObject("Main Camera") { tag = Tags.MainCamera.ToString() }.AddComponent<OrthoCamera>();
         Context = new GameObject("GameContext").AddComponent<GameContext>();
     }
+
+    private static GameObject Asset(string path) => SceneKit.Asset(_prefabs, path);
+
+    private static T Prefab<T>(string path, params Type[] others) where T : Component => SceneKit.Prefab<T>(_prefabs, path, others);
 
     private static void RegisterPrefabs()
     {
@@ -206,81 +209,4 @@ public static class GameScene
 
     private static Identity Named(Identity identity, string group, string id) => identity.With("_group", group).With("_id", id);
 
-    private static GameObject Asset(string path)
-    {
-        var go = Child(_prefabs, path.Substring(path.LastIndexOf('/') + 1));
-        Resources.Register(path, go);
-        return go;
-    }
-
-    /// <summary>A prefab: a hidden object with the other components, then T, registered at the path.</summary>
-    private static T Prefab<T>(string path, params Type[] others) where T : Component
-    {
-        var go = Asset(path);
-        foreach (var type in others)
-            go.AddComponent(type);
-        var main = go.AddComponent<T>();
-        foreach (var component in go.GetComponents<MonoBehaviour>())
-            Fill(component);
-        return main;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    /// <summary>
-    /// Sets every empty serialized reference: a component of that type on the same object (not a
-    /// transform), else a new child object holding one (filled the same way); lists and arrays
-    /// start empty.
-    /// </summary>
-    private static T Fill<T>(T component, int depth = 0) where T : Component
-    {
-        for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
-        {
-            foreach (var field in type.GetFields(Fields).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
-            {
-                var fieldType = field.FieldType;
-                if (field.GetValue(component) != null || depth > 3)
-                    continue;
-                if (fieldType.IsArray)
-                    field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
-                else if (typeof(IList).IsAssignableFrom(fieldType))
-                    field.SetValue(component, Activator.CreateInstance(fieldType));
-                else if (fieldType == typeof(GameObject))
-                    field.SetValue(component, Child(component.gameObject, field.Name));
-                else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
-                {
-                    var existing = typeof(Transform).IsAssignableFrom(fieldType) ? null : component.GetComponent(fieldType);
-                    if (existing == null)
-                    {
-                        var child = Child(component.gameObject, field.Name);
-                        existing = typeof(Transform).IsAssignableFrom(fieldType) ? child.transform : child.AddComponent(fieldType);
-                        if (existing is MonoBehaviour behaviour)
-                            Fill(behaviour, depth + 1);
-                    }
-                    field.SetValue(component, existing);
-                }
-            }
-        }
-        return component;
-    }
-
-    private static T With<T>(this T target, string field, object value) where T : Component
-    {
-        Field(target.GetType(), field).SetValue(target, value);
-        return target;
-    }
-
-    private static TValue Get<TValue>(this Component target, string field) => (TValue)Field(target.GetType(), field).GetValue(target);
-
-    private static FieldInfo Field(Type type, string field)
-    {
-        while (type.GetField(field, Fields) == null)
-            type = type.BaseType;
-        return type.GetField(field, Fields);
-    }
 }

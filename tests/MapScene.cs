@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Contexts;
@@ -17,6 +16,7 @@ using UI.Components;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
+using static SceneKit;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -27,7 +27,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class MapScene
 {
-    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     private static GameObject _prefabs;
 
     /// <summary>The scene asked for after the map, if any.</summary>
@@ -82,15 +81,19 @@ public static class MapScene
         Context = Fill(new GameObject("MapContext").AddComponent<MapContext>());
         var level = Prefab<MapLevel>("Map/Common/MapLevel");
         level.GetComponentInChildren<SkeletonAnimation>(true).AnimationName = "open";
-        Get<MapView, LeanGameObjectPool>(Context.GetComponentInChildren<MapView>(), "_levelPool").Prefab = level.gameObject;
+        Context.GetComponentInChildren<MapView>().Get<LeanGameObjectPool>("_levelPool").Prefab = level.gameObject;
     }
+
+    private static GameObject Asset(string path) => SceneKit.Asset(_prefabs, path);
+
+    private static T Prefab<T>(string path, params Type[] others) where T : Component => SceneKit.Prefab<T>(_prefabs, path, others);
 
     private static void RegisterPrefabs()
     {
         _prefabs = new GameObject("Prefabs");
         _prefabs.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(_prefabs);
-        Prefab<FormSceneUI>("UI/Forms/MapUI", typeof(UIElementsBehaviour)).GetComponent<UIElementsBehaviour>().Set("_name", "MapUI");
+        Prefab<FormSceneUI>("UI/Forms/MapUI", typeof(UIElementsBehaviour)).GetComponent<UIElementsBehaviour>().With("_name", "MapUI");
         Prefab<FormTutorial>("UI/Forms/Tutorial", typeof(TutorialBehaviour));
         Prefab<FormTopMostHUD>("UI/Forms/TopMostHUD");
         Prefab<FormMapHUD>("UI/Forms/MapHUD");
@@ -103,86 +106,18 @@ public static class MapScene
         Prefab<FormContentSettings>("UI/Forms/Contents/Settings");
         Prefab<FormContentGameComplete>("UI/Forms/Contents/GameComplete");
         var gold = Prefab<FormContentShopGold>("UI/Forms/Contents/ShopGold");
-        gold.Items.Add(Fill(Child(gold.gameObject, "gold_100").AddComponent<UIShopItem>()).Set("_id", "gold_100").Set("_isIAP", true));
+        gold.Items.Add(Fill(Child(gold.gameObject, "gold_100").AddComponent<UIShopItem>()).With("_id", "gold_100").With("_isIAP", true));
         Prefab<UIMapShopInfo>("UI/UIElements/UIMapShopInfo");
         var segments = Locator.Resolve<IDataService>().Segments;
         for (var i = 0; i < segments.Count; i++)
         {
             Prefab<Image>("Map/Paris/ShopIcons/Shop_" + (i + 1));
             var segment = Prefab<SegmentView>("Map/Paris/Segment_" + i);
-            segment.Set("_parts", new[] { Child(segment.gameObject, "Part").transform });
-            segment.Set("_levelPivots", segments[i].Levels.Select(l => Child(segment.gameObject, "Pivot").transform).ToArray());
-            Fill(Child(segment.gameObject, "Shop").AddComponent<MapShop>()).Set("_index", i);
+            segment.With("_parts", new[] { Child(segment.gameObject, "Part").transform });
+            segment.With("_levelPivots", segments[i].Levels.Select(l => Child(segment.gameObject, "Pivot").transform).ToArray());
+            Fill(Child(segment.gameObject, "Shop").AddComponent<MapShop>()).With("_index", i);
         }
     }
-
-    /// <summary>A prefab: a hidden object with the other components, then T, registered at the path.</summary>
-    private static T Prefab<T>(string path, params Type[] others) where T : Component
-    {
-        var go = Child(_prefabs, path.Substring(path.LastIndexOf('/') + 1));
-        foreach (var type in others)
-            go.AddComponent(type);
-        var main = go.AddComponent<T>();
-        foreach (var component in go.GetComponents<MonoBehaviour>())
-            Fill(component);
-        Resources.Register(path, go);
-        return main;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    /// <summary>
-    /// Sets every empty serialized reference: a component of that type on the same object (not a
-    /// transform), else a new child object holding one (filled the same way); lists and arrays
-    /// start empty.
-    /// </summary>
-    private static T Fill<T>(T component, int depth = 0) where T : Component
-    {
-        for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
-        {
-            foreach (var field in type.GetFields(Fields).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
-            {
-                var fieldType = field.FieldType;
-                if (field.GetValue(component) != null || depth > 3)
-                    continue;
-                if (fieldType.IsArray)
-                    field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
-                else if (typeof(IList).IsAssignableFrom(fieldType))
-                    field.SetValue(component, Activator.CreateInstance(fieldType));
-                else if (fieldType == typeof(GameObject))
-                    field.SetValue(component, Child(component.gameObject, field.Name));
-                else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
-                {
-                    var existing = typeof(Transform).IsAssignableFrom(fieldType) ? null : component.GetComponent(fieldType);
-                    if (existing == null)
-                    {
-                        var child = Child(component.gameObject, field.Name);
-                        existing = typeof(Transform).IsAssignableFrom(fieldType) ? child.transform : child.AddComponent(fieldType);
-                        if (existing is MonoBehaviour behaviour)
-                            Fill(behaviour, depth + 1);
-                    }
-                    field.SetValue(component, existing);
-                }
-            }
-        }
-        return component;
-    }
-
-    private static T Set<T>(this T target, string field, object value) where T : Component
-    {
-        var type = target.GetType();
-        while (type.GetField(field, Fields) == null)
-            type = type.BaseType;
-        type.GetField(field, Fields).SetValue(target, value);
-        return target;
-    }
-
-    private static TValue Get<T, TValue>(T target, string field) => (TValue)typeof(T).GetField(field, Fields).GetValue(target);
 
     private static void Assert(bool condition)
     {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Components;
@@ -20,6 +19,7 @@ using UI.Components;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
+using static SceneKit;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -31,7 +31,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class MetaScenes
 {
-    private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     private static GameObject _prefabs;
     private static LocalSceneContext _context;
 
@@ -54,7 +53,7 @@ public static class MetaScenes
         Prefab<ParticleSystem>("Fx/ChangeSkin");
         var scene = Asset("Lobby/Paris/Scene");
         foreach (var id in itemIds)
-            Fill(Entity(scene, id).AddComponent<SkinItemView>());
+            Fill(Entity(scene, id).AddComponent<SkinItemView>(), _prefabs);
         foreach (var view in itemIds.Concat(Locator.Resolve<ISkinsService>().GetItems().SelectMany(i => Locator.Resolve<ISkinsService>().GetSkins(i))))
             Asset("Lobby/Paris/Scene/" + view);
         Load(Scenes.Lobby, () => new GameObject("LobbyContext").AddComponent<LobbyContext>());
@@ -71,7 +70,7 @@ public static class MetaScenes
         var scene = Asset("Shop/Paris/Segment_0/Scene");
         foreach (var id in entityIds)
         {
-            Fill(Entity(scene, id).AddComponent<ShopEntity>());
+            Fill(Entity(scene, id).AddComponent<ShopEntity>(), _prefabs);
             Asset("Shop/Paris/Segment_0/Scene/" + id);
         }
         Load(Scenes.Shop, () => new GameObject("ShopContext").AddComponent<ShopContext>());
@@ -113,7 +112,7 @@ public static class MetaScenes
     }
 
     private static void SceneUI(string name) =>
-        Prefab<FormSceneUI>("UI/Forms/" + name, typeof(UIElementsBehaviour)).GetComponent<UIElementsBehaviour>().Set("_name", name);
+        Prefab<FormSceneUI>("UI/Forms/" + name, typeof(UIElementsBehaviour)).GetComponent<UIElementsBehaviour>().With("_name", name);
 
     private static void Load(string scene, Func<LocalSceneContext> build)
     {
@@ -127,6 +126,10 @@ public static class MetaScenes
         Frames(2);
     }
 
+    private static GameObject Asset(string path) => SceneKit.Asset(_prefabs, path);
+
+    private static T Prefab<T>(string path, params Type[] others) where T : Component => SceneKit.Prefab<T>(_prefabs, path, others);
+
     /// <summary>A child of the scene prefab that the scene registers as an "Entity" identity.</summary>
     private static GameObject Entity(GameObject scene, string id)
     {
@@ -135,75 +138,4 @@ public static class MetaScenes
         return go;
     }
 
-    private static GameObject Asset(string path)
-    {
-        var go = Child(_prefabs, path.Substring(path.LastIndexOf('/') + 1));
-        Resources.Register(path, go);
-        return go;
-    }
-
-    /// <summary>A prefab: a hidden object with the other components, then T, registered at the path.</summary>
-    private static T Prefab<T>(string path, params Type[] others) where T : Component
-    {
-        var go = Asset(path);
-        foreach (var type in others)
-            go.AddComponent(type);
-        var main = go.AddComponent<T>();
-        foreach (var component in go.GetComponents<MonoBehaviour>())
-            Fill(component);
-        return main;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    /// <summary>
-    /// Sets every empty serialized reference: a component of that type on the same object (not a
-    /// transform), else a new child object holding one (filled the same way), or for a field named
-    /// as a prefab a new hidden prefab holding one; lists and arrays start empty.
-    /// </summary>
-    private static T Fill<T>(T component, int depth = 0) where T : Component
-    {
-        for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
-        {
-            foreach (var field in type.GetFields(Fields).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
-            {
-                var fieldType = field.FieldType;
-                if (field.GetValue(component) != null || depth > 3)
-                    continue;
-                if (fieldType.IsArray)
-                    field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
-                else if (typeof(IList).IsAssignableFrom(fieldType))
-                    field.SetValue(component, Activator.CreateInstance(fieldType));
-                else if (fieldType == typeof(GameObject))
-                    field.SetValue(component, Child(component.gameObject, field.Name));
-                else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
-                {
-                    var existing = typeof(Transform).IsAssignableFrom(fieldType) ? null : component.GetComponent(fieldType);
-                    if (existing == null)
-                    {
-                        var child = Child(field.Name.EndsWith("Prefab") ? _prefabs : component.gameObject, field.Name);
-                        existing = typeof(Transform).IsAssignableFrom(fieldType) ? child.transform : child.AddComponent(fieldType);
-                        if (existing is MonoBehaviour behaviour)
-                            Fill(behaviour, depth + 1);
-                    }
-                    field.SetValue(component, existing);
-                }
-            }
-        }
-        return component;
-    }
-
-    private static T Set<T>(this T target, string field, object value) where T : Component
-    {
-        var type = target.GetType();
-        while (type.GetField(field, Fields) == null)
-            type = type.BaseType;
-        type.GetField(field, Fields).SetValue(target, value);
-        return target;
-    }
 }
