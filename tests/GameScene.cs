@@ -42,7 +42,7 @@ public static class GameScene
     /// <summary>The name of the game's current (deepest) state.</summary>
     public static string State => Fsm.CurrentState.Name;
 
-    private static RootState Fsm => (RootState)typeof(LocalSceneContext).GetProperty("FSM", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Context);
+    private static RootState Fsm => Context.Fsm();
 
     /// <summary>Level 1 of segment 0 becomes the level the test made (its JSON, as the world data holds it).</summary>
     public static void Level(string json) => Locator.Resolve<IDataService>().Segments[0].Levels[0] = JsonConvert.DeserializeObject<LevelData>(json);

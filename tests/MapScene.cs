@@ -37,7 +37,7 @@ public static class MapScene
     /// <summary>The name of the map's current (deepest) state.</summary>
     public static string State => Fsm.CurrentState.Name;
 
-    private static RootState Fsm => (RootState)typeof(LocalSceneContext).GetProperty("FSM", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Context);
+    private static RootState Fsm => Context.Fsm();
 
     /// <summary>
     /// After a boot: the player has completed level 1 and seen level 2 open (and done the map's

@@ -40,7 +40,7 @@ public static class MetaScenes
     /// <summary>The name of the scene's current (deepest) state.</summary>
     public static string State => Fsm.CurrentState.Name;
 
-    private static RootState Fsm => (RootState)typeof(LocalSceneContext).GetProperty("FSM", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_context);
+    private static RootState Fsm => _context.Fsm();
 
     /// <summary>Lobby/Paris/Scene holds one item view per id; each id has a view prefab, each skin too.</summary>
     public static void Lobby(params string[] itemIds)

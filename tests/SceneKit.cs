@@ -76,6 +76,10 @@ public static class SceneKit
         return component;
     }
 
+    /// <summary>The scene context's state machine.</summary>
+    public static Kernel.HSM.RootState Fsm(this Contexts.LocalSceneContext context) =>
+        (Kernel.HSM.RootState)typeof(Contexts.LocalSceneContext).GetProperty("FSM", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context);
+
     /// <summary>Sets a serialized field, as the scene file does.</summary>
     public static T With<T>(this T target, string field, object value) where T : Component
     {
