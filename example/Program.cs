@@ -17,6 +17,8 @@ using Newtonsoft.Json.Linq;
 using Services.Data;
 using Services.IAP;
 using TMPro;
+using UI.Forms;
+using UI.Forms.Contents;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using UnityEngine.SceneManagement;
@@ -75,6 +77,26 @@ public static class EngineScenes
         Serialize(entry, "_versionText", new GameObject("Version").AddComponent<TMP_Text>());
         Serialize(entry, "_progressBack", back);
         Serialize(entry, "_progressScale", new GameObject("ProgressScale", typeof(RectTransform)).GetComponent<RectTransform>());
+        // The prefabs the scene loads for a disabled version, hidden as assets are: the update
+        // dialog, its parts as children, and its content.
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var dialog = Prefab<FormDialogSimple>(prefabs, "UI/Forms/DialogSimple");
+        foreach (var field in typeof(FormDialogSimple).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField))))
+        {
+            var part = new GameObject(field.Name, typeof(RectTransform));
+            part.transform.SetParent(dialog.transform, false);
+            field.SetValue(dialog, field.FieldType == typeof(RectTransform) ? part.transform : part.AddComponent(field.FieldType));
+        }
+        Prefab<FormContentGameUpdate>(prefabs, "UI/Forms/Contents/GameUpdate");
+    }
+
+    private static T Prefab<T>(GameObject prefabs, string path) where T : Component
+    {
+        var prefab = new GameObject(path.Substring(path.LastIndexOf('/') + 1), typeof(RectTransform));
+        prefab.transform.SetParent(prefabs.transform, false);
+        Resources.Register(path, prefab);
+        return prefab.AddComponent<T>();
     }
 
     private static void Serialize(object target, string field, object value) =>
@@ -125,6 +147,8 @@ public static class Program
         Console.WriteLine("Notifications scheduled: " + string.Join(", ", Assets.SimpleAndroidNotifications.NotificationManager.Scheduled.Select(n => $"'{n.Title}' in {n.Delay.TotalHours} h")));
         Console.WriteLine($"Music: {(settings.IsMusicEnabled ? "on" : "off")} (playlists muted: {MasterAudio.PlaylistsMuted}), sounds: {(settings.IsSoundsEnabled ? "on" : "off")} (mixer muted: {MasterAudio.MixerMuted})");
         Console.WriteLine("First scene asked for: " + (firstScene ?? "none (the version is disabled)"));
+        if (UnityEngine.Object.FindObjectOfType<FormContentGameUpdate>() != null)
+            Console.WriteLine("Open: the update dialog (GameUpdate)");
         PlayerLoop.Quit();
         server?.Dispose();
         return 0;

@@ -1,9 +1,12 @@
+using System;
 using System.IO;
 using Kernel.Core;
 using Kernel.ServiceLocator;
 using Services.Data;
 using Services.GameCore;
 using Services.IAP;
+using UI.Forms;
+using UI.Forms.Contents;
 using Xunit;
 
 public class StartTests
@@ -45,5 +48,21 @@ public class StartTests
         Assert.Null(TestEngine.Boot());
         Assert.True(KernelApplication.IsLoaded);
         Assert.False(Locator.Resolve<IGameInstance>().VersionEnabled);
+        var update = UnityEngine.Object.FindObjectOfType<FormContentGameUpdate>();
+        Assert.True(update.GetComponentInParent<FormDialogSimple>().IsOpen);
+
+        // The stand-in's OpenURL writes the address to the log.
+        var console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            update.UpdateClickedExecute();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Contains("OpenURL: " + Consts.App.StoreURL, log.ToString());
     }
 }
