@@ -1,7 +1,7 @@
-using System.IO;
 using System.Linq;
 using Contexts.Map.Components;
 using DarkTonic.MasterAudio;
+using Data;
 using Facebook.Unity;
 using Kernel.ServiceLocator;
 using Newtonsoft.Json.Linq;
@@ -146,29 +146,37 @@ public class MapTests
     [Fact]
     public void AMapShopOffersItsLevelsOnlyWithTheRequiredPasses()
     {
-        var folder = TestEngine.FreshDataFolder();
-        var world = JObject.Parse(Resources.Load<TextAsset>("Data/World").text);
-        var segments = (JArray)world["City"]["Paris"]["Segments"];
-        var second = segments[0].DeepClone();
+        Boot();
+        var second = JObject.Parse(Resources.Load<TextAsset>("Data/World").text)["City"]["Paris"]["Segments"][0];
         second["RequiredPasses"] = 2;
-        segments.Add(second);
-        world["ConfigVersion"] = (int)world["ConfigVersion"] + 1;
-        Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-        File.WriteAllBytes(Path.Combine(folder, "Configs/World.cfg"), CryptoUtility.Encrypt(world.ToString(), "CONFIG_ENCRYPTION_KEY_PLACEHOLDER"));
-        TestEngine.Boot();
+        var segments = Locator.Resolve<IDataService>().Segments;
+        segments.RemoveRange(1, segments.Count - 1);
+        segments.Add(second.ToObject<SegmentData>());
         MapScene.Load();
-        var shops = Object.FindObjectsOfType<MapShop>().OrderBy(s => s.Index).ToArray();
         Assert.Equal("0/2", Object.FindObjectsOfType<UIMapShopInfo>().Single().GetComponentInChildren<TMPro.TMP_Text>().text);
+        Assert.Equal(LevelStates.Locked, FirstLevelOfSecondSegment().State);
 
-        shops[1].OnPointerClick(null);
+        Shop(1).OnPointerClick(null);
         Assert.Equal("MapShop", MapScene.State);
         Assert.False(PlayButton().activeSelf);
         MapScene.Content<FormDialogSimple>().OnClose();
 
         Common.CurrentCityPasses = 2;
-        shops[1].OnPointerClick(null);
+        MapScene.Reload();
+        Assert.NotEqual(LevelStates.Locked, FirstLevelOfSecondSegment().State);
+        Shop(1).OnPointerClick(null);
         Assert.True(PlayButton().activeSelf);
+        MapScene.Content<FormContentMapShop>().PlayButtonExecute();
+        MapScene.Frames(3);
+
+        Assert.Equal(Scenes.Game, MapScene.NextScene);
+        Assert.Equal(1, Locator.Resolve<IGameInstance>().CurrentSegment);
+        Assert.Equal(0, Locator.Resolve<IGameInstance>().CurrentLevel);
     }
+
+    private static MapShop Shop(int index) => Object.FindObjectsOfType<MapShop>().Single(s => s.Index == index);
+
+    private static MapLevel FirstLevelOfSecondSegment() => Object.FindObjectsOfType<MapLevel>().Single(l => l.SegmentIndex == 1 && l.Index == 0);
 
     private static GameObject PlayButton() => MapScene.Content<FormContentMapShop>().GetComponentsInChildren<UnityEngine.UI.Button>(true).Single().gameObject;
 

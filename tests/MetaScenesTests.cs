@@ -49,6 +49,9 @@ public class MetaScenesTests
         MetaScenes.Content<FormLobbyHUD>().MapButtonClickedExecute();
         MetaScenes.Frames(3);
         Assert.Equal(Scenes.Map, MetaScenes.NextScene);
+        MetaScenes.Lobby("Dress_1", "Shoes_1");
+        // Each item once, filled again (the locked Shoes_1 takes no taps: an empty id).
+        Assert.Equal(new[] { "", "Dress_1" }, Object.FindObjectsOfType<SkinItemView>().Select(v => v.Id).OrderBy(id => id));
         TestEngine.Boot();
         Assert.Equal("Dress_1_Blue", Locator.Resolve<ISkinsService>().GetUsedSkin("Dress_1"));
     }
@@ -67,6 +70,12 @@ public class MetaScenesTests
         Assert.Equal(10, Locator.Resolve<ICommonDataProvider>().Gold);
         Saves.LoadCity("Paris");
         Assert.Equal(2, Locator.Resolve<IEntitiesDataProvider>().GetEntityUpgradeLevel("DressRack", 0));
+
+        MetaScenes.Content<FormTopMostHUD>().OpenHomeClickedExecute();
+        MetaScenes.Frames(3);
+        Assert.Equal(Scenes.Map, MetaScenes.NextScene);
+        MetaScenes.Shop("DressRack");
+        Assert.Equal("DressRack", Object.FindObjectsOfType<ShopEntity>().Single().Id);
     }
 
     [Fact]

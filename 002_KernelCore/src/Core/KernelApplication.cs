@@ -135,6 +135,9 @@ namespace Kernel.Core
             if (!_contentScenes.Contains(scene.name))
                 _contentScenes.Add(scene.name);
 
+            // Objects the scene's systems create without a parent belong to it and go with it.
+            SceneManager.SetActiveScene(scene);
+
             if (IsLoaded)
                 ActivateSceneRoots(scene);
             else

@@ -103,7 +103,8 @@ namespace Services.Data.Impl
 
         /// <summary>
         /// Completed up to the last completed level; the level after it is New until it has been
-        /// presented and Available after; the rest are Locked.
+        /// presented and Available after, once the city's passes reach the segment's
+        /// RequiredPasses; the rest are Locked.
         /// </summary>
         public LevelStates GetLevelState(int segmentIndex, int levelIndex)
         {
@@ -112,7 +113,7 @@ namespace Services.Data.Impl
             if (levelIndex <= completedLevelIndex)
                 return LevelStates.Completed;
 
-            if (levelIndex == completedLevelIndex + 1)
+            if (levelIndex == completedLevelIndex + 1 && _playerSaves.Data.City.Passes >= _dataService.Segments[segmentIndex].RequiredPasses)
                 return IsLevelPresented(segmentIndex, levelIndex) ? LevelStates.Available : LevelStates.New;
 
             return LevelStates.Locked;
