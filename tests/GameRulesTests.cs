@@ -33,7 +33,7 @@ public class GameRulesTests
     }
 
     [Fact]
-    public void AnOrderUsedLevelEndsWithTheLastOrderItAllows_CountingThatServe()
+    public void AnOrderUsedLevelEndsWithTheLastOrderItAllows_CountingThatServeForLikesAndTarget()
     {
         Boot();
         Play("""
@@ -46,6 +46,18 @@ public class GameRulesTests
         Serve("Shoes_1");
 
         Assert.Equal(("GameOverWin", 3), (GameScene.State, Game.Likes));
+
+        Boot();
+        Play("""
+            "Target":{"Type":"OrderUsed","Id":"Shoes_1","Count":2},"Condition":{"Type":"OrderUsed","Count":3}
+            """, """[{"Items":["Dress_1","Shoes_1"]},{"Items":["Shoes_1"]}]""");
+        Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
+        Serve("Dress_1");
+        Serve("Shoes_1");
+        Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
+        Serve("Shoes_1");
+
+        Assert.Equal("GameOverWin", GameScene.State);
     }
 
     [Fact]

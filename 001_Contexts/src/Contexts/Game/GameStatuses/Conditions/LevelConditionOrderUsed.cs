@@ -1,5 +1,6 @@
 using Contexts.Game.GameStatuses.Api;
 using Contexts.Game.Systems;
+using Kernel.HSM;
 using Kernel.ServiceLocator;
 using Types;
 using UniRx;
@@ -17,7 +18,8 @@ namespace Contexts.Game.GameStatuses.Conditions
 
         public override void Execute()
         {
-            _gameSystem._CharacterOrderUsed.Subscribe(used =>
+            // Hears the use after GameSystem and the target, subscribed before, have counted it.
+            MessageRouter.Subscribe<CharacterUsedOrderMessage>(msg =>
             {
                 if (_gameSystem.GetOrderUsedLeft() <= 0) Finish();
             }).AddTo(_disposable);
