@@ -48,7 +48,7 @@ public class TutorialTests
         using (Listen(heard))
         {
             MapScene.Load(tutorials: true);
-            Assert.Contains("started:Map_Beginning", heard);
+            Assert.Single(heard, "started:Map_Beginning");
             Assert.Equal("step:Map_Beginning_1", heard.Last());
             Assert.True(TutorialBehaviour.IsOpen);
             Assert.Equal("Main", MapScene.State);
@@ -141,7 +141,7 @@ public class TutorialTests
 
             heard.Clear();
             GameScene.Load(tutorials: true);
-            Assert.Equal(new[] { "started:Game_Common" }, heard);
+            Assert.Empty(heard);
             Assert.True(GameScene.RunUntil(() => GameTests.Waiting.Any()));
             Assert.False(TutorialBehaviour.IsOpen);
         }

@@ -15,7 +15,9 @@ namespace Services.Data.Impl
     /// Completed tutorial ids live in the common save. A scope's tutorial is the first state listed
     /// for it in the tutorial data (the city's for Map, Game and Shop, the common one for the
     /// shared scopes) that is not completed and whose level or entity condition holds; the shared
-    /// game hints hold on every level.
+    /// game hints hold on every level. A tutorial is announced as started the first time it is made
+    /// in a run: the shared scopes are never completed and are made on every load, and the common
+    /// map tutorial looks the Map scope up again.
     /// </summary>
     [RegisterSingleton(typeof(ITutorialService))]
     class TutorialService : ITutorialService
@@ -25,6 +27,8 @@ namespace Services.Data.Impl
         [StaticInject] static IMapDataProvider _mapDataProvider;
         [StaticInject] static IEntitiesDataProvider _entitiesDataProvider;
         [StaticInject] static IGameInstance _gameInstance;
+
+        private readonly HashSet<string> _startedTutorials = new HashSet<string>();
 
         private List<string> CompletedTutorials { get { return _playerSaves.Data.Common.Tutorial.CompletedTutorials; } }
 
@@ -62,7 +66,8 @@ namespace Services.Data.Impl
                     continue;
                 }
 
-                MessageRouter.Publish(new TutorialStartedMessage { Id = stateData.Id });
+                if (_startedTutorials.Add(stateData.Id))
+                    MessageRouter.Publish(new TutorialStartedMessage { Id = stateData.Id });
                 return (TutorialBaseState)Activator.CreateInstance(type);
             }
 
