@@ -127,13 +127,18 @@ public static class GameScene
         Prefab<FormTutorial>("UI/Forms/Tutorial", typeof(TutorialBehaviour));
         Prefab<FormScreenBlocker>("UI/Forms/ScreenBlocker", typeof(ScreenBlocker));
         Prefab<FormTopMostHUD>("UI/Forms/TopMostHUD");
-        Prefab<FormGameHUD>("UI/Forms/GameHUD");
+        // The condition-failed hint points at the HUD's condition icon.
+        Named(Prefab<FormGameHUD>("UI/Forms/GameHUD").Get<UILevelTargetIcon>("_conditionIcon").gameObject.AddComponent<Identity>(), "UI_GameHUD", "ConditionIcon");
         Prefab<FormGameNewItems>("UI/Forms/GameNewItems");
         Prefab<FormGamePause>("UI/Forms/GamePause");
         Prefab<FormDialogSimple>("UI/Forms/DialogSimple");
         Prefab<FormDialogConfirmation>("UI/Forms/DialogConfirmation");
         Prefab<FormContentGameOverWin>("UI/Forms/Contents/GameOverWin");
         Prefab<FormContentGameOverLose>("UI/Forms/Contents/GameOverLose");
+        Prefab<FormContentLivesStatus>("UI/Forms/Contents/LivesStatus");
+        Prefab<FormContentSettings>("UI/Forms/Contents/Settings");
+        var gold = Prefab<FormContentShopGold>("UI/Forms/Contents/ShopGold");
+        gold.Items.Add(Fill(Child(gold.gameObject, "gold_100").AddComponent<UIShopItem>()).With("_id", "gold_100").With("_isIAP", true));
         Prefab<UIBonus>("UI/UIElements/UIBonus");
         var feedback = Prefab<UIFeedback>("UI/UIElements/UIFeedback");
         foreach (var like in new[] { "_likePrefab", "_starPrefab" })

@@ -122,7 +122,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ALossTakesALifeAndABoosterBoughtOnTheFailScreenResumesPlayOnceThenItRestarts()
+    public void ALossTakesALifeAndABoosterBoughtOnTheFailScreenResumesPlayOnceThenItRestarts_AtNoLivesOnlyOnceLivesAreBack()
     {
         Boot(gold: 30);
         Play("""
@@ -140,6 +140,12 @@ public class GameTests
 
         Assert.True(GameScene.RunUntil(() => GameScene.State == "GameOverLose", 31));
         Assert.Equal((3, false), (Common.Lives, GameScene.Content<FormContentGameOverLose>().BoostersSectionVisible));
+        Common.Lives = 0;
+        GameScene.Content<FormContentGameOverLose>().RestartClickedExecute();
+        Assert.Equal("LivesStatus", GameScene.State);
+        Assert.NotNull(GameScene.Content<FormContentLivesStatus>());
+        Common.Lives = 3;
+        Assert.Equal("GameOverLose", GameScene.State);
         GameScene.Content<FormContentGameOverLose>().RestartClickedExecute();
         GameScene.WaitForPlay();
         Assert.Equal((3, 2, null), (Common.Lives, Instance.CurrentGameAttempt, GameScene.NextScene));

@@ -81,6 +81,7 @@ public static class MetaScenes
         Forms();
         Prefab<FormHomeUI>("UI/Forms/HomeUI");
         Prefab<FormContentLevelStart>("UI/Forms/Contents/LevelStart");
+        Prefab<FormContentLivesStatus>("UI/Forms/Contents/LivesStatus");
         Load(Scenes.Home, () => new GameObject("HomeContext").AddComponent<HomeContext>());
     }
 
