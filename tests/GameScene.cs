@@ -128,7 +128,10 @@ public static class GameScene
         Prefab<FormScreenBlocker>("UI/Forms/ScreenBlocker", typeof(ScreenBlocker));
         Prefab<FormTopMostHUD>("UI/Forms/TopMostHUD");
         // The condition-failed hint points at the HUD's condition icon.
-        Named(Prefab<FormGameHUD>("UI/Forms/GameHUD").Get<UILevelTargetIcon>("_conditionIcon").gameObject.AddComponent<Identity>(), "UI_GameHUD", "ConditionIcon");
+        var hud = Prefab<FormGameHUD>("UI/Forms/GameHUD");
+        Named(hud.Get<UILevelTargetIcon>("_conditionIcon").gameObject.AddComponent<Identity>(), "UI_GameHUD", "ConditionIcon");
+        // The stars fly to the HUD's target icon.
+        Named(hud.Get<UILevelTargetIcon>("_targetIcon").gameObject.AddComponent<Identity>(), "UI_GameHUD", "TargetIcon");
         Prefab<FormGameNewItems>("UI/Forms/GameNewItems");
         Prefab<FormGamePause>("UI/Forms/GamePause");
         Prefab<FormDialogSimple>("UI/Forms/DialogSimple");
@@ -137,8 +140,7 @@ public static class GameScene
         Prefab<FormContentGameOverLose>("UI/Forms/Contents/GameOverLose");
         Prefab<FormContentLivesStatus>("UI/Forms/Contents/LivesStatus");
         Prefab<FormContentSettings>("UI/Forms/Contents/Settings");
-        var gold = Prefab<FormContentShopGold>("UI/Forms/Contents/ShopGold");
-        gold.Items.Add(Fill(Child(gold.gameObject, "gold_100").AddComponent<UIShopItem>()).With("_id", "gold_100").With("_isIAP", true));
+        ShopGold(_prefabs);
         Prefab<UIBonus>("UI/UIElements/UIBonus");
         var feedback = Prefab<UIFeedback>("UI/UIElements/UIFeedback");
         foreach (var like in new[] { "_likePrefab", "_starPrefab" })

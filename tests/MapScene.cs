@@ -105,8 +105,7 @@ public static class MapScene
         Prefab<FormContentMapShop>("UI/Forms/Contents/MapShop");
         Prefab<FormContentSettings>("UI/Forms/Contents/Settings");
         Prefab<FormContentGameComplete>("UI/Forms/Contents/GameComplete");
-        var gold = Prefab<FormContentShopGold>("UI/Forms/Contents/ShopGold");
-        gold.Items.Add(Fill(Child(gold.gameObject, "gold_100").AddComponent<UIShopItem>()).With("_id", "gold_100").With("_isIAP", true));
+        ShopGold(_prefabs);
         Prefab<UIMapShopInfo>("UI/UIElements/UIMapShopInfo");
         var segments = Locator.Resolve<IDataService>().Segments;
         for (var i = 0; i < segments.Count; i++)

@@ -56,6 +56,7 @@ public static class MetaScenes
             Fill(Entity(scene, id).AddComponent<SkinItemView>(), _prefabs);
         foreach (var view in itemIds.Concat(Locator.Resolve<ISkinsService>().GetItems().SelectMany(i => Locator.Resolve<ISkinsService>().GetSkins(i))))
             Asset("Lobby/Paris/Scene/" + view);
+        SettingsAndShopGold();
         Load(Scenes.Lobby, () => new GameObject("LobbyContext").AddComponent<LobbyContext>());
     }
 
@@ -82,6 +83,7 @@ public static class MetaScenes
         Prefab<FormHomeUI>("UI/Forms/HomeUI");
         Prefab<FormContentLevelStart>("UI/Forms/Contents/LevelStart");
         Prefab<FormContentLivesStatus>("UI/Forms/Contents/LivesStatus");
+        SettingsAndShopGold();
         Load(Scenes.Home, () => new GameObject("HomeContext").AddComponent<HomeContext>());
     }
 
@@ -110,6 +112,13 @@ public static class MetaScenes
         Prefab<FormDialogConfirmation>("UI/Forms/DialogConfirmation");
         for (var i = 0; i < Locator.Resolve<IDataService>().Segments.Count; i++)
             Prefab<Image>($"PlainMap/Paris/Segment_{i}/SegmentIcon");
+    }
+
+    /// <summary>The dialogs that the Lobby and Home open from the top HUD.</summary>
+    private static void SettingsAndShopGold()
+    {
+        Prefab<FormContentSettings>("UI/Forms/Contents/Settings");
+        ShopGold(_prefabs);
     }
 
     private static void SceneUI(string name) =>

@@ -76,6 +76,13 @@ public static class SceneKit
         return component;
     }
 
+    /// <summary>The gold shop's content, with its IAP item gold_100.</summary>
+    public static void ShopGold(GameObject prefabs)
+    {
+        var gold = Prefab<UI.Forms.Contents.FormContentShopGold>(prefabs, "UI/Forms/Contents/ShopGold");
+        gold.Items.Add(Fill(Child(gold.gameObject, "gold_100").AddComponent<UI.Components.UIShopItem>()).With("_id", "gold_100").With("_isIAP", true));
+    }
+
     /// <summary>The scene context's state machine.</summary>
     public static Kernel.HSM.RootState Fsm(this Contexts.LocalSceneContext context) =>
         (Kernel.HSM.RootState)typeof(Contexts.LocalSceneContext).GetProperty("FSM", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context);
