@@ -26,7 +26,6 @@ namespace Kernel.HSM
             return this;
         }
 
-        [Obsolete("Use State(name).Concrete(concrete) instead.")]
         public StateMachineBuilder State(string name, params object[] concretes)
         {
             State(name);
