@@ -211,7 +211,7 @@ namespace Services.GameCore.Impl
 
 		private string GetUrl(string requestKey, string body, bool includeAccessToken = true)
 		{
-			var url = string.Format("http://{0}:{1}/{2}/{3}?session_id={4}&signature={5}", Consts.Network.ServerIp, Consts.Network.ServerPort, Consts.Network.ServerAPIVersion, requestKey, _gameInstance.SessionId, GetSignature(body));
+			var url = string.Format("http://{0}:{1}/{2}/{3}?session_id={4}&signature={5}", Consts.Network.ServerIp, Consts.Network.ServerPort, "v1", requestKey, _gameInstance.SessionId, GetSignature(body));
 			if (includeAccessToken)
 			{
 				if (string.IsNullOrEmpty(_accessToken))
