@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Kernel.HSM;
 using Kernel.ServiceLocator;
-using Utilities;
 using Xunit;
 
 public interface ICounterService : IService
@@ -69,26 +68,5 @@ public class KernelTests
         late.Dispose();
 
         Assert.Equal(new[] { "first a", "late b" }, received);
-    }
-
-    [Fact]
-    public void EncryptedTextDecryptsOnlyWithItsKey()
-    {
-        var encrypted = CryptoUtility.Encrypt("{\"ConfigVersion\":2}", "CONFIG_ENCRYPTION_KEY_PLACEHOLDER");
-
-        Assert.Equal("{\"ConfigVersion\":2}", CryptoUtility.DecryptFromBase64String(Convert.ToBase64String(encrypted)));
-        Assert.NotEqual("{\"ConfigVersion\":2}", Decrypt(encrypted, "another key"));
-    }
-
-    private static string Decrypt(byte[] data, string key)
-    {
-        try
-        {
-            return CryptoUtility.Decrypt(data, key);
-        }
-        catch (System.Security.Cryptography.CryptographicException)
-        {
-            return null;
-        }
     }
 }

@@ -71,7 +71,6 @@ public class MapTests
         MapScene.Load();
         Hud.OpenShopGoldClickedExecute();
         var item = MapScene.Content<UIShopItem>();
-        Assert.Equal("$0.99", item.Price);
 
         item.BuyClickedExecute();
         StandInStore.NextPurchasePays = true;

@@ -11,7 +11,7 @@ using static GameScene;
 using static GameTests;
 
 /// <summary>
-/// Production (job 25): products made at the stations, held, reworked, assembled and handed to a
+/// Production: products made at the stations, held, reworked, assembled and handed to a
 /// customer, through the stations as GameSceneSystem sets them up; then the rules it rests on.
 /// </summary>
 public class ProductionTests
