@@ -34,9 +34,6 @@ namespace I2.Loc
         /// <summary>The language chosen; the shipped data holds the English texts only.</summary>
         public static string CurrentLanguage { get; set; } = "English";
 
-        /// <summary>The shipped language data, read on first use; null while the file is missing.</summary>
-        public static LanguageSourceData Source => _source ??= LanguageSourceData.Load("I2Languages");
-
         /// <summary>
         /// The English text of the term; a term missing from the data gives null (logged). The
         /// right-to-left and parameter options have nothing to do with English text.
@@ -45,7 +42,8 @@ namespace I2.Loc
             bool ignoreRtlNumbers = true, bool applyParameters = false, GameObject parametersRoot = null,
             string overrideLanguage = null)
         {
-            var source = Source;
+            // The shipped language data, read on first use; null while the file is missing.
+            var source = _source ??= LanguageSourceData.Load("I2Languages");
             if (term != null && source != null && source.Terms.TryGetValue(term, out var text))
                 return text;
             Debug.LogWarning($"I2: no translation for term '{term}'.");

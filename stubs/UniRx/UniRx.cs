@@ -13,13 +13,11 @@ namespace UniRx
     /// Holds disposables and disposes them together. Clear disposes what it holds and stays usable;
     /// Dispose is for good: anything added afterwards is disposed at once.
     /// </summary>
-    public sealed class CompositeDisposable : IDisposable, ICollection<IDisposable>
+    public sealed class CompositeDisposable : IDisposable, IEnumerable<IDisposable>
     {
         private readonly List<IDisposable> _items = new List<IDisposable>();
 
         public bool IsDisposed { get; private set; }
-        public int Count => _items.Count;
-        public bool IsReadOnly => false;
 
         public void Add(IDisposable item)
         {
@@ -29,14 +27,6 @@ namespace UniRx
                 item.Dispose();
             else
                 _items.Add(item);
-        }
-
-        public bool Remove(IDisposable item)
-        {
-            if (!_items.Remove(item))
-                return false;
-            item.Dispose();
-            return true;
         }
 
         public void Clear()
@@ -55,8 +45,6 @@ namespace UniRx
             Clear();
         }
 
-        public bool Contains(IDisposable item) => _items.Contains(item);
-        public void CopyTo(IDisposable[] array, int arrayIndex) => _items.CopyTo(array, arrayIndex);
         public IEnumerator<IDisposable> GetEnumerator() => ((IEnumerable<IDisposable>)_items.ToArray()).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -64,7 +52,7 @@ namespace UniRx
     public static class DisposableExtensions
     {
         /// <summary>Adds the disposable to the container and returns it.</summary>
-        public static T AddTo<T>(this T disposable, ICollection<IDisposable> container) where T : IDisposable
+        public static T AddTo<T>(this T disposable, CompositeDisposable container) where T : IDisposable
         {
             if (container == null)
                 throw new ArgumentNullException(nameof(container));

@@ -1,16 +1,12 @@
-// Stand-in for Unity's Mecanim animation (Animator, StateMachineBehaviour): an Animator keeps the
-// parameters it is given and plays nothing; the state machine behaviours of an animator
-// controller get OnStateEnter/OnStateExit only when the host calls them, as no clip runs here.
-using System.Collections.Generic;
+// Stand-in for Unity's Mecanim animation (Animator, StateMachineBehaviour): an Animator plays
+// nothing; the state machine behaviours of an animator controller get OnStateEnter/OnStateExit
+// only when the host calls them, as no clip runs here.
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        /// <summary>The triggers set and not yet consumed by a transition (none runs here).</summary>
-        public readonly HashSet<string> Triggers = new HashSet<string>();
-
-        public void SetTrigger(string name) => Triggers.Add(name);
+        public void SetTrigger(string name) { }
     }
 
     public struct AnimatorStateInfo { }

@@ -102,10 +102,8 @@ namespace UnityEngine
     {
         private readonly float _sentAt = Time.unscaledTime;
 
-        public Ping(string address) => ip = address;
-        public string ip { get; }
+        public Ping(string address) { }
         public bool isDone => Time.unscaledTime > _sentAt;
-        public int time => isDone ? 0 : -1;
     }
 
     public class WWW : CustomYieldInstruction, IDisposable

@@ -52,8 +52,6 @@ namespace UnityEngine
                 obj.Destroyed = true;
         }
 
-        public static void DestroyImmediate(Object obj) => Destroy(obj);
-
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -356,15 +354,6 @@ namespace UnityEngine
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName) =>
-            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, PlayerLoop.AnyInstance).Invoke(this, null));
-        public void StopCoroutine(Coroutine routine) => PlayerLoop.StopCoroutine(routine);
-        public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutine(this, routine);
-        public void StopAllCoroutines() => PlayerLoop.StopAllCoroutines(this);
-        public void Invoke(string methodName, float time) =>
-            PlayerLoop.After(time, () => GetType().GetMethod(methodName, PlayerLoop.AnyInstance)?.Invoke(this, null));
-        public void CancelInvoke() { }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -380,7 +369,6 @@ namespace UnityEngine
         public Vector3 eulerAngles;
         public Vector3 localEulerAngles;
         public Vector3 lossyScale => localScale;
-        public Vector3 forward => new Vector3(0, 0, 1);
         public Vector3 up => new Vector3(0, 1, 0);
         public Vector3 right => new Vector3(1, 0, 0);
 
@@ -445,27 +433,8 @@ namespace UnityEngine
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public bool IsChildOf(Transform other) => this == other || (_parent != null && _parent.IsChildOf(other));
-        public void DetachChildren()
-        {
-            foreach (var child in Children.ToList())
-                child.SetParent(null);
-        }
-
-        public void SetPositionAndRotation(Vector3 p, Quaternion r)
-        {
-            position = p;
-            rotation = r;
-        }
-        public void Translate(Vector3 delta) => position += delta;
-        public void Rotate(Vector3 euler) => eulerAngles += euler;
         public void Rotate(Vector3 axis, float angle) => rotation *= Quaternion.AngleAxis(angle, axis);
-        public void LookAt(Vector3 target) { }
-        public Vector3 TransformPoint(Vector3 p) => p + position;
         public Vector3 InverseTransformPoint(Vector3 p) => p - position;
-        public Vector3 TransformVector(Vector3 v) => v;
-        public Vector3 InverseTransformVector(Vector3 v) => v;
-        public Vector3 TransformDirection(Vector3 v) => v;
-        public Vector3 InverseTransformDirection(Vector3 v) => v;
 
         public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
 

@@ -60,13 +60,6 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Sends OnApplicationPause to every live behaviour, as a device does.</summary>
-        public static void ApplicationPause(bool pause)
-        {
-            foreach (var b in Ordered().Where(Live))
-                Call(b, "OnApplicationPause", pause);
-        }
-
         /// <summary>Sends OnApplicationQuit, then destroys every object.</summary>
         public static void Quit()
         {
@@ -178,9 +171,6 @@ namespace UnityEngine
             Coroutines.Remove(routine);
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine) =>
-            Coroutines.Where(c => c.Owner == owner && c.Root == routine).ToList().ForEach(StopCoroutine);
-
         internal static void StopAllCoroutines(MonoBehaviour owner) =>
             Coroutines.Where(c => c.Owner == owner).ToList().ForEach(StopCoroutine);
 
@@ -226,7 +216,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waitingFor;
         internal bool Finished;
@@ -234,7 +223,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Root = routine;
             _stack.Push(routine);
         }
 
@@ -278,8 +266,6 @@ namespace UnityEngine
                 }
                 if (current is WaitForSeconds w)
                     w.Until = Time.time + w.Seconds;
-                if (current is WaitForSecondsRealtime r)
-                    r.Until = Time.unscaledTime + r.Seconds;
                 _waitingFor = current;
                 if (Ready(current) && current is CustomYieldInstruction)
                     continue;
@@ -295,7 +281,6 @@ namespace UnityEngine
             {
                 case null: return true;
                 case WaitForSeconds w: return Time.time >= w.Until;
-                case WaitForSecondsRealtime r: return Time.unscaledTime >= r.Until;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine c: return c.Finished;
@@ -317,14 +302,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => Seconds = seconds;
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        internal readonly float Seconds;
-        internal float Until;
-        public WaitForSecondsRealtime(float time) => Seconds = time;
-        public override bool keepWaiting => Time.unscaledTime < Until;
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -340,20 +317,11 @@ namespace UnityEngine
         public override bool keepWaiting => !_predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) => _predicate = predicate;
-        public override bool keepWaiting => _predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         private bool _isDone;
         public virtual bool isDone { get => _isDone; internal set => _isDone = value; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal void Complete()

@@ -95,8 +95,6 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object =>
             Assets.Where(a => a.Key.StartsWith(path.TrimEnd('/') + "/") && a.Value != null)
                 .Select(a => (T)Load(a.Key, typeof(T))).Where(a => a != null).ToArray();
-
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class PlayerPrefs
@@ -124,22 +122,8 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
 
         public static void Save()
         {
@@ -170,11 +154,8 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0.0";
         public static string identifier { get; set; } = "com.example.boutique";
-        public static string productName { get; set; } = "Boutique";
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
@@ -192,7 +173,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi => 320f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -205,7 +185,6 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
@@ -216,7 +195,5 @@ namespace UnityEngine
             if (!condition)
                 LogError("Assertion failed: " + message);
         }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-        public static bool isDebugBuild => false;
     }
 }

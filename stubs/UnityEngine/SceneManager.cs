@@ -27,8 +27,6 @@ namespace UnityEngine.SceneManagement
         public string name => _data?.Name;
         public bool isLoaded => _data != null && _data.IsLoaded;
         public int handle => _data?.Handle ?? 0;
-        public int rootCount => _data?.Roots.Count ?? 0;
-        public bool IsValid() => _data != null;
         public GameObject[] GetRootGameObjects() => _data?.Roots.ToArray() ?? new GameObject[0];
         internal SceneData Data => _data;
 
@@ -50,12 +48,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Host side: what a scene holds, built when the scene loads (the engine's part).</summary>
         public static void RegisterBuilder(string sceneName, Action build) => Builders[sceneName] = build;
 
-        public static int sceneCount => Scenes.Count;
-
-        public static Scene GetActiveScene() => new Scene(_active ?? Untitled);
-        public static Scene GetSceneAt(int index) => new Scene(Scenes[index]);
         public static Scene GetSceneByName(string name) => new Scene(Scenes.FirstOrDefault(s => s.Name == name));
-        public static bool SetActiveScene(Scene scene) => (_active = scene.Data) != null;
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
@@ -88,8 +81,6 @@ namespace UnityEngine.SceneManagement
             });
             return operation;
         }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
