@@ -39,9 +39,6 @@ namespace Stores.Model.Environments { }
 namespace UI.Messages { }
 namespace UI.Views { }
 namespace Utilities.HSM { }
-namespace UnityEngine.Rendering { }
-namespace UnityEngine.Serialization { }
-namespace UnityEngine.Assertions { }
 namespace Shared.Data.DataComponents { }
 namespace Kernel.ErrorHandling { }
 namespace Kernel.Utilities { }
@@ -63,7 +60,6 @@ namespace UI.Components.Windows { }
 namespace Extensions { }
 namespace Model.Main { }
 namespace Components.Navigation { }
-namespace Sirenix.OdinInspector { }
 namespace Common.Saves { }
 namespace Components.Constants { }
 namespace UI.Cameras { }

@@ -1,6 +1,8 @@
 // Stand-in for the Unity runtime services the game calls: Resources (text assets read from the
 // shipped Resources folder; other assets are missing art unless the host registers them),
 // PlayerPrefs (a file under persistentDataPath), Application, Screen and Debug (the console).
+// UnityEngine.Serialization and UnityEngine.Assertions are only imported by the game: each holds
+// one internal type, as a namespace reaches another assembly only through a type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -197,3 +199,6 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine.Serialization { internal static class Imported { } }
+namespace UnityEngine.Assertions { internal static class Imported { } }
