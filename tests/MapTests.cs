@@ -113,6 +113,20 @@ public class MapTests
     }
 
     [Fact]
+    public void TheBackButtonClosesTheOpenDialog()
+    {
+        Boot();
+        MapScene.Load();
+        Hud.OpenSettingsClickedExecute();
+        Assert.Equal("Settings", MapScene.State);
+
+        Input.Press(KeyCode.Escape);
+        MapScene.Frames(1);
+
+        Assert.Equal("Main", MapScene.State);
+    }
+
+    [Fact]
     public void SocialLoginAndLogoutGoThroughTheSocialState()
     {
         FB.LogOut();

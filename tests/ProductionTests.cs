@@ -6,6 +6,7 @@ using Contexts.Game.Systems;
 using Kernel.HSM;
 using Kernel.ServiceLocator;
 using UI.Components;
+using UnityEngine.EventSystems;
 using Xunit;
 using static GameScene;
 using static GameTests;
@@ -303,9 +304,12 @@ public class ProductionTests
         cloths.Tap();
         Assert.True(cloths.HasProducts);
 
-        // One draft from the scene's cloth, the next from the holder's.
+        // One draft from the scene's cloth, pressed through the draft's blocker; the next from the holder's.
         draft.Tap();
-        Station<ComponentEntity>("Cloth_1").Tap();
+        var board = Elements<UIDraft>().Single();
+        var blocker = board.Get<UnityEngine.Transform>("_blocker").gameObject;
+        EventSystem.current.UnderPointer.AddRange(new[] { blocker, Station<ComponentEntity>("Cloth_1").gameObject });
+        board.OnPointerDown(new PointerEventData(null) { pointerCurrentRaycast = new RaycastResult { gameObject = blocker } });
         Assert.Equal("Bag_1", draft.CurrentProductId);
         Assert.True(RunUntil(() => bags.ContainsProduct("Bag_1"), 2));
         bags.Tap();

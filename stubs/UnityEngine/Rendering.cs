@@ -1,8 +1,8 @@
 // Stand-in for the Unity rendering, 2D physics and input types the game's code names (Camera,
 // SpriteRenderer, Sprite, Material, Canvas, CanvasGroup, BoxCollider2D, AnimationCurve,
 // ParticleSystem, RectTransformUtility, GUILayout, RectOffset, Input, LayerMask): they keep their
-// values and draw nothing; no key is ever pressed. A camera maps screen pixels to world units as an
-// orthographic camera at its position.
+// values and draw nothing; a key is down only in the frame after the host's Input.Press. A camera
+// maps screen pixels to world units as an orthographic camera at its position.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -115,6 +115,16 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) => false;
+        private static KeyCode _pressed;
+        private static int _pressedFrame = -1;
+
+        /// <summary>Host side: the key goes down in the next frame, and only in that frame.</summary>
+        public static void Press(KeyCode key)
+        {
+            _pressed = key;
+            _pressedFrame = Time.frameCount + 1;
+        }
+
+        public static bool GetKeyDown(KeyCode key) => key == _pressed && Time.frameCount == _pressedFrame;
     }
 }

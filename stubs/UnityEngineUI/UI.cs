@@ -1,7 +1,7 @@
 // Stand-in for Unity UI (namespaces UnityEngine.UI and UnityEngine.EventSystems): the widgets the
 // game names, as plain components that keep their values, draw nothing and get no input. Pointer
-// events reach a handler only when the host calls it; the event system finds nothing under a
-// pointer, as nothing is drawn.
+// events reach a handler only when the host calls it; as nothing is drawn, the event system finds
+// under the pointer only what the host puts there (EventSystem.UnderPointer).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -77,8 +77,15 @@ namespace UnityEngine.EventSystems
             set => _current = value;
         }
 
-        /// <summary>Nothing is drawn, so nothing is ever under the pointer.</summary>
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
+        /// <summary>Host side: the objects under the pointer, topmost first.</summary>
+        public readonly List<GameObject> UnderPointer = new List<GameObject>();
+
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (var underPointer in UnderPointer)
+                raycastResults.Add(new RaycastResult { gameObject = underPointer });
+        }
     }
 
     public static class ExecuteEvents
