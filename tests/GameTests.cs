@@ -1,8 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Contexts.Game;
+using Contexts.Shared;
 using Contexts.Game.Components;
 using Contexts.Game.Systems;
+using DarkTonic.MasterAudio;
 using Kernel.ServiceLocator;
 using Services.Data;
 using Services.GameCore;
@@ -172,5 +176,51 @@ public class GameTests
         GameScene.Content<FormDialogConfirmation>().Ok();
         Assert.True(GameScene.RunUntil(() => GameScene.NextScene == Scenes.Map, 1));
         Assert.Equal(3, Common.Lives);
+    }
+
+    [Fact]
+    public void TheContextChangeAndALevelStartAndWinReachTheAnalyticsProviders()
+    {
+        Boot();
+        var (log, console) = (new StringWriter(), Console.Out);
+        Console.SetOut(log);
+        try
+        {
+            Play("""
+                "Target":{"Type":"Likes","Count":3},"Condition":{"Type":"Characters","Count":1}
+                """, """[{"Items":["Dress_1"]}]""");
+            Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
+            Serve("Dress_1");
+            Assert.True(GameScene.RunUntil(() => GameScene.State == "GameOverWin"));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        foreach (var provider in new[] { "Firebase", "Unity Analytics", "Facebook", "AppsFlyer" })
+            foreach (var name in new[] { "context_changed", "level_start", "level_complete" })
+                Assert.Contains($"{provider} event: {name} {{", log.ToString());
+        Assert.Equal(1, SharedAnalyticsHandler.LevelsCompletedCount);
+    }
+
+    [Fact]
+    public void TheGameAndTheMapPlayTheirMusicAndTheGameOverScreenMutesItWhileItIsOpen()
+    {
+        MasterAudio.ResetStandIn();
+        Boot();
+        Play("""
+            "Target":{"Type":"Likes","Count":100},"Condition":{"Type":"Time","Count":1}
+            """);
+        Assert.Equal(("Game", false), (MasterAudio.CurrentPlaylist, MasterAudio.PlaylistsMuted));
+
+        Assert.True(GameScene.RunUntil(() => GameScene.State == "GameOverLose"));
+        Assert.True(MasterAudio.PlaylistsMuted);
+        GameScene.Content<FormContentGameOverLose>().RestartClickedExecute();
+        Assert.False(MasterAudio.PlaylistsMuted);
+        GameScene.WaitForPlay();
+
+        MapScene.Load();
+        Assert.Equal("Map", MasterAudio.CurrentPlaylist);
     }
 }

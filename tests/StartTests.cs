@@ -1,4 +1,5 @@
 using System.IO;
+using Assets.SimpleAndroidNotifications;
 using Kernel.Core;
 using Kernel.ServiceLocator;
 using Services.Data;
@@ -45,5 +46,18 @@ public class StartTests
         Assert.Null(TestEngine.Boot());
         Assert.True(KernelApplication.IsLoaded);
         Assert.False(Locator.Resolve<IGameInstance>().VersionEnabled);
+    }
+
+    [Fact]
+    public void EachStartLeavesOneComeBackNotificationForADayLater()
+    {
+        TestEngine.FreshDataFolder();
+        TestEngine.Boot();
+        var first = Assert.Single(NotificationManager.Scheduled);
+        TestEngine.Boot();
+
+        var notification = Assert.Single(NotificationManager.Scheduled);
+        Assert.NotSame(first, notification);
+        Assert.Equal((1440d, "Your boutique is waiting"), (notification.Delay.TotalMinutes, notification.Title));
     }
 }
