@@ -304,7 +304,8 @@ public class ProductionTests
         cloths.Tap();
         Assert.True(cloths.HasProducts);
 
-        // One draft from the scene's cloth, pressed through the draft's blocker; the next from the holder's.
+        // One draft from the scene's cloth, pressed through the draft's blocker; the next from the
+        // holder's.
         draft.Tap();
         var board = Elements<UIDraft>().Single();
         var blocker = board.Get<UnityEngine.Transform>("_blocker").gameObject;
