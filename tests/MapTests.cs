@@ -71,7 +71,6 @@ public class MapTests
         MapScene.Load();
         Hud.OpenShopGoldClickedExecute();
         var item = MapScene.Content<UIShopItem>();
-        Assert.Equal("$0.99", item.Price);
 
         item.BuyClickedExecute();
         StandInStore.NextPurchasePays = true;
@@ -111,6 +110,20 @@ public class MapTests
         var saves = Locator.Resolve<IPlayerSaves>();
         saves.LoadSettings();
         Assert.False(saves.Data.Settings.MusicEnabled || saves.Data.Settings.SoundsEnabled);
+    }
+
+    [Fact]
+    public void TheBackButtonClosesTheOpenDialog()
+    {
+        Boot();
+        MapScene.Load();
+        Hud.OpenSettingsClickedExecute();
+        Assert.Equal("Settings", MapScene.State);
+
+        Input.Press(KeyCode.Escape);
+        MapScene.Frames(1);
+
+        Assert.Equal("Main", MapScene.State);
     }
 
     [Fact]

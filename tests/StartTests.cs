@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Assets.SimpleAndroidNotifications;
 using Kernel.Core;
 using Kernel.ServiceLocator;
 using Services.Data;
@@ -64,5 +65,18 @@ public class StartTests
             Console.SetOut(console);
         }
         Assert.Contains("OpenURL: " + Consts.App.StoreURL, log.ToString());
+    }
+
+    [Fact]
+    public void EachStartLeavesOneComeBackNotificationForADayLater()
+    {
+        TestEngine.FreshDataFolder();
+        TestEngine.Boot();
+        var first = Assert.Single(NotificationManager.Scheduled);
+        TestEngine.Boot();
+
+        var notification = Assert.Single(NotificationManager.Scheduled);
+        Assert.NotSame(first, notification);
+        Assert.Equal((1440d, "Your boutique is waiting"), (notification.Delay.TotalMinutes, notification.Title));
     }
 }
