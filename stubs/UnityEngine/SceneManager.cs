@@ -49,6 +49,7 @@ namespace UnityEngine.SceneManagement
         public static void RegisterBuilder(string sceneName, Action build) => Builders[sceneName] = build;
 
         public static Scene GetSceneByName(string name) => new Scene(Scenes.FirstOrDefault(s => s.Name == name));
+        public static bool SetActiveScene(Scene scene) => (_active = scene.Data) != null;
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
