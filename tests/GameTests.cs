@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Contexts.Game;
 using Contexts.Game.Components;
@@ -188,9 +186,7 @@ public class GameTests
     public void TheContextChangeAndALevelStartAndWinReachTheAnalyticsProviders()
     {
         Boot();
-        var (log, console) = (new StringWriter(), Console.Out);
-        Console.SetOut(log);
-        try
+        var log = TestEngine.Log(() =>
         {
             Play("""
                 "Target":{"Type":"Likes","Count":3},"Condition":{"Type":"Characters","Count":1}
@@ -198,15 +194,11 @@ public class GameTests
             Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
             Serve("Dress_1");
             Assert.True(GameScene.RunUntil(() => GameScene.State == "GameOverWin"));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        });
 
         foreach (var provider in new[] { "Firebase", "Unity Analytics", "Facebook", "AppsFlyer" })
             foreach (var name in new[] { "context_changed", "level_start", "level_complete" })
-                Assert.Contains($"{provider} event: {name} {{", log.ToString());
+                Assert.Contains($"{provider} event: {name} {{", log);
         Assert.Equal(1, SharedAnalyticsHandler.LevelsCompletedCount);
     }
 

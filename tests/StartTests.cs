@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using Assets.SimpleAndroidNotifications;
 using Kernel.Core;
@@ -53,18 +52,7 @@ public class StartTests
         Assert.True(update.GetComponentInParent<FormDialogSimple>().IsOpen);
 
         // The stand-in's OpenURL writes the address to the log.
-        var console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            update.UpdateClickedExecute();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("OpenURL: " + Consts.App.StoreURL, log.ToString());
+        Assert.Contains("OpenURL: " + Consts.App.StoreURL, TestEngine.Log(update.UpdateClickedExecute));
     }
 
     [Fact]

@@ -24,6 +24,22 @@ public static class TestEngine
         return folder;
     }
 
+    /// <summary>What the action writes to the log (the stand-ins log to the console).</summary>
+    public static string Log(Action action)
+    {
+        var (log, console) = (new StringWriter(), Console.Out);
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
     /// <summary>Starts the program on the current data folder; the name of the first scene asked for, or null.</summary>
     public static string Boot() => EngineScenes.Run();
 }
