@@ -163,34 +163,48 @@ public static class GameScene
     /// <summary>
     /// The segment's stations as its scene prefab holds them, each with its view prefab; the
     /// products' views on holders and in selectors; the UI elements and icons the stations use.
+    /// The scene also holds stations of kinds that the segment's data does not use (a shoe box
+    /// that fills every mannequin, a shelf and its refill, a selector maker, a component holder, a
+    /// later stand): the rule tests declare them (ProductionTests).
     /// </summary>
     private static void Stations(GameObject scene)
     {
-        Place<UsableEntity>(scene, "DressStorage", 0, ("_targetId", "Steamer"));
-        Place<ReworkEntity>(scene, "Steamer", 0, ("_targetId", "DressDummy"));
-        Place<UsableEntity>(scene, "DressStyle_1", 0, ("_targetId", "DressDummy"), ("_pingTargetsOnFailed", true));
-        Place<UsableEntity>(scene, "ShoesBox", 0, ("_targetId", "DressDummy"), ("_fillAllTargets", true));
-        Place<UsableEntity>(scene, "HatStand", 0, ("_targetId", "DressDummy"));
+        foreach (var storage in new[] { "DressStorage_1", "JeansStorage_1", "DressStorage" })
+            Place<UsableEntity>(scene, storage, 0, ("_targetId", "Steamer"));
+        // The steamer's pivot is an identity: the broken-steamer hint points at it.
+        Named(Place<ReworkEntity>(scene, "Steamer", 1, ("_targetId", "DressDummy")).Pivot.gameObject.AddComponent<Identity>(), "Pivot", "Steamer");
+        foreach (var part in new[] { "DressTop_2_1", "DressStyle_1", "DressAccessory_1_2" })
+            Place<UsableEntity>(scene, part, 0, ("_targetId", "DressDummy"), ("_pingTargetsOnFailed", true));
+        Place<UsableEntity>(scene, "ShoesBox_1", 0, ("_targetId", "ShoesDummy"));
+        Place<DummyEntity>(scene, "ShoesDummy", 1);
+        foreach (var bracelet in new[] { "BraceletAccessory_1", "BraceletBox_1" })
+            Place<UsableEntity>(scene, bracelet, 0, ("_targetId", "BraceletDummy"));
+        Place<DummyEntity>(scene, "BraceletDummy", 1);
         foreach (var index in new[] { 1, 2 })
         {
             Place<DummyEntity>(scene, "DressDummy", index);
             Place<ShareFactoryEntity>(scene, "DressMaker", index, ("_holderGroup", "Entity"), ("_holderId", "DressHolder"));
             Place<HolderEntity>(scene, "DressHolder", index);
         }
-        Place<SelectFactoryEntity>(scene, "ShoesMaker", 0, ("_holderGroup", "Entity"), ("_holderId", "ShoesHolder"));
-        Place<HolderEntity>(scene, "ShoesHolder");
-        Place<ConsumeFactoryEntity>(scene, "PerfumeShelf");
-        Place<RefillEntity>(scene, "RefillItems");
-        Place<DraftFactoryEntity>(scene, "BagMaker", 0, ("_draftId", "BagDraft"), ("_holderGroup", "Entity"), ("_holderId", "BagHolder"));
-        Place<HolderEntity>(scene, "BagHolder");
+        Place<SelectFactoryEntity>(scene, "EarringsMaker", 0, ("_holderGroup", "Entity"), ("_holderId", "EarringsDummy"));
+        Place<HolderEntity>(scene, "EarringsDummy", 1);
+        Place<DraftFactoryEntity>(scene, "BagMaker", 0, ("_draftId", "BagDraft"), ("_holderGroup", "Entity"), ("_holderId", "BagDummy"));
+        Place<HolderEntity>(scene, "BagDummy", 1);
         Place<ComponentEntity>(scene, "Cloth_1");
-        Place<HolderEntity>(scene, "ClothHolder", 0, ("_useMode", HolderUseModes.Component));
         Place<InteractableEntity>(scene, "Makeup_1", 0, ("_characterInteractState", CharacterInteractState.Makeup));
         Named(Child(scene, "Trash").AddComponent<Identity>(), "Entity", "Trash");
 
-        foreach (var product in new[] { "Dress_1", "Dress_2", "DressStyle_1", "Shoes_1", "Shoes_2", "Perfume_1", "Bag_1", "Makeup_1", "Cloth_1" })
+        Place<UsableEntity>(scene, "ShoesBox", 0, ("_targetId", "DressDummy"), ("_fillAllTargets", true));
+        Place<UsableEntity>(scene, "HatStand", 0, ("_targetId", "DressDummy"));
+        Place<ConsumeFactoryEntity>(scene, "PerfumeShelf");
+        Place<RefillEntity>(scene, "RefillItems");
+        Place<SelectFactoryEntity>(scene, "ShoesMaker", 0, ("_holderGroup", "Entity"), ("_holderId", "ShoesHolder"));
+        Place<HolderEntity>(scene, "ShoesHolder");
+        Place<HolderEntity>(scene, "ClothHolder", 0, ("_useMode", HolderUseModes.Component));
+
+        foreach (var product in new[] { "Dress_1", "Dress_2", "DressTop_2_1", "DressStyle_1", "DressAccessory_1_2", "Shoes_1", "Shoes_2", "BraceletAccessory_1", "Earrings_1", "Perfume_1", "Bag_1", "Makeup_1", "Cloth_1" })
             Asset("Game/Paris/Segment_0/Holder/" + product);
-        foreach (var icon in new[] { "Dress_1", "Dress_2", "Shoes_1", "Shoes_2", "BagDraft", "Cloth_1" })
+        foreach (var icon in new[] { "Dress_1", "Dress_2", "Shoes_1", "Shoes_2", "Earrings_1", "BagDraft", "Cloth_1" })
             Asset("Game/Paris/Segment_0/Selector/" + icon);
         Asset("Game/Paris/RefillItems_AnimIcon");
         Asset("UI/Icons/Popup/Done");
@@ -201,7 +215,7 @@ public static class GameScene
         Prefab<UIDraft>("UI/UIElements/UIDraft");
     }
 
-    private static void Place<T>(GameObject scene, string id, int index = 0, params (string field, object value)[] fields) where T : SceneEntity
+    private static T Place<T>(GameObject scene, string id, int index = 0, params (string field, object value)[] fields) where T : SceneEntity
     {
         var station = Child(scene, id + "_" + index);
         Named(station.AddComponent<Identity>(), "Entity", id).With("_index", index);
@@ -212,6 +226,7 @@ public static class GameScene
         Fill(entity);
         if (index <= 1)
             Asset("Game/Paris/Segment_0/Scene/" + id);
+        return entity;
     }
 
     private static Identity Named(Identity identity, string group, string id) => identity.With("_group", group).With("_id", id);

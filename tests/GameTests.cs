@@ -64,7 +64,7 @@ public class GameTests
 
         Assert.Equal(1, Instance.CurrentGameAttempt);
         Assert.True(Map.IsLevelStarted(0, 0));
-        Assert.Contains("DressRack", Locator.Resolve<IEntitiesDataProvider>().GetUnlockedEntities(0).Keys);
+        Assert.Contains("DressStorage_1", Locator.Resolve<IEntitiesDataProvider>().GetUnlockedEntities(0).Keys);
         Assert.Equal("ExtraTime", Game.AppliedBoosters.Single().Id);
         Assert.Equal(0, Boosters.GetBoosterAvailableCount("ExtraTime"));
         Assert.InRange(Game.Timer, 89.9f, 90f);

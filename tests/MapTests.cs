@@ -1,10 +1,8 @@
 using System.Linq;
 using Contexts.Map.Components;
 using DarkTonic.MasterAudio;
-using Data;
 using Facebook.Unity;
 using Kernel.ServiceLocator;
-using Newtonsoft.Json.Linq;
 using Services.Data;
 using Services.GameCore;
 using Services.Social;
@@ -160,11 +158,6 @@ public class MapTests
     public void AMapShopOffersItsLevelsOnlyWithTheRequiredPasses()
     {
         Boot();
-        var second = JObject.Parse(Resources.Load<TextAsset>("Data/World").text)["City"]["Paris"]["Segments"][0];
-        second["RequiredPasses"] = 2;
-        var segments = Locator.Resolve<IDataService>().Segments;
-        segments.RemoveRange(1, segments.Count - 1);
-        segments.Add(second.ToObject<SegmentData>());
         MapScene.Load();
         Assert.Equal("0/2", Object.FindObjectsOfType<UIMapShopInfo>().Single().GetComponentInChildren<TMPro.TMP_Text>().text);
         Assert.Equal(LevelStates.Locked, FirstLevelOfSecondSegment().State);
@@ -197,7 +190,7 @@ public class MapTests
     public void TheGameCompleteDialogOpensOnceAfterTheLastLevel()
     {
         Boot();
-        Locator.Resolve<IMapDataProvider>().CompleteLevel(0, 59);
+        Locator.Resolve<IMapDataProvider>().CompleteLevel(0, Locator.Resolve<IDataService>().Segments[0].Levels.Count - 1);
         MapScene.Load();
         Assert.Single(Object.FindObjectsOfType<FormContentGameComplete>());
 

@@ -1,9 +1,7 @@
-using System.IO;
 using System.Linq;
 using Contexts.Lobby.Components;
 using Contexts.Shop.Components;
 using Kernel.ServiceLocator;
-using Newtonsoft.Json.Linq;
 using Scripts.UI.Components;
 using Services.Data;
 using Services.GameCore;
@@ -12,7 +10,6 @@ using UI.Components;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
-using Utilities;
 using Xunit;
 
 /// <summary>The Lobby, Shop, Home and PlainMap scenes' jobs, through their states and services as their contexts join them.</summary>
@@ -60,7 +57,9 @@ public class MetaScenesTests
     public void AShopUpgradeSpendsGoldAndRaisesTheItemLevel()
     {
         Boot(lastLevel: 2, gold: 60);
-        MetaScenes.Shop("DressRack");
+        // The shop tutorial is done: it would top the gold up to the price.
+        Locator.Resolve<ITutorialService>().CompleteTutorial("Shop_UpgradeItems");
+        MetaScenes.Shop("DressDummy");
         Object.FindObjectOfType<ShopEntity>().OnPointerDown(null);
         var upgrade = MetaScenes.Content<FormContentUpgradeShopItem>();
         upgrade.UpgradeClickedExecute();
@@ -69,13 +68,13 @@ public class MetaScenesTests
         Assert.Null(MetaScenes.Content<FormContentUpgradeShopItem>());
         Assert.Equal(10, Locator.Resolve<ICommonDataProvider>().Gold);
         Saves.LoadCity("Paris");
-        Assert.Equal(2, Locator.Resolve<IEntitiesDataProvider>().GetEntityUpgradeLevel("DressRack", 0));
+        Assert.Equal(2, Locator.Resolve<IEntitiesDataProvider>().GetEntityUpgradeLevel("DressDummy", 0));
 
         MetaScenes.Content<FormTopMostHUD>().OpenHomeClickedExecute();
         MetaScenes.Frames(3);
         Assert.Equal(Scenes.Map, MetaScenes.NextScene);
-        MetaScenes.Shop("DressRack");
-        Assert.Equal("DressRack", Object.FindObjectsOfType<ShopEntity>().Single().Id);
+        MetaScenes.Shop("DressDummy");
+        Assert.Equal("DressDummy", Object.FindObjectsOfType<ShopEntity>().Single().Id);
     }
 
     [Fact]
@@ -98,12 +97,7 @@ public class MetaScenesTests
     [Fact]
     public void ThePlainMapMakesThePickedSegmentCurrent()
     {
-        var folder = TestEngine.FreshDataFolder();
-        var world = JObject.Parse(Resources.Load<TextAsset>("Data/World").text);
-        ((JArray)world["City"]["Paris"]["Segments"]).Add(world["City"]["Paris"]["Segments"][0].DeepClone());
-        world["ConfigVersion"] = (int)world["ConfigVersion"] + 1;
-        Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-        File.WriteAllBytes(Path.Combine(folder, "Configs/World.cfg"), CryptoUtility.Encrypt(world.ToString(), "CONFIG_ENCRYPTION_KEY_PLACEHOLDER"));
+        TestEngine.FreshDataFolder();
         TestEngine.Boot();
         MetaScenes.PlainMap();
         var segments = Object.FindObjectsOfType<UIPlainMapSegment>();

@@ -17,7 +17,7 @@ using static GameTests;
 /// </summary>
 public class ProductionTests
 {
-    /// <summary>The segment's stations and the orders they make, as the world data declares them; HatStand opens at level 2.</summary>
+    /// <summary>The stations as the rule tests declare them over the world's, and the orders only these make; HatStand opens at level 2.</summary>
     private const string Stations = """
         {"Entities":{
           "DressStorage":{"Group":"Dress","Upgrades":[{"UnlockedLevel":1,"WorkTime":1,"Production":[{"Id":"Dress_1"}],"AnimateIfNew":true}]},
@@ -33,20 +33,15 @@ public class ProductionTests
           "PerfumeShelf":{"Group":"Perfume","Upgrades":[{"UnlockedLevel":1,"Usable":2,"Production":[{"Id":"Perfume_1"}]}]},
           "RefillItems":{"Group":"Perfume","Upgrades":[{"UnlockedLevel":1,"WorkTime":1,"Refill":["PerfumeShelf"]}]},
           "BagMaker":{"Group":"Bag","Upgrades":[{"UnlockedLevel":1,"WorkTime":1,"Production":[{"Id":"Bag_1"}]}]},
-          "BagHolder":{"Group":"Bag","Upgrades":[{"UnlockedLevel":1}]},
+          "BagDummy":{"Group":"Bag","Upgrades":[{"UnlockedLevel":1}]},
           "Cloth_1":{"Group":"Bag","Upgrades":[{"UnlockedLevel":1}]},
           "ClothHolder":{"Group":"Bag","Upgrades":[{"UnlockedLevel":1}]},
           "Makeup_1":{"Group":"Makeup","Upgrades":[{"UnlockedLevel":1,"WorkTime":1,"DangerTime":1,"Production":[{"Id":"Makeup_1"}]}]}},
          "Orders":{
-          "DressStyled":{"Group":"Dress","Weight":1,"Layer":{"Products":["Dress_1"],"Layer":{"Products":["DressStyle_1"]}}},
-          "Dress_2":{"Group":"Dress","Layer":{"Products":["Dress_2"]}},
           "Shoes_2":{"Group":"Shoes","Layer":{"Products":["Shoes_2"]}},
           "Look":{"Group":"Shoes","Layer":{"Products":["Dress_2","Shoes_2"],"Layer":{"Products":["DressStyle_1"]}}},
           "Perfume_1":{"Group":"Perfume","Layer":{"Products":["Perfume_1"]}},
-          "Bag_1":{"Group":"Bag","Layer":{"Products":["Bag_1"]}},
-          "Makeup_1":{"Group":"Makeup","Layer":{"Products":["Makeup_1"]}},
-          "Hat_1":{"Group":"Hat","Layer":{"Products":["Hat_1"]}}},
-         "ProductComponents":{"Bag_1":{"DraftId":"BagDraft","ComponentId":"Cloth_1"}}}
+          "Hat_1":{"Group":"Hat","Layer":{"Products":["Hat_1"]}}}}
         """;
 
     /// <summary>Plays a level of the stations with the scripted customers' orders (each a JSON list of order ids).</summary>
@@ -63,7 +58,7 @@ public class ProductionTests
     [Fact]
     public void ProductsMadeHeldReworkedAndAssembledAtTheStationsGoToTheCustomerWhoseOrderTakesThem()
     {
-        PlayStations("""["DressStyled","Shoes_1"]""");
+        PlayStations("""["Dress_02","Shoes_01"]""");
         var customer = Waiting.Single();
         var scene = Locator.Resolve<GameSceneSystem>();
         var dummy = Station<DummyEntity>("DressDummy", 1);
@@ -74,10 +69,10 @@ public class ProductionTests
         // A dress taken from the storage (1 s) is steamed (2 s), put on the mannequin and styled there.
         Station<UsableEntity>("DressStorage").Tap();
         Run(3.2f);
-        Station<ReworkEntity>("Steamer").Click();
+        Station<ReworkEntity>("Steamer", 1).Click();
         Assert.Equal(new[] { "Dress_1" }, dummy.Products);
         Station<UsableEntity>("DressStyle_1").Tap();
-        Assert.Equal("DressStyled", dummy.OrderId);
+        Assert.Equal("Dress_02", dummy.OrderId);
 
         // Shoes chosen at the maker are made onto its holder.
         Station<SelectFactoryEntity>("ShoesMaker").Tap();
@@ -86,7 +81,7 @@ public class ProductionTests
         Assert.True(RunUntil(() => holder.ContainsProduct("Shoes_1"), 2));
 
         holder.Tap();
-        Assert.Equal(new[] { "DressStyled" }, customer.Orders);
+        Assert.Equal(new[] { "Dress_02" }, customer.Orders);
         dummy.Tap();
         Assert.Equal((0, 0, 0), (customer.Orders.Count, dummy.Products.Count, holder.Products.Count));
         Assert.Equal((1, 3 + 1), (Game.CharactersOrderSuccess, Game.Likes));
@@ -95,7 +90,7 @@ public class ProductionTests
     [Fact]
     public void AHolderTakesAnOrdersProductsLayerByLayer_ATapHandsOnlyTheOrderItCompleted_ADoubleTapDropsThem()
     {
-        PlayStations("""["DressStyled"]""");
+        PlayStations("""["Dress_02"]""");
         var holder = Station<HolderEntity>("ShoesHolder");
         var holders = new List<HolderEntity> { holder };
         var dropped = new List<string>();
@@ -152,8 +147,8 @@ public class ProductionTests
     [Fact]
     public void AReworkTakesOneProductAtATime_WorksItThenHoldsItInDangerUntilATapDeliversIt_ElseItBreaksAndADoubleTapBinsIt()
     {
-        PlayStations("""["Shoes_1"]""");
-        var (storage, steamer) = (Station<UsableEntity>("DressStorage"), Station<ReworkEntity>("Steamer"));
+        PlayStations("""["Shoes_01"]""");
+        var (storage, steamer) = (Station<UsableEntity>("DressStorage"), Station<ReworkEntity>("Steamer", 1));
         // Shoes on both mannequins: nothing can take the dress after them.
         Station<UsableEntity>("ShoesBox").Tap();
         var events = new List<string>();
@@ -187,7 +182,7 @@ public class ProductionTests
     [Fact]
     public void AMannequinTakesOnlyProductsThatStillLeadToAnOrder_FillingEveryMannequinSucceedsWhenOneTakesIt_ADoubleTapBinsAll()
     {
-        PlayStations("""["DressStyled"]""");
+        PlayStations("""["Dress_02"]""");
         var (first, second) = (Station<DummyEntity>("DressDummy", 1), Station<DummyEntity>("DressDummy", 2));
         var results = new List<string>();
         using var consumed = MessageRouter.Subscribe<EntityConsumeMessage>(m => results.Add($"{m.ProductId} {m.Success}"));
@@ -198,7 +193,7 @@ public class ProductionTests
         Station<UsableEntity>("ShoesBox").Tap();
 
         Assert.Equal(new[] { "DressStyle_1 False", "Shoes_1 True", "Shoes_1 False" }, results);
-        Assert.Equal(("Shoes_1", "Shoes_1"), (first.OrderId, second.OrderId));
+        Assert.Equal(("Shoes_01", "Shoes_01"), (first.OrderId, second.OrderId));
         // The customer wants another order: the mannequin keeps its own.
         first.Tap();
         Assert.Equal(new[] { "Shoes_1" }, first.Products);
@@ -276,7 +271,7 @@ public class ProductionTests
     [Fact]
     public void CopiesOfAStationShareOneSelector_APickGoesToTheFirstIdleCopy_WithNoneIdleItIsDropped()
     {
-        PlayStations("""["Dress_2"]""");
+        PlayStations("""["Dress_11"]""");
         var (first, second) = (Station<ShareFactoryEntity>("DressMaker", 1), Station<ShareFactoryEntity>("DressMaker", 2));
         var selector = Elements<UISharedSelector>().Single();
 
@@ -294,8 +289,8 @@ public class ProductionTests
     [Fact]
     public void ADraftTakesOneComponentThatMakesItsProduct_FromTheSceneOrAComponentHolder_AndWorksItOntoItsHolder()
     {
-        PlayStations("""["Bag_1"]""", """["Bag_1"]""");
-        var (draft, bags, cloths) = (Station<DraftFactoryEntity>("BagMaker"), Station<HolderEntity>("BagHolder"), Station<HolderEntity>("ClothHolder"));
+        PlayStations("""["Bag_01"]""", """["Bag_01"]""");
+        var (draft, bags, cloths) = (Station<DraftFactoryEntity>("BagMaker"), Station<HolderEntity>("BagDummy", 1), Station<HolderEntity>("ClothHolder"));
         var cloth = new List<HolderEntity> { cloths };
         Assert.False(GameUtility.PassProduct("Dress_1", cloth));
         Assert.True(GameUtility.PassProduct("Cloth_1", cloth));
@@ -326,7 +321,7 @@ public class ProductionTests
     [Fact]
     public void MakeupSeatsACustomerWhoWantsIt_ATapInItsDangerTimeServesTheOrder_LettingThatRunOutFailsIt()
     {
-        PlayStations("""["Makeup_1","Shoes_1"]""");
+        PlayStations("""["Makeup_01","Shoes_01"]""");
         var (makeup, customer) = (Station<InteractableEntity>("Makeup_1"), Waiting.Single());
         var broken = 0;
         using var subscription = MessageRouter.Subscribe<EntityBrokenMessage>(m => broken++);
@@ -338,13 +333,13 @@ public class ProductionTests
         makeup.Click();
         Run(1.6f);
         Assert.Equal((1, Types.CharacterInteractState.None), (broken, customer.Navigation.InteractState));
-        Assert.Contains("Makeup_1", customer.Orders);
+        Assert.Contains("Makeup_01", customer.Orders);
 
         makeup.Tap();
         Run(1.1f);
         makeup.Click();
         Assert.Equal(Types.CharacterInteractState.None, customer.Navigation.InteractState);
-        Assert.Equal(new[] { "Shoes_1" }, customer.Orders);
+        Assert.Equal(new[] { "Shoes_01" }, customer.Orders);
         makeup.Tap();
         Assert.Equal(Types.CharacterInteractState.None, customer.Navigation.InteractState);
     }

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Contexts.Map.Components;
 using Contexts.Shop.Components;
 using Kernel.HSM;
 using Kernel.ServiceLocator;
-using Newtonsoft.Json.Linq;
 using Services.Data;
 using Services.GameCore;
 using UniRx;
@@ -14,7 +12,6 @@ using UI.Behaviours;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
-using Utilities;
 using Xunit;
 
 /// <summary>
@@ -70,16 +67,9 @@ public class TutorialTests
     [Fact]
     public void TheShopTutorialLeadsThroughTwoUpgradesAndIsThenDone()
     {
-        // The world's first segment also holds the two shop items the tutorial names, built like
-        // the dress rack: unlocked free by level 1, upgradable once level 3 is won.
-        var folder = TestEngine.FreshDataFolder();
-        var world = JObject.Parse(Resources.Load<TextAsset>("Data/World").text);
-        var entities = (JObject)world["City"]["Paris"]["Segments"][0]["Entities"];
-        entities["DressDummy"] = entities["DressRack"].DeepClone();
-        entities["Steamer"] = entities["DressRack"].DeepClone();
-        world["ConfigVersion"] = (int)world["ConfigVersion"] + 1;
-        Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-        File.WriteAllBytes(Path.Combine(folder, "Configs/World.cfg"), CryptoUtility.Encrypt(world.ToString(), "CONFIG_ENCRYPTION_KEY_PLACEHOLDER"));
+        // The shop items the tutorial names are unlocked free by level 1 and upgradable once
+        // level 3 is won.
+        TestEngine.FreshDataFolder();
         TestEngine.Boot();
         for (var level = 0; level <= 2; level++)
         {
