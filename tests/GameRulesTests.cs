@@ -15,18 +15,18 @@ public class GameRulesTests
         Boot();
         Play("""
             "Target":{"Type":"Likes","Count":100},"Condition":{"Type":"Time","Count":100},"MaxCharactersOnScene":5,"CreateCharactersSequence":[5]
-            """, """[{"Items":["Dress_1"]},{"Items":["Dress_1"]},{"Items":["Dress_1"]},{"Items":["Dress_1"]},{"Items":["Dress_1"]}]""");
+            """, """[{"Items":["Dress_01"]},{"Items":["Dress_01"]},{"Items":["Dress_01"]},{"Items":["Dress_01"]},{"Items":["Dress_01"]}]""");
         var bonuses = new List<(int, int)>();
         using var subscription = MessageRouter.Subscribe<BonusLikesMessage>(m => bonuses.Add((m.DeltaCount, m.TotalCount)));
         Assert.True(GameScene.RunUntil(() => Waiting.Count == 5));
 
-        Serve("Dress_1");
+        Serve("Dress_01");
         Assert.Equal((1, 1f), (Game.ComboPoints, Game.ComboTimer));
         GameScene.Run(2.1f);
         Assert.Equal((0, 0f), (Game.ComboPoints, Game.ComboTimer));
 
         for (var i = 0; i < 4; i++)
-            Serve("Dress_1");
+            Serve("Dress_01");
         Assert.Equal(4, Game.ComboPoints);
         Assert.Equal(new[] { (9, 9), (4, 13) }, bonuses);
         Assert.Equal(5 * 3 + 13, Game.Likes);
@@ -38,24 +38,24 @@ public class GameRulesTests
         Boot();
         Play("""
             "Target":{"Type":"Likes","Count":3},"Condition":{"Type":"OrderUsed","Count":2}
-            """, """[{"Items":["Dress_1","Shoes_1"]}]""");
+            """, """[{"Items":["Dress_01","Shoes_01"]}]""");
         Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
 
-        Serve("Dress_1");
+        Serve("Dress_01");
         Assert.Equal((1, "Main"), (Game.GetOrderUsedLeft(), GameScene.State));
-        Serve("Shoes_1");
+        Serve("Shoes_01");
 
         Assert.Equal(("GameOverWin", 3), (GameScene.State, Game.Likes));
 
         Boot();
         Play("""
-            "Target":{"Type":"OrderUsed","Id":"Shoes_1","Count":2},"Condition":{"Type":"OrderUsed","Count":3}
-            """, """[{"Items":["Dress_1","Shoes_1"]},{"Items":["Shoes_1"]}]""");
+            "Target":{"Type":"OrderUsed","Id":"Shoes_01","Count":2},"Condition":{"Type":"OrderUsed","Count":3}
+            """, """[{"Items":["Dress_01","Shoes_01"]},{"Items":["Shoes_01"]}]""");
         Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
-        Serve("Dress_1");
-        Serve("Shoes_1");
+        Serve("Dress_01");
+        Serve("Shoes_01");
         Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
-        Serve("Shoes_1");
+        Serve("Shoes_01");
 
         Assert.Equal("GameOverWin", GameScene.State);
     }
@@ -66,7 +66,7 @@ public class GameRulesTests
         Boot();
         Play("""
             "Target":{"Type":"Likes","Count":1},"Condition":{"Type":"Time","Count":100},"LoseCondition":{"Type":"OrderFailed"}
-            """, """[{"Items":["Dress_1"]}]""");
+            """, """[{"Items":["Dress_01"]}]""");
         Assert.True(GameScene.RunUntil(() => GameScene.State == "GameOverLose"));
         Assert.Equal((GameState.Lose, true, 4), (Game.GameState, Game.StopTimer, Common.Lives));
         Assert.InRange(Game.Timer, 70, 80);
@@ -87,7 +87,7 @@ public class GameRulesTests
         Boosters.UseBooster("ExtraLikes");
         Play("""
             "Target":{"Type":"Likes","Count":100},"Condition":{"Type":"Characters","Count":1}
-            """, """[{"Items":["Dress_1"]}]""");
+            """, """[{"Items":["Dress_01"]}]""");
         var states = new List<LevelBoosterStates>();
         using var subscription = MessageRouter.Subscribe<BoosterStateChangedMessage>(m => states.Add(m.State));
 
@@ -96,7 +96,7 @@ public class GameRulesTests
         Assert.Equal(("Main", 0, 4), (GameScene.State, Common.Gold, Game.GetCharactersLeft()));
 
         Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
-        Serve("Dress_1");
+        Serve("Dress_01");
         Assert.Equal(3 + 10, Game.Likes);
         Assert.Equal(new[] { LevelBoosterStates.Applied, LevelBoosterStates.Triggered }, states);
     }

@@ -76,24 +76,24 @@ public class GameTests
         Boot();
         Play("""
             "Target":{"Type":"Stars","Count":9},"Condition":{"Type":"Time","Count":100}
-            """, """[{"Items":["Dress_1","Shoes_1"]},{"Items":["Shoes_1"]}]""");
+            """, """[{"Items":["Dress_01","Shoes_01"]},{"Items":["Shoes_01"]}]""");
 
         Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
         var first = Waiting.Single();
-        Assert.Equal(new[] { "Dress_1", "Shoes_1" }, first.Orders);
+        Assert.Equal(new[] { "Dress_01", "Shoes_01" }, first.Orders);
         Assert.False(Serve("Dress_2"));
-        Assert.True(Serve("Dress_1"));
+        Assert.True(Serve("Dress_01"));
         Assert.Equal(CharacterState.WaitOrder, first.Navigation.State);
-        Assert.True(Serve("Shoes_1"));
+        Assert.True(Serve("Shoes_01"));
         Assert.Equal((3, 3, 1), (Game.Likes, Game.Stars, Game.CharactersOrderSuccess));
 
         // The second customer is served once its patience has fallen to the middle level.
         Assert.True(GameScene.RunUntil(() => Waiting.Count == 1 && Waiting[0].Progress < 0.55f));
-        Assert.Equal(new[] { "Shoes_1" }, Waiting[0].Orders);
-        Assert.True(Serve("Shoes_1"));
+        Assert.Equal(new[] { "Shoes_01" }, Waiting[0].Orders);
+        Assert.True(Serve("Shoes_01"));
 
         Assert.Equal((5, 5, 2), (Game.Likes, Game.Stars, Game.CharactersOrderSuccess));
-        Assert.Equal((1, 2), (Game.OrdersUsed["Dress_1"], Game.OrdersUsed["Shoes_1"]));
+        Assert.Equal((1, 2), (Game.OrdersUsed["Dress_01"], Game.OrdersUsed["Shoes_01"]));
         Assert.Equal("Main", GameScene.State);
     }
 
@@ -103,11 +103,11 @@ public class GameTests
         Boot();
         Play("""
             "Target":{"Type":"Likes","Count":3},"Condition":{"Type":"Characters","Count":1}
-            """, """[{"Items":["Dress_1"]}]""",
+            """, """[{"Items":["Dress_01"]}]""",
             """[{"Type":"Gold","Value":10,"IsShow":true},{"Type":"Booster","ItemId":"ExtraLikes","Value":1,"IsShow":true},{"Type":"Pass","Value":1}]""");
 
         Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
-        Serve("Dress_1");
+        Serve("Dress_01");
         Assert.True(GameScene.RunUntil(() => GameScene.State == "GameOverWin"));
 
         Assert.Equal((GameState.Win, 3), (Game.GameState, Game.Stars));
@@ -190,9 +190,9 @@ public class GameTests
         {
             Play("""
                 "Target":{"Type":"Likes","Count":3},"Condition":{"Type":"Characters","Count":1}
-                """, """[{"Items":["Dress_1"]}]""");
+                """, """[{"Items":["Dress_01"]}]""");
             Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
-            Serve("Dress_1");
+            Serve("Dress_01");
             Assert.True(GameScene.RunUntil(() => GameScene.State == "GameOverWin"));
         });
 
