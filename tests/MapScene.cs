@@ -106,7 +106,11 @@ public static class MapScene
         Prefab<FormContentSettings>("UI/Forms/Contents/Settings");
         Prefab<FormContentGameComplete>("UI/Forms/Contents/GameComplete");
         ShopGold(_prefabs);
-        Prefab<UIMapShopInfo>("UI/UIElements/UIMapShopInfo");
+        // A closed shop's pass count is an identity: the passes tutorial centres the map on it.
+        var shopInfo = Prefab<UIMapShopInfo>("UI/UIElements/UIMapShopInfo");
+        var passCount = Child(shopInfo.gameObject, "PassCountText").AddComponent<Identity>();
+        passCount.Set("UI_MapShopInfo", "PassCountText");
+        shopInfo.With("_identities", new[] { passCount });
         var segments = Locator.Resolve<IDataService>().Segments;
         for (var i = 0; i < segments.Count; i++)
         {

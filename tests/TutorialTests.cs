@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Contexts.Game;
+using Contexts.Game.Components;
 using Contexts.Map.Components;
 using Contexts.Shop.Components;
 using Kernel.HSM;
 using Kernel.ServiceLocator;
 using Services.Data;
 using Services.GameCore;
+using Types;
 using UniRx;
 using UI.Behaviours;
 using UI.Forms;
@@ -65,6 +68,37 @@ public class TutorialTests
     }
 
     [Fact]
+    public void EachMapTutorialOfTheDataStartsWhenItsLevelIsReachedAndShowsItsHints()
+    {
+        TestEngine.FreshDataFolder();
+        TestEngine.Boot();
+        var data = Locator.Resolve<IDataService>().TutorialData.MapStates;
+        foreach (var tutorial in data)
+        {
+            TestEngine.FreshDataFolder();
+            TestEngine.Boot();
+            foreach (var done in data.TakeWhile(t => t != tutorial))
+                Locator.Resolve<ITutorialService>().CompleteTutorial(done.Id);
+            var level = tutorial.LevelData;
+            for (var index = 0; index < level.Index + (level.State == LevelStates.Completed ? 1 : 0); index++)
+            {
+                Locator.Resolve<IMapDataProvider>().CompleteLevel(0, index);
+                Locator.Resolve<IEntitiesDataProvider>().UnlockLevelEntities(0, index);
+            }
+            var heard = new List<string>();
+            using (Listen(heard))
+            {
+                MapScene.Load(tutorials: true);
+                // The next level is presented, then the player taps each hint that a tap closes.
+                MapScene.Frames(60);
+                Assert.StartsWith("step:" + tutorial.Id + "_", heard.Last());
+                for (var tap = 0; tap < 2; tap++, MapScene.Frames(30))
+                    MapScene.Content<FormTutorial>()?.OnPointerDown(null);
+            }
+        }
+    }
+
+    [Fact]
     public void TheShopTutorialLeadsThroughTwoUpgradesAndIsThenDone()
     {
         // The shop items the tutorial names are unlocked free by level 1 and upgradable once
@@ -106,6 +140,56 @@ public class TutorialTests
             MetaScenes.Shop("DressDummy", "Steamer");
             Assert.Empty(heard);
         }
+    }
+
+    [Fact]
+    public void ANewPlayersFirstLevelTeachesProductionStepByStepAndIsWonByTappingTheStationsItPointsAt()
+    {
+        GameTests.Boot();
+        var heard = new List<string>();
+        using (Listen(heard))
+        {
+            GameScene.Load(tutorials: true);
+            var (steamer, mannequin) = (GameScene.Station<ReworkEntity>("Steamer", 1), GameScene.Station<DummyEntity>("DressDummy", 1));
+            var steamed = 0;
+            using var worked = MessageRouter.Subscribe<EntityWorkCompleteMessage>(m => steamed += m.Entity == steamer ? 1 : 0);
+            void Asks(string step) => Assert.True(GameScene.RunUntil(() => heard.Last() == "step:Game_ProductionBeginning_" + step));
+
+            Asks("01");
+            GameScene.Content<FormTutorial>().OnPointerDown(null);
+            Asks("04");
+            GameScene.Station<UsableEntity>("DressStorage_1").Tap();
+            Asks("05");
+            steamer.Click();
+            Asks("06");
+            Assert.True(GameScene.RunUntil(() => GameTests.Waiting.Any()));
+            mannequin.Tap();
+            Asks("09");
+            GameScene.Station<UsableEntity>("JeansStorage_1").Tap();
+            Assert.True(GameScene.RunUntil(() => steamed == 2));
+            steamer.Click();
+            Asks("11");
+            GameScene.Station<UsableEntity>("DressTop_2_1").Tap();
+            Assert.Equal("completed:Game_ProductionBeginning", heard.Last());
+            mannequin.Tap();
+
+            Assert.True(GameScene.RunUntil(() => GameScene.State == "GameOverWin"));
+            Assert.Equal((2, 6), (GameTests.Game.CharactersOrderSuccess, GameTests.Game.Likes));
+        }
+    }
+
+    [Fact]
+    public void EachGameTutorialOfTheDataStartsAtItsLevel()
+    {
+        GameTests.Boot();
+        var heard = new List<string>();
+        using (Listen(heard))
+            foreach (var tutorial in Locator.Resolve<IDataService>().TutorialData.GameStates)
+            {
+                Locator.Resolve<IGameInstance>().CurrentLevel = tutorial.LevelIndex;
+                GameScene.Load(tutorials: true);
+                Assert.Contains("started:" + tutorial.Id, heard);
+            }
     }
 
     [Fact]
