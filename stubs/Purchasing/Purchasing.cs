@@ -7,15 +7,15 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
 
-    public enum PayoutType { Other, Currency, Item, Resource }
+    public enum PayoutType { Other, Currency }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, UserCancelled, PaymentDeclined, Unknown }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
 
     public interface IPurchasingModule { }
 
@@ -72,16 +72,10 @@ namespace UnityEngine.Purchasing
         public ProductDefinition(string id, string storeSpecificId, ProductType type, bool enabled, PayoutDefinition payout)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
-            this.enabled = enabled;
             this.payout = payout;
         }
 
         public string id { get; }
-        public string storeSpecificId { get; }
-        public ProductType type { get; }
-        public bool enabled { get; }
         public PayoutDefinition payout { get; }
     }
 

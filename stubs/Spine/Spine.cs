@@ -11,24 +11,18 @@ namespace Spine
 {
     public class Animation
     {
-        internal Animation(string name) => Name = name;
-
-        public string Name { get; }
-
         /// <summary>Animations take no time here: each completes on the frame after it starts.</summary>
         public float Duration => 0f;
     }
 
     public class TrackEntry
     {
-        internal TrackEntry(int trackIndex, string animation, bool loop)
+        internal TrackEntry(bool loop)
         {
-            TrackIndex = trackIndex;
-            Animation = new Animation(animation);
+            Animation = new Animation();
             Loop = loop;
         }
 
-        public int TrackIndex { get; }
         public Animation Animation { get; }
         public bool Loop { get; }
         public float TimeScale { get; set; } = 1f;
@@ -57,13 +51,13 @@ namespace Spine
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             _queued.Clear();
-            return _playing = new TrackEntry(trackIndex, animationName, loop);
+            return _playing = new TrackEntry(loop);
         }
 
         /// <summary>Plays after the current animation completes (at once when none plays).</summary>
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            var entry = new TrackEntry(trackIndex, animationName, loop);
+            var entry = new TrackEntry(loop);
             if (_playing == null)
                 _playing = entry;
             else
@@ -125,10 +119,6 @@ namespace Spine
     {
         public float R = 1, G = 1, B = 1, A = 1;
 
-        public Slot(string name) => Name = name;
-
-        public string Name { get; }
-
         public Color GetColor() => new Color(R, G, B, A);
 
         public void SetColor(Color color)
@@ -143,7 +133,6 @@ namespace Spine
     public class ExposedList<T>
     {
         public T[] Items { get; internal set; } = new T[0];
-        public int Count => Items.Length;
     }
 
     /// <summary>The slots and skins a skeleton is made of; the host names them.</summary>
@@ -163,7 +152,7 @@ namespace Spine
         public Skeleton(SkeletonData data)
         {
             Data = data;
-            Slots.Items = data.SlotNames.Select(n => new Slot(n)).ToArray();
+            Slots.Items = data.SlotNames.Select(n => new Slot()).ToArray();
             Skin = data.DefaultSkin;
         }
 

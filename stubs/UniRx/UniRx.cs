@@ -72,8 +72,6 @@ namespace UniRx
 
         public ReactiveProperty() { }
 
-        public ReactiveProperty(T initialValue) => _value = initialValue;
-
         public T Value
         {
             get => _value;

@@ -56,7 +56,6 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
-        public string error { get; private set; }
 
         public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation { Task = Send() };
 
@@ -83,10 +82,9 @@ namespace UnityEngine.Networking
                 if (downloadHandler != null)
                     downloadHandler.data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 isNetworkError = true;
-                error = e.Message;
                 responseCode = 0;
             }
         }

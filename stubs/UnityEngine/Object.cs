@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public string name { get; set; }
 
-        public int GetInstanceID() => _id;
-
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.Destroyed;
@@ -106,8 +104,6 @@ namespace UnityEngine
         internal SceneData Scene;
         private bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -177,7 +173,6 @@ namespace UnityEngine
         public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => Components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => Components.OfType<T>().ToArray();
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             transform.Descendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
@@ -290,17 +285,14 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject?.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
         public bool CompareTag(string t) => gameObject.CompareTag(t);
         public T GetComponent<T>() => gameObject != null ? gameObject.GetComponent<T>() : default;
         public Component GetComponent(Type type) => gameObject?.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
 
         internal virtual Component CloneInto(GameObject target)
         {
@@ -368,9 +360,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Vector3 eulerAngles;
         public Vector3 localEulerAngles;
-        public Vector3 lossyScale => localScale;
-        public Vector3 up => new Vector3(0, 1, 0);
-        public Vector3 right => new Vector3(1, 0, 0);
 
         public Transform parent
         {
@@ -382,7 +371,6 @@ namespace UnityEngine
 
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => Children.Count;
-        public bool hasChanged { get; set; }
 
         public Transform GetChild(int index) => Children[index];
 
@@ -422,7 +410,6 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex() => _parent?.Children.IndexOf(this) ?? 0;
         public void SetSiblingIndex(int index)
         {
             if (_parent == null)
@@ -431,8 +418,6 @@ namespace UnityEngine
             _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public bool IsChildOf(Transform other) => this == other || (_parent != null && _parent.IsChildOf(other));
         public void Rotate(Vector3 axis, float angle) => rotation *= Quaternion.AngleAxis(angle, axis);
         public Vector3 InverseTransformPoint(Vector3 p) => p - position;
 
@@ -462,7 +447,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta;
         public Vector2 anchoredPosition;
-        public Vector3 anchoredPosition3D;
         public Vector2 anchorMin;
         public Vector2 anchorMax;
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
@@ -479,14 +463,6 @@ namespace UnityEngine
             corners[3] = position + new Vector3(r.xMax, r.yMin, 0);
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal)
-                sizeDelta.x = size;
-            else
-                sizeDelta.y = size;
-        }
-
         internal override void CopyFrom(Transform other)
         {
             base.CopyFrom(other);
@@ -501,7 +477,5 @@ namespace UnityEngine
                 offsetMax = r.offsetMax;
             }
         }
-
-        public enum Axis { Horizontal, Vertical }
     }
 }

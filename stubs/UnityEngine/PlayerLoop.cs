@@ -264,8 +264,6 @@ namespace UnityEngine
                     _stack.Push(nested);
                     continue;
                 }
-                if (current is WaitForSeconds w)
-                    w.Until = Time.time + w.Seconds;
                 _waitingFor = current;
                 if (Ready(current) && current is CustomYieldInstruction)
                     continue;
@@ -280,7 +278,6 @@ namespace UnityEngine
             switch (waitingFor)
             {
                 case null: return true;
-                case WaitForSeconds w: return Time.time >= w.Until;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine c: return c.Finished;
@@ -292,15 +289,6 @@ namespace UnityEngine
     public class YieldInstruction { }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float Seconds;
-        internal float Until;
-        public WaitForSeconds(float seconds) => Seconds = seconds;
-    }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -322,13 +310,11 @@ namespace UnityEngine
         private bool _isDone;
         public virtual bool isDone { get => _isDone; internal set => _isDone = value; }
         public float progress { get; internal set; }
-        public event Action<AsyncOperation> completed;
 
         internal void Complete()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 
@@ -347,8 +333,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
