@@ -20,13 +20,7 @@ public class MetaScenesTests
     /// <summary>A fresh player who has won the first levels (0-based, up to lastLevel) and unlocked their stations.</summary>
     private static void Boot(int lastLevel, int gold = 0)
     {
-        TestEngine.FreshDataFolder();
-        TestEngine.Boot();
-        for (var level = 0; level <= lastLevel; level++)
-        {
-            Locator.Resolve<IMapDataProvider>().CompleteLevel(0, level);
-            Locator.Resolve<IEntitiesDataProvider>().UnlockLevelEntities(0, level);
-        }
+        TestEngine.BootWithLevelsWon(lastLevel);
         Locator.Resolve<ICommonDataProvider>().GoldAccrual(gold, GoldAccrualType.Purchase);
     }
 

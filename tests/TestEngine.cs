@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Kernel.ServiceLocator;
+using Services.Data;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +24,18 @@ public static class TestEngine
         var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = folder;
         return folder;
+    }
+
+    /// <summary>Starts the program on a fresh data folder for a player who has won segment 0's levels up to lastLevel.</summary>
+    public static void BootWithLevelsWon(int lastLevel)
+    {
+        FreshDataFolder();
+        Boot();
+        for (var level = 0; level <= lastLevel; level++)
+        {
+            Locator.Resolve<IMapDataProvider>().CompleteLevel(0, level);
+            Locator.Resolve<IEntitiesDataProvider>().UnlockLevelEntities(0, level);
+        }
     }
 
     /// <summary>What the action writes to the log (the stand-ins log to the console).</summary>

@@ -75,16 +75,10 @@ public class TutorialTests
         var data = Locator.Resolve<IDataService>().TutorialData.MapStates;
         foreach (var tutorial in data)
         {
-            TestEngine.FreshDataFolder();
-            TestEngine.Boot();
+            var level = tutorial.LevelData;
+            TestEngine.BootWithLevelsWon(level.Index - (level.State == LevelStates.Completed ? 0 : 1));
             foreach (var done in data.TakeWhile(t => t != tutorial))
                 Locator.Resolve<ITutorialService>().CompleteTutorial(done.Id);
-            var level = tutorial.LevelData;
-            for (var index = 0; index < level.Index + (level.State == LevelStates.Completed ? 1 : 0); index++)
-            {
-                Locator.Resolve<IMapDataProvider>().CompleteLevel(0, index);
-                Locator.Resolve<IEntitiesDataProvider>().UnlockLevelEntities(0, index);
-            }
             var heard = new List<string>();
             using (Listen(heard))
             {
@@ -103,13 +97,7 @@ public class TutorialTests
     {
         // The shop items the tutorial names are unlocked free by level 1 and upgradable once
         // level 3 is won.
-        TestEngine.FreshDataFolder();
-        TestEngine.Boot();
-        for (var level = 0; level <= 2; level++)
-        {
-            Locator.Resolve<IMapDataProvider>().CompleteLevel(0, level);
-            Locator.Resolve<IEntitiesDataProvider>().UnlockLevelEntities(0, level);
-        }
+        TestEngine.BootWithLevelsWon(2);
         var common = Locator.Resolve<ICommonDataProvider>();
         var heard = new List<string>();
         using (Listen(heard))
