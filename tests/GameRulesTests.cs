@@ -28,8 +28,8 @@ public class GameRulesTests
         for (var i = 0; i < 4; i++)
             Serve("Dress_01");
         Assert.Equal(4, Game.ComboPoints);
-        Assert.Equal(new[] { (9, 9), (4, 13) }, bonuses);
-        Assert.Equal(5 * 3 + 13, Game.Likes);
+        Assert.Equal(new[] { (3, 3), (4, 7) }, bonuses);
+        Assert.Equal(5 * 3 + 7, Game.Likes);
     }
 
     [Fact]

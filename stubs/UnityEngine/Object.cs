@@ -420,6 +420,7 @@ namespace UnityEngine
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public void Rotate(Vector3 axis, float angle) => rotation *= Quaternion.AngleAxis(angle, axis);
         public Vector3 InverseTransformPoint(Vector3 p) => p - position;
+        public Vector3 InverseTransformVector(Vector3 v) => v;
 
         public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
 

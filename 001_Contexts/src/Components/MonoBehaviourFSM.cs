@@ -113,15 +113,19 @@ namespace Components
             if (!DisableInput && FSM != null && FSM.IsRun)
             {
                 // A press within 0.5 s of the previous press also raises POINTER_DOUBLE_DOWN,
-                // before POINTER_DOWN. Real time is used, so timeScale does not change the window.
+                // before POINTER_DOWN, and the next press starts a new pair. Real time is used, so
+                // timeScale does not change the window.
                 if (Time.realtimeSinceStartup - _lastDownTime <= 0.5f)
                 {
                     FSM.TriggerEvent("POINTER_DOUBLE_DOWN", null);
                     _lastDownTime = -1f;
                 }
+                else
+                {
+                    _lastDownTime = Time.realtimeSinceStartup;
+                }
 
                 FSM.TriggerEvent("POINTER_DOWN", null);
-                _lastDownTime = Time.realtimeSinceStartup;
             }
         }
         

@@ -90,7 +90,7 @@ namespace Contexts.Entry
             _videoLogo.errorReceived -= VideoLogo_ErrorReceived;
             _videoLogo.loopPointReached -= VideoLogo_LoopPointReached;
             
-            _disp.Dispose();
+            _disp.Clear();
         }
 
         protected IEnumerator Start()

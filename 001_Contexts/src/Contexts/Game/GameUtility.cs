@@ -96,7 +96,7 @@ namespace Contexts.Game
         {
             switch (comboPoints)
             {
-                case 3: return (3, 3);
+                case 3: return (1, 3);
                 case 4: return (1, 4);
                 case 5: return (1, 5);
                 default: return (0, 0);

@@ -38,9 +38,9 @@ namespace Contexts.Map
             tempView.transform.rotation = Quaternion.AngleAxis(33f, Vector3.forward);
 
             // These tweens are not part of the sequence. They run alongside the 1 second interval,
-            // and the rotation finishes at 2s, after the 0.5s move ends at 1.5s.
+            // so the copy is upright before the 0.5s move that ends at 1.5s.
             tempView.transform.DOMove(startPos, 1f);
-            tempView.transform.DORotateQuaternion(Quaternion.AngleAxis(0f, Vector3.forward), 2f);
+            tempView.transform.DORotateQuaternion(Quaternion.AngleAxis(0f, Vector3.forward), 1f);
 
 			sequence.AppendInterval(1f);
 

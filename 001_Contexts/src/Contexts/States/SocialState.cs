@@ -67,24 +67,24 @@ namespace Contexts.States
                 if (reachability == UnityEngine.NetworkReachability.NotReachable)
                 {
                     _confirmForm.Open(I2.Loc.ScriptLocalization.NO_NETWORK_CONNECTION);
+
+                    // Either button on the error form ends the login flow with a message whose
+                    // IsLoggedIn is unset.
+                    MessageRouter.Subscribe<ConfirmOkMessage>((msg) =>
+                    {
+                        MessageRouter.Publish(new SocialLoginCompleteMessage());
+                    }).AddTo(_disposable);
+
+                    MessageRouter.Subscribe<ConfirmCancelMessage>((msg) =>
+                    {
+                        MessageRouter.Publish(new SocialLoginCompleteMessage());
+                    }).AddTo(_disposable);
                 }
                 else
                 {
                     _socialService.Login();
                 }
             });
-
-            // Either button on the confirm form ends the login flow with a message whose
-            // IsLoggedIn is unset.
-            MessageRouter.Subscribe<ConfirmOkMessage>((msg) =>
-            {
-                MessageRouter.Publish(new SocialLoginCompleteMessage());
-            }).AddTo(_disposable);
-
-            MessageRouter.Subscribe<ConfirmCancelMessage>((msg) =>
-            {
-                MessageRouter.Publish(new SocialLoginCompleteMessage());
-            }).AddTo(_disposable);
         }
 
         /// <summary>

@@ -82,9 +82,9 @@ namespace UI.Components
                 s2.AppendInterval(0.25f);
                 s2.Append(bonus.transform.DOMove(target.Position, 0.2f));
 
-                s2.OnComplete(() =>
+                s1.OnComplete(() =>
                 {
-                    // Despawns only when the movement sequence completes.
+                    // Despawns only when the fade sequence completes, after the move.
                     if (bonus != null)
                     {
                         LeanPool.Despawn(bonus);

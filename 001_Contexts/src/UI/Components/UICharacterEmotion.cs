@@ -66,8 +66,11 @@ namespace UI.Components
                     }
                     break;
                 
-                // Bad and Good both show a single good icon on the right.
+                // Bad and Good each show a single icon of their kind on the right.
                 case Types.Emotion.Bad:
+                    AddSmile(_badSmiles.GetRandom(), _rightContainer, 0.75f);
+                    break;
+
                 case Types.Emotion.Good:
                     
                     AddSmile(_goodSmiles.GetRandom(), _rightContainer, 0.75f);

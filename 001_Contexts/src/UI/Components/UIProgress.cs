@@ -56,6 +56,8 @@ namespace UI.Components
 			_progressImage.color = _frontImage.color = Color.white;
 			_frontImage.sprite = _frontNormalSprite;
 			DOTween.Kill(_tweenTarget);
+			// The danger pulse may be killed mid-loop, so its scale is put back.
+			_tweenContainer.transform.localScale = Vector3.one;
 		}
 
 		public void SetAsDanger(float duration)

@@ -43,7 +43,7 @@ namespace UI.Components {
 					_selectedImage.DOFade(1f, 0.2f).SetTarget(_tweenTarget);
 				}
 				else {
-					transform.DOScale(new Vector3(_smallScale, _smallScale), 0.1f).SetTarget(_tweenTarget);
+					transform.DOScale(new Vector3(_smallScale, _smallScale, 1f), 0.1f).SetTarget(_tweenTarget);
 					_selectedImage.DOFade(0f, 0.1f).SetTarget(_tweenTarget);
 				}
 			}

@@ -30,11 +30,16 @@ namespace UI.Forms
         public event Action<int> SegmentClicked;
 
         /// <summary>
-        /// Init adds segments without clearing the old ones, so it should be called once per
-        /// instance.
+        /// Init replaces the segments of an earlier call, so the form can be opened again.
         /// </summary>
         public void Init(string currentCity, int segmentsCount)
         {
+            foreach (var segment in _segments)
+            {
+                Destroy(segment.gameObject);
+            }
+            _segments.Clear();
+
             for (int i = 0; i < segmentsCount; i++)
             {
                 UIPlainMapSegment segment = Instantiate(_segmentPrefab, _segmentsContainer.transform);

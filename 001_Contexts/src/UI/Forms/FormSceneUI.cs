@@ -104,6 +104,16 @@ namespace UI.Forms
             {
                 if (component != null)
                 {
+                    // A shared element is forgotten at once, so its id spawns a fresh one.
+                    foreach (var shared in _spawnedSharedElements)
+                    {
+                        if (shared.Value == component)
+                        {
+                            _spawnedSharedElements.Remove(shared.Key);
+                            break;
+                        }
+                    }
+
                     // The element is untracked only after its hide finishes.
                     component.Hide(() => { LeanPool.Despawn(component.gameObject); _spawnedElements.Remove(component); });
                 }
@@ -125,6 +135,7 @@ namespace UI.Forms
             }
 
             _spawnedElements.Clear();
+            _spawnedSharedElements.Clear();
         }
 
         private Vector2 CalcScreenPosition(Vector3 worldPosition)

@@ -47,6 +47,7 @@ namespace UI.Forms
                 Destroy(item.gameObject);
             }
             _items.Clear();
+            _selectedItem = null;
 
             foreach (var skin in skins)
             {
@@ -63,9 +64,9 @@ namespace UI.Forms
 
         public void SkinButtonClickedExecute(UISkinItem item)
         {
-            // Assumes one item matched SelectedSkin during Init; otherwise _selectedItem is null
-            // here.
-            _selectedItem.Selected = false;
+            // No item is selected yet when none matched SelectedSkin during Init.
+            if (_selectedItem != null)
+                _selectedItem.Selected = false;
             _selectedItem = item;
             _selectedItem.Selected = true;
             SkinButtonClicked?.Invoke(item.ItemId, item.SkinId);

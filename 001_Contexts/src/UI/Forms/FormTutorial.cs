@@ -435,8 +435,8 @@ namespace UI.Forms
             global::Components.Identity beginIdentity = null;
             if (_data.Arrow.BeginIdentity != null)
             {
-                // If a named begin identity can't be found, beginIdentity is null and the next
-                // screen-position lookup dereferences it.
+                // A named begin identity that can't be found leaves beginIdentity null, and then
+                // no arrow is set.
                 beginIdentity = GetIdentity(_data.Arrow.BeginIdentity);
             }
             else if (_data.Pointer != null && _data.Pointer.Identity != null)
@@ -450,7 +450,7 @@ namespace UI.Forms
             }
 
             global::Components.Identity endIdentity = GetIdentity(_data.Arrow.EndIdentity);
-            if (endIdentity == null)
+            if (beginIdentity == null || endIdentity == null)
             {
                 return false;
             }

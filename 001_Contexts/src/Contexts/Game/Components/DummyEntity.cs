@@ -137,6 +137,7 @@ namespace Contexts.Game.Components
         {
             // Views and products are cleared only on success; a rejected order stays on the
             // counter.
+            var orderId = OrderId;
             var result = GameUtility.PassOrder(OrderId, Views, _extraLikes);
 
             if (result)
@@ -147,7 +148,7 @@ namespace Contexts.Game.Components
             MessageRouter.Publish(new EntityUseMessage
             {
                 Entity = this,
-                OrderId = OrderId,
+                OrderId = orderId,
                 Success = result
             }); 
             

@@ -132,9 +132,8 @@ namespace Contexts.Game.Components
                         dangerTime = UpgradeData.DangerTime > 0 ? UpgradeData.DangerTime : UpgradeData.WorkTime;
                         timer = 0;
                         uiProgress = _uiElementsBehaviour.Spawn<UIClockProgress>(Pivot.position);
-                        // The danger widget is given WorkTime, not the dangerTime used for the
-                        // countdown.
-                        uiProgress.SetAsDanger(UpgradeData.WorkTime);
+                        // The danger widget is given the dangerTime used for the countdown.
+                        uiProgress.SetAsDanger(dangerTime);
                         MessageRouter.Publish(new EntityDangerStartMessage
                         {
                             Entity = this

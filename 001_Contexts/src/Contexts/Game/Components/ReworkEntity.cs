@@ -128,9 +128,8 @@ namespace Contexts.Game.Components
 
                         timer = 0;
                         uiProgress = _uiElementsBehaviour.Spawn<UIClockProgress>(Pivot.position);
-                        // The danger display is set up from WorkTime, while the break timer uses
-                        // dangerTime.
-                        uiProgress.SetAsDanger(UpgradeData.WorkTime);
+                        // The danger display is set up from dangerTime, which the break timer uses.
+                        uiProgress.SetAsDanger(dangerTime);
                     })
                     .Exit(state =>
                     {

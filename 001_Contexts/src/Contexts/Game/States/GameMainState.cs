@@ -81,6 +81,8 @@ namespace Contexts.Game.States
 
         protected void OnDestroy()
         {
+            _disposable?.Dispose();
+
             if (_uiElementsBehaviour != null)
                 _uiElementsBehaviour.Despawn(_uiBonus);
 
@@ -96,7 +98,10 @@ namespace Contexts.Game.States
                 _gameStatusSystem.LevelCondition.Terminate();
 
             if (_gameStatusSystem.LevelLoseCondition != null)
+            {
+                _gameStatusSystem.LevelLoseCondition.FinishedEvent -= LevelLoseCondition_FinishedEvent;
                 _gameStatusSystem.LevelLoseCondition.Terminate();
+            }
         }
     }
 

@@ -153,18 +153,16 @@ namespace Contexts.Game.States
                     }
                     else
                     {
-                        _gameInstance.SmartPause++;
-
                         // The hint points at the steamer's pivot rather than the entity itself.
                         var steamerPivotIdentity = _broken_Entity.Pivot.GetComponent<Identity>();
                         if (steamerPivotIdentity == null)
                         {
                             Debug.LogError("Missed pivot identity!");
-                            // Returning here leaves SmartPause raised with no hint open, so
-                            // nothing will raise TUTORIAL_CLOSED to lower it again.
+                            // Returning before the pause is raised, as no hint opens to lower it.
                             return;
                         }
 
+                        _gameInstance.SmartPause++;
                         TutorialBehaviour.Open("Game_" + States.SteamerBroken, steamerPivotIdentity);
                     }
                 })
@@ -229,6 +227,21 @@ namespace Contexts.Game.States
                 {
                     _gameInstance.SmartPause--;
                     _tutorialService.CompleteTutorial("Game_" + States.ConditionFailed_Characters);
+
+                    state.ChangeState(States.BoostersGameOver);
+                })
+                .End()
+
+                .State(States.ConditionFailed_OrderUsed)
+                .Enter(state =>
+                {
+                    _gameInstance.SmartPause++;
+                    TutorialBehaviour.Open("Game_" + States.ConditionFailed_OrderUsed, _gameConditionFailedMsg.FailedIdentity);
+                })
+                .Event(TutorialBehaviour.TUTORIAL_CLOSED, state =>
+                {
+                    _gameInstance.SmartPause--;
+                    _tutorialService.CompleteTutorial("Game_" + States.ConditionFailed_OrderUsed);
 
                     state.ChangeState(States.BoostersGameOver);
                 })

@@ -333,11 +333,12 @@ namespace Contexts.Game.States
                     })
                     .Message<EntityBrokenMessage>((state, msg) =>
                     {
-                        // A steamer breakdown closes this hint so it does not overlap the
-                        // broken-machine hint.
+                        // A steamer breakdown closes this hint, and keeps the delayed one from
+                        // opening later, so it does not overlap the broken-machine hint.
                         if (msg.Entity == _steamerEntity)
                         {
                             TutorialBehaviour.Close();
+                            _delayedTutorShown = true;
                         }
                     })
                 .End()

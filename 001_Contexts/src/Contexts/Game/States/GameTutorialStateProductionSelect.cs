@@ -146,13 +146,13 @@ namespace Contexts.Game.States
                                 TutorialBehaviour.Open("Game_ProductionSelect_03");
                             })
                             .Message<FactoryEntityWorkMessage>((state, msg) => {
-                                // Any work started on this factory counts, whichever product was
-                                // picked.
+                                // Work on the earrings moves on; another product picked at this
+                                // factory is made while the tutorial waits for a new selection.
                                 if(msg.FactoryEntity == _selectFactory) {
 
                                     TutorialBehaviour.Close();
 
-                                    state.ChangeState("WaitProduct");
+                                    state.ChangeState(_selectFactory.CurrentProductId == ProductId ? "WaitProduct" : "WaitSelect");
                                 }
                             })
                         .End()

@@ -157,9 +157,11 @@ namespace Contexts.Lobby.Systems
             // Only items with a built view are redrawn; the skin choice is stored either way.
             if (_views.ContainsKey(itemId))
             {
-                // CreateView can return null, and the lines that follow read from view without
-                // checking it.
+                // CreateView returns null when the view can't be made, and then nothing is
+                // animated.
                 var view = CreateView(_views[itemId].Key);
+                if (view == null)
+                    return;
                 // The new view starts 0.33 units higher and drops back to its rest position over
                 // 0.25 seconds.
                 var startPos = view.localPosition;

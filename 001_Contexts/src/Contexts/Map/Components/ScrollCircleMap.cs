@@ -101,6 +101,7 @@ namespace Contexts.Map.Components
         {
             var angle = GetAngleForPosition(position);
             Angle = angle;
+            _velocity = 0;
             _isCentering = true;
         }
 
@@ -201,7 +202,8 @@ namespace Contexts.Map.Components
 
         private void ApplyInertia()
         {
-            if (!_inertia)
+            // A paused frame has no time to measure or move by.
+            if (!_inertia || Time.deltaTime <= 0)
             {
                 return;
             }

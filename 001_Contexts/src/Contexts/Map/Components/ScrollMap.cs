@@ -80,6 +80,7 @@ namespace Contexts.Map.Components
         public void Center(Vector3 position)
         {
             PosX = GetPosXByPosition(position);
+            _velocity = 0;
             UpdatePosition();
         }
 
@@ -153,9 +154,9 @@ namespace Contexts.Map.Components
 
             var position = _camera.ScreenToWorldPoint(eventData.position);
             var delta = position - _prevPointerPosition;
-            // The world delta is converted through this transform so that scale and parent offsets
-            // are applied before the offset is changed.
-            PosX -= transform.InverseTransformPoint(delta).x;
+            // The world delta is converted through this transform as a vector, so that scale and
+            // rotation apply but no position offset.
+            PosX -= transform.InverseTransformVector(delta).x;
 
             _prevPointerPosition = position;
         }
@@ -185,7 +186,8 @@ namespace Contexts.Map.Components
 
         private void ApplyInertia()
         {
-            if (!_inertia)
+            // A paused frame has no time to measure or move by.
+            if (!_inertia || Time.deltaTime <= 0)
             {
                 return;
             }

@@ -101,13 +101,12 @@ namespace Services.Data.Impl
                     WorldConfigEnabled = result.Enabled;
 
                     // The server copy is stored only when it is enabled, strictly newer, and not
-                    // empty. It is then read back through the file path below.
+                    // empty. Once written, it is read back through the file path below.
                     if (WorldConfigEnabled.Value && result.ConfigVersion > ConfigVersion && String.IsNullOrEmpty(result.Config) == false)
                     {
                         string decoded = CryptoUtility.DecryptFromBase64String(result.Config);
-                        SaveDataToFile("World.cfg", decoded);
-
-                        useBuildConfig = false;
+                        if (SaveDataToFile("World.cfg", decoded))
+                            useBuildConfig = false;
                     }
                 }
 
@@ -205,7 +204,7 @@ namespace Services.Data.Impl
             return result;
         }
 
-        private void SaveDataToFile(string fileName, string data)
+        private bool SaveDataToFile(string fileName, string data)
         {
             try
             {
@@ -218,10 +217,12 @@ namespace Services.Data.Impl
                 // Written encrypted with the same key the file loaders use to decrypt it.
                 byte[] encrypted = CryptoUtility.Encrypt(data, "CONFIG_ENCRYPTION_KEY_PLACEHOLDER");
                 File.WriteAllBytes(path, encrypted);
+                return true;
             }
             catch (Exception e)
             {
                 Debug.LogException(e);
+                return false;
             }
         }
 

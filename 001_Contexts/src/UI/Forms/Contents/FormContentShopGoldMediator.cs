@@ -30,8 +30,8 @@ namespace UI.Forms.Contents
 
         protected override void OnInitialized()
         {
-            // Lives purchase data is cached once at initialisation, while the displayed price is
-            // read from the data service on every open.
+            // Lives purchase data is cached once at initialisation; the displayed price and the
+            // purchase both read it.
             _shopGoldData = _commonDataProvider.ShopGoldData;
         }
 
@@ -68,7 +68,7 @@ namespace UI.Forms.Contents
                 }
             }
 
-            View.LivesPrice = _dataService.ShopGoldData.LivesPrice;
+            View.LivesPrice = _shopGoldData.LivesPrice;
 
             View.BuyIAPEvent += View_BuyIAPEvent;
             View.BuyLivesEvent += View_BuyLivesEvent;

@@ -57,10 +57,10 @@ namespace Contexts.Game.Components.CharacterAnimation
         SkeletonDataAsset IHasSkeletonDataAsset.SkeletonDataAsset => _skeletonDataAsset;
 
         /// <summary>
-        /// Keyed by sprite alone. A sprite that was already cloned returns that first clone,
-        /// whatever slot or template attachment is asked for later.
+        /// Keyed by sprite, slot and template attachment, so each slot and template attachment
+        /// gets a clone of its own.
         /// </summary>
-        Dictionary<Sprite, Attachment> _cachedAttachments = new Dictionary<Sprite, Attachment>();
+        Dictionary<(Sprite, int, string), Attachment> _cachedAttachments = new Dictionary<(Sprite, int, string), Attachment>();
 
         #region Init
 
@@ -253,8 +253,9 @@ namespace Contexts.Game.Components.CharacterAnimation
         {
             // Cache checking.
             Attachment cachedAttachment = null;
-            // Leaves cachedAttachment null when the sprite is not cached yet.
-            _cachedAttachments.TryGetValue(sprite, out cachedAttachment);
+            // Leaves cachedAttachment null when the sprite is not cached yet for this slot and
+            // template attachment.
+            _cachedAttachments.TryGetValue((sprite, slotIndex, templateAttachmentName), out cachedAttachment);
             if (cachedAttachment == null)
             {
                 try
@@ -270,7 +271,7 @@ namespace Contexts.Game.Components.CharacterAnimation
                             _cloneMeshAsLinked,
                             _useOriginalRegionSize);
 
-                    _cachedAttachments.Add(sprite, cachedAttachment);
+                    _cachedAttachments.Add((sprite, slotIndex, templateAttachmentName), cachedAttachment);
                 }
                 catch (Exception ex)
                 {

@@ -79,7 +79,12 @@ namespace Contexts.Game.Components.CharacterAnimation
             _collectedSkin.Append(_equipsSkin);
             
             // The default and working skins are merged into one skin with its own runtime atlas
-            // and material. _equipsSkin itself is left unchanged.
+            // and material, which replace those of an earlier call. _equipsSkin itself is left
+            // unchanged.
+            if (_runtimeAtlas != null)
+                Destroy(_runtimeAtlas);
+            if (_runtimeMaterial != null)
+                Destroy(_runtimeMaterial);
             var collapsedSkin = _collectedSkin.GetRepackedSkin("~RepackedSkin",
                 _skeletonAnimation.SkeletonDataAsset.atlasAssets.First().PrimaryMaterial,
                 out _runtimeMaterial, out _runtimeAtlas);

@@ -26,10 +26,10 @@ namespace Contexts.Game.Components.Pawn
         private SkeletonAnimation _skeletonAnimation;
 
         /// <summary>
-        /// Cache keyed by sprite only, so a sprite reused for another slot or template attachment
-        /// gets the attachment made first.
+        /// Cache keyed by sprite, slot and template attachment, so a sprite reused for another slot
+        /// or template attachment gets a clone of its own.
         /// </summary>
-        private Dictionary<Sprite, Attachment> _cachedAttachments = new Dictionary<Sprite, Attachment>();
+        private Dictionary<(Sprite, int, string), Attachment> _cachedAttachments = new Dictionary<(Sprite, int, string), Attachment>();
 
         private string _templateSkinName;
         private SkeletonDataAsset _skeletonDataAsset;
@@ -103,7 +103,7 @@ namespace Contexts.Game.Components.Pawn
             Attachment atlasRemapedAttachment = null;
             // Builds a remapped clone only on a cache miss; when building fails the error is
             // logged and null is returned without caching it.
-            _cachedAttachments.TryGetValue(sprite, out atlasRemapedAttachment);
+            _cachedAttachments.TryGetValue((sprite, slotIndex, templateAttachmentName), out atlasRemapedAttachment);
             if (atlasRemapedAttachment == null)
             {
                 try
@@ -113,7 +113,7 @@ namespace Contexts.Game.Components.Pawn
                         .FindSkin(templateSkinName)
                         .GetAttachment(slotIndex, templateAttachmentName)
                         .GetRemappedClone(sprite, _sourceMaterial, ApplyPMA, CloneMeshAsLinked, UseOriginalRegionSize);
-                    _cachedAttachments.Add(sprite, atlasRemapedAttachment);
+                    _cachedAttachments.Add((sprite, slotIndex, templateAttachmentName), atlasRemapedAttachment);
                 }
                 catch (Exception e)
                 {
@@ -139,6 +139,11 @@ namespace Contexts.Game.Components.Pawn
             _collectedSkin.Append(_skeletonAnimation.Skeleton.Data.DefaultSkin);
             _collectedSkin.Append(_equipsSkin);
 
+            // The atlas and material of an earlier repack are replaced, so they are released.
+            if (_runtimeAtlas != null)
+                UnityEngine.Object.Destroy(_runtimeAtlas);
+            if (_runtimeMaterial != null)
+                UnityEngine.Object.Destroy(_runtimeMaterial);
             Skin repackedSkin = _collectedSkin.GetRepackedSkin("~RepackedSkin", _skeletonAnimation.SkeletonDataAsset.atlasAssets[0].PrimaryMaterial,
                 out _runtimeMaterial, out _runtimeAtlas);
 
