@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Contexts.Game;
 using Kernel.HSM;
 using Types;
+using UI.Components;
 using UI.Forms;
 using Xunit;
 using static GameTests;
@@ -30,6 +31,11 @@ public class GameRulesTests
         Assert.Equal(4, Game.ComboPoints);
         Assert.Equal(new[] { (3, 3), (4, 7) }, bonuses);
         Assert.Equal(5 * 3 + 7, Game.Likes);
+        // Each bonus flies to the likes icon (0.65 s), fades (0.2 s) and only then goes.
+        GameScene.Run(0.7f);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<UIBonusItem>().Length);
+        GameScene.Run(0.2f);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<UIBonusItem>());
     }
 
     [Fact]

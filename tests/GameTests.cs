@@ -9,6 +9,7 @@ using Kernel.ServiceLocator;
 using Services.Data;
 using Services.GameCore;
 using Types;
+using UI.Components;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
@@ -37,15 +38,19 @@ public class GameTests
 
     /// <summary>
     /// Plays level 1 made of the given parameters, scripted orders and rewards; customers come one
-    /// at a time, a second after the one before, unless the parameters say otherwise.
+    /// at a time, a second after the one before, unless the parameters say otherwise. With
+    /// commonTutorial, the shared tutorial runs (the segment's tutorials are done).
     /// </summary>
-    internal static void Play(string parameters, string orders = "[]", string rewards = "[]")
+    internal static void Play(string parameters, string orders = "[]", string rewards = "[]", bool commonTutorial = false)
     {
         GameScene.Level($$"""
             {"Parameters":{"MaxCharactersOnScene":1,"CreateCharacters":{"Min":1,"Max":1},"IntervalCharacters":{"Min":1,"Max":1},{{parameters}}},
              "Orders":{{orders}},"Rewards":{{rewards}}}
             """);
-        GameScene.Load();
+        if (commonTutorial)
+            foreach (var tutorial in Locator.Resolve<IDataService>().TutorialData.GameStates)
+                Locator.Resolve<ITutorialService>().CompleteTutorial(tutorial.Id);
+        GameScene.Load(tutorials: commonTutorial);
     }
 
     /// <summary>A station hands the order to the least patient customer who wants it.</summary>
@@ -121,6 +126,27 @@ public class GameTests
 
         GameScene.Content<FormContentGameOverWin>().ExitClickedExecute();
         Assert.True(GameScene.RunUntil(() => GameScene.NextScene == Scenes.Map, 1));
+    }
+
+    [Fact]
+    public void AProductWonWithSkinsIsUsedInTheSkinPickedOnTheWinScreen_TheOthersShrinkKeepingTheirDepth()
+    {
+        Boot();
+        Play("""
+            "Target":{"Type":"Likes","Count":3},"Condition":{"Type":"Characters","Count":1}
+            """, """[{"Items":["Dress_01"]}]""", """[{"Type":"Production","ItemId":"Dress_1","IsShow":true}]""");
+        Assert.True(GameScene.RunUntil(() => Waiting.Count == 1));
+        Serve("Dress_01");
+        Assert.True(GameScene.RunUntil(() => Object.FindObjectsOfType<UIRewardSkinItem>().Length == 2));
+
+        var skins = Object.FindObjectsOfType<UIRewardSkinItem>();
+        skins.Single(s => s.SkinId == "Dress_1_Blue").ClickedExecute();
+        GameScene.Run(0.2f);
+
+        Assert.Equal("Dress_1_Blue", Locator.Resolve<ISkinsService>().GetUsedSkin("Dress_1"));
+        var other = skins.Single(s => s.SkinId == "Dress_1").transform.localScale;
+        Assert.Equal(1f, other.z);
+        Assert.True(other.x < 1f);
     }
 
     [Fact]

@@ -11,6 +11,7 @@ using UI.Components;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using Utilities;
 using Xunit;
@@ -152,6 +153,24 @@ public class MapTests
         Assert.False(social.IsLoggedIn);
         Assert.Equal("Settings", MapScene.State);
         FB.LogOut();
+    }
+
+    [Fact]
+    public void DraggingTheMapScrollsItByTheDragsLengthWhereverTheScrollerStands()
+    {
+        Boot();
+        MapScene.Load();
+        var scroll = Object.FindObjectOfType<ScrollMap>();
+        scroll.transform.position = new Vector3(5, 0, 0);
+        var (from, to) = (new Vector2(300, 300), new Vector2(290, 300));
+        var start = scroll.PosX;
+
+        scroll.OnBeginDrag(new PointerEventData(null) { position = from });
+        scroll.OnDrag(new PointerEventData(null) { position = to });
+
+        var camera = Components.OrthoCamera.Main.Camera;
+        var dragged = camera.ScreenToWorldPoint(to).x - camera.ScreenToWorldPoint(from).x;
+        Assert.Equal(start - dragged, scroll.PosX, 4);
     }
 
     [Fact]

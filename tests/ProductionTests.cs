@@ -82,7 +82,10 @@ public class ProductionTests
 
         holder.Tap();
         Assert.Equal(new[] { "Dress_02" }, customer.Orders);
-        dummy.Tap();
+        var used = new List<string>();
+        using (MessageRouter.Subscribe<EntityUseMessage>(m => used.Add(m.OrderId)))
+            dummy.Tap();
+        Assert.Equal(new[] { "Dress_02" }, used);
         Assert.Equal((0, 0, 0), (customer.Orders.Count, dummy.Products.Count, holder.Products.Count));
         Assert.Equal((1, 3 + 1), (Game.CharactersOrderSuccess, Game.Likes));
     }

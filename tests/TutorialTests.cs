@@ -12,6 +12,7 @@ using Services.GameCore;
 using Types;
 using UniRx;
 using UI.Behaviours;
+using UI.Components;
 using UI.Forms;
 using UI.Forms.Contents;
 using UnityEngine;
@@ -206,6 +207,66 @@ public class TutorialTests
             Assert.Empty(heard);
             Assert.True(GameScene.RunUntil(() => GameTests.Waiting.Any()));
             Assert.False(TutorialBehaviour.IsOpen);
+        }
+    }
+
+    [Fact]
+    public void TheCommonTutorialExplainsALossOnTheOrdersUsed_ABrokenSteamerWhosePivotItCannotPointAtLeavesTheGameRunning()
+    {
+        GameTests.Boot();
+        var heard = new List<string>();
+        using (Listen(heard))
+        {
+            GameTests.Play("""
+                "Target":{"Type":"Likes","Count":100},"Condition":{"Type":"OrderUsed","Count":1}
+                """, """[{"Items":["Dress_01"]}]""", commonTutorial: true);
+            Assert.True(GameScene.RunUntil(() => GameTests.Waiting.Count == 1));
+            GameTests.Serve("Dress_01");
+            Assert.True(GameScene.RunUntil(() => heard.Last() == "step:Game_ConditionFailed_OrderUsed"));
+            Assert.Equal(0f, Time.timeScale);
+            GameScene.Content<FormTutorial>().OnPointerDown(null);
+            Assert.Equal(("completed:Game_ConditionFailed_OrderUsed", 1f), (heard.Last(), Time.timeScale));
+        }
+
+        GameTests.Boot();
+        GameTests.Play("""
+            "Target":{"Type":"Likes","Count":100},"Condition":{"Type":"Time","Count":100}
+            """, commonTutorial: true);
+        var steamer = GameScene.Station<ReworkEntity>("Steamer", 1);
+        UnityEngine.Object.Destroy(steamer.Pivot.GetComponent<Components.Identity>());
+        var broken = false;
+        using var subscription = MessageRouter.Subscribe<EntityBrokenMessage>(m => broken = true);
+        GameScene.Station<UsableEntity>("DressStorage_1").Tap();
+        Assert.True(GameScene.RunUntil(() => broken, 10));
+        GameScene.Run(0.2f);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheSelectTutorialWaitsForTheEarringsWhenAnotherProductIsPickedAtItsFactory()
+    {
+        GameTests.Boot();
+        GameScene.Segment("""
+            {"Entities":{"EarringsMaker":{"Group":"Earrings","Upgrades":[{"UnlockedLevel":12,"WorkTime":2,"Production":[{"Id":"Earrings_1"},{"Id":"Shoes_1"}]}]}}}
+            """);
+        Locator.Resolve<IGameInstance>().CurrentLevel = 11;
+        var heard = new List<string>();
+        using (Listen(heard))
+        {
+            GameScene.Load(tutorials: true);
+            var maker = GameScene.Station<SelectFactoryEntity>("EarringsMaker");
+            void Asks(string step) => Assert.True(GameScene.RunUntil(() => heard.Last() == "step:Game_ProductionSelect_" + step));
+
+            Asks("01");
+            GameScene.Content<FormTutorial>().OnPointerDown(null);
+            Asks("02");
+            maker.Tap();
+            Asks("03");
+            GameScene.Elements<UISelector>().Single().Pick("Shoes_1");
+            Assert.Equal(1f, Time.timeScale);
+            GameScene.Run(2.2f);
+            maker.Tap();
+            Assert.True(GameScene.RunUntil(() => heard.Count(h => h == "step:Game_ProductionSelect_03") == 2));
         }
     }
 }
