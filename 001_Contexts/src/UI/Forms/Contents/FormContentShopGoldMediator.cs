@@ -23,8 +23,6 @@ namespace UI.Forms.Contents
         private static ICommonDataProvider      _commonDataProvider;
         [StaticInject]
         private static IIAPService              _iapService;
-        [StaticInject]
-        private static IDataService		        _dataService;
 
         private ShopGoldData                    _shopGoldData;
 
