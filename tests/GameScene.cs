@@ -75,14 +75,14 @@ public static class GameScene
     }
 
     /// <summary>
-    /// After a boot: the player has done the game's tutorials (unless the test runs them), then
-    /// the kernel loads the Game scene and it runs until play starts.
+    /// After a boot: the player has done the game's tutorials (unless the test runs them, or only
+    /// the shared one), then the kernel loads the Game scene and it runs until play starts.
     /// </summary>
-    public static void Load(bool tutorials = false)
+    public static void Load(bool tutorials = false, bool commonTutorial = false)
     {
         var data = Locator.Resolve<IDataService>();
         if (!tutorials)
-            foreach (var id in data.TutorialData.GameStates.Concat(data.TutorialCommonData.GameStates).Select(s => s.Id))
+            foreach (var id in data.TutorialData.GameStates.Concat(data.TutorialCommonData.GameStates.Where(s => !commonTutorial)).Select(s => s.Id))
                 Locator.Resolve<ITutorialService>().CompleteTutorial(id);
         NextScene = null;
         Context = null;

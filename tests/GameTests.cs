@@ -47,10 +47,7 @@ public class GameTests
             {"Parameters":{"MaxCharactersOnScene":1,"CreateCharacters":{"Min":1,"Max":1},"IntervalCharacters":{"Min":1,"Max":1},{{parameters}}},
              "Orders":{{orders}},"Rewards":{{rewards}}}
             """);
-        if (commonTutorial)
-            foreach (var tutorial in Locator.Resolve<IDataService>().TutorialData.GameStates)
-                Locator.Resolve<ITutorialService>().CompleteTutorial(tutorial.Id);
-        GameScene.Load(tutorials: commonTutorial);
+        GameScene.Load(commonTutorial: commonTutorial);
     }
 
     /// <summary>A station hands the order to the least patient customer who wants it.</summary>
