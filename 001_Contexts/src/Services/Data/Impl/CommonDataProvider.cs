@@ -142,7 +142,6 @@ namespace Services.Data.Impl
                     SavesCommonData.NextLifeRestoreTimestamp += timeForRelive;
                     timeLeft = (int)(SavesCommonData.NextLifeRestoreTimestamp - (int)DateTimeUtility.GetUnixTimestamp());
                     Lives++;
-                    LivesChanged.Invoke(Lives);
                 }
 
                 if (timeLeft != _lastLivesChangedDelta)

@@ -307,12 +307,14 @@ namespace Services.GameCore.Impl
 
 		private IEnumerator DownloadImageCoroutine(string url, Action<Texture2D> onComplete)
 		{
-			var www = new WWW(url);
-			yield return www;
-			
-			if (onComplete != null)
+			using (var www = new WWW(url))
 			{
-				onComplete(www.texture);
+				yield return www;
+				
+				if (onComplete != null)
+				{
+					onComplete(www.texture);
+				}
 			}
 		}
 	}
