@@ -345,11 +345,12 @@ namespace UnityEngine
             time += deltaTime;
         }
 
+        // frameCount runs on, as in one run of the engine, so a key pressed before a reset is
+        // not down again when the count comes round to its frame.
         internal static void Clear()
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
-            frameCount = 0;
         }
     }
 }
