@@ -35,9 +35,9 @@ namespace Data.PlayerSaves
         {
             // Newtonsoft runs this constructor before reading, so an older save that lacks Version
             // is read as 3.
-            Version = 3;
-            Lives = 5;
-            Gold = 0;
+            Version = Consts.App.SavesVersion;
+            Lives = Consts.Common.MaxLives;
+            Gold = Consts.Common.StartGold;
             Tutorial = new TutorialData();
             AvailableBoosters = new Dictionary<string, int>();
             UsedBoosters = new List<string>();

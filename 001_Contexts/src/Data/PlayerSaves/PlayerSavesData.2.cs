@@ -15,7 +15,7 @@ namespace Data.PlayerSaves
         {
             // New cities start at version 3; a save read from JSON keeps whatever Version it
             // stored, since the setter overwrites this default.
-            Version = 3;
+            Version = Consts.App.SavesVersion;
             // Segments has a private setter, which Json.NET fills through the property attribute;
             // a freshly built city therefore holds an empty map rather than null.
             Segments = new Dictionary<int, SegmentData>();
