@@ -23,11 +23,11 @@ namespace Data
         /// <summary>
         /// Default range 1 to 2 when the JSON omits it.
         /// </summary>
-        [JsonProperty] public Range<int> CreateCharacters { get; private set; } = new Range<int>(1, 2);
+        [JsonProperty] public Range<int> CreateCharacters { get; private set; } = new Range<int>(Consts.Game.Character.CreateMin, Consts.Game.Character.CreateMax);
         /// <summary>
         /// Default range 3.0 to 7.0 when omitted.
         /// </summary>
-        [JsonProperty] public Range<float> IntervalCharacters { get; private set; } = new Range<float>(3.0f, 7.0f);
+        [JsonProperty] public Range<float> IntervalCharacters { get; private set; } = new Range<float>(Consts.Game.Character.NormalWaitMin, Consts.Game.Character.NormalWaitMax);
         [JsonProperty] public float Difficulty { get; private set; } = default;
     }
 }
