@@ -115,7 +115,7 @@ namespace Contexts.Game.Components
                     Character.Scale = Mathf.Lerp(ScaleMinMax.x, ScaleMinMax.y, normalDistance);
                     Character.SortingOrder = Mathf.RoundToInt(Mathf.Lerp(SortingOrderMinMax.x, SortingOrderMinMax.y, normalDistance));
                     
-                    if (MoveTo(targetPath.Waypoint.Position, 5.46f))
+                    if (MoveTo(targetPath.Waypoint.Position, Consts.Game.Character.MoveSpeed))
                     {
                         state.ChangeState("DelayWaitOrder");
                     }
@@ -242,7 +242,7 @@ namespace Contexts.Game.Components
                     Character.Scale = Mathf.Lerp(ScaleMinMax.x, ScaleMinMax.y, normalDistance);
                     Character.SortingOrder = Mathf.RoundToInt(Mathf.Lerp(SortingOrderMinMax.x, SortingOrderMinMax.y, normalDistance));
                     
-                    if (MoveTo(targetPath.Waypoint.Position, 5.46f))
+                    if (MoveTo(targetPath.Waypoint.Position, Consts.Game.Character.MoveSpeed))
                     {
                         state.ChangeState("Complete");
                     }

@@ -96,7 +96,7 @@ namespace Contexts.Game.Components
                             _entityIdsToRefill = new List<string> {factoryEntity.Identity.Id};
                             // The auto-triggered refill is 1.5 seconds slower than a direct tap,
                             // e.g. WorkTime 2 gives a 3.5 second clock.
-                            workTime = UpgradeData.WorkTime + 1.5f;
+                            workTime = UpgradeData.WorkTime + Consts.Game.Entities.ForceRefillAddTime;
                             ChangeStateByUpgradeData(state);
                         }
                     })

@@ -27,7 +27,7 @@ namespace Contexts.Game.Components.CharacterAnimation
 	    public void Init(CharacterFigure figure, PodiumCharacterInfo info, Dictionary<string, CharRaceEquipmentData> races)
 	    {
 		    Figure = figure;
-		    Figure.MoveSpeed = 1.2f; // Velocidade de navegação do pedestal
+		    Figure.MoveSpeed = Consts.Game.Character.PodiumMoveAnimationSpeed; // Velocidade de navegação do pedestal
 		    Figure.Init(info.RaceEquipmentData, info.SkinColor, info.HairsColor, null);
 	    }
 

@@ -79,7 +79,7 @@ namespace Contexts.Game.Components.CharacterAnimation {
             Vector3 targetPoint = Vector3.zero;
             const float initialOffset = 0.2f;
             Vector3 initialPosition = Vector3.zero;
-            const float moveSpeed = 1;
+            const float moveSpeed = Consts.Game.Character.PodiumMoveSpeed;
             return new Kernel.HSM.StateMachineBuilder(GetType().Name)
                 .State("Init")
                 .Enter(state =>
