@@ -169,7 +169,7 @@ namespace Contexts.Game.Components.Pawn
             if (modeData == null)
                 return;
 
-            var attachmentNames = (System.Collections.Generic.List<string>) null;
+            System.Collections.Generic.List<string> attachmentNames = null;
             foreach (var slotId in modeData.Slots)
             {
                 // Slot names that are not in this skeleton are skipped.
