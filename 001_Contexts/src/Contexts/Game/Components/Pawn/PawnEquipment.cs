@@ -84,7 +84,7 @@ namespace Contexts.Game.Components.Pawn
             var slot = _skeletonAnimation.skeleton.Slots.Items[slotIndex];
             if (slot != null)
             {
-                if (color.HasValue && color.HasValue)
+                if (color.HasValue)
                 {
                     _cachedSlotsColors[slot] = color.Value;
                 }
