@@ -117,9 +117,9 @@ namespace Contexts.Game.Components
                     // Enter
                     .Enter(state =>
                     {
-                        // Despite its name, this flag ends up true when at least one Consume call
-                        // returned true, and that drives the sound, the ping and the Success flag.
-                        var hadOverflow = false;
+                        // This flag ends up true when at least one Consume call returned true, and
+                        // that drives the sound, the ping and the Success flag.
+                        var consumed = false;
                         if (_fillAllTargets)
                         {
                             // Every target that can take the product gets it; one accepted Consume
@@ -127,7 +127,7 @@ namespace Contexts.Game.Components
                             foreach (var target in GetTargetEntities())
                             {
                                 if (target.CanConsume(_product.Id))
-                                    hadOverflow |= target.Consume(_product.Id, UpgradeData.ExtraLikes);
+                                    consumed |= target.Consume(_product.Id, UpgradeData.ExtraLikes);
                             }
                         }
                         else
@@ -136,14 +136,14 @@ namespace Contexts.Game.Components
                             var target = FindTargetEntity(_product.Id);
                             if (target != null)
                             {
-                                hadOverflow = target.Consume(_product.Id, UpgradeData.ExtraLikes);
+                                consumed = target.Consume(_product.Id, UpgradeData.ExtraLikes);
                             }
                         }
 
-                        MasterAudio.PlaySound(hadOverflow ? "check" : "return");
+                        MasterAudio.PlaySound(consumed ? "check" : "return");
                         // Targets are pinged only when nothing took the product and the inspector
                         // flag asks for it.
-                        if (!hadOverflow && _pingTargetsOnFailed)
+                        if (!consumed && _pingTargetsOnFailed)
                         {
                             GameAnimations.PingObjects(_targetGroup, _targetId);
                         }
@@ -152,7 +152,7 @@ namespace Contexts.Game.Components
                         {
                             Entity = this,
                             ProductId = _product.Id,
-                            Success = hadOverflow
+                            Success = consumed
                         });
 
                         // Changing state from inside Enter makes ConsumeProduct a one-shot pass
