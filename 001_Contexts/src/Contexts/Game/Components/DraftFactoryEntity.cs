@@ -111,10 +111,10 @@ namespace Contexts.Game.Components
                     {
                         // The component is refused once a product has been chosen, so a draft
                         // takes one component per cycle.
-                        var resultCallback = false;
+                        var accepted = false;
                         if (!string.IsNullOrEmpty(CurrentProductId))
                         {
-                            msg.ResultCallback?.Invoke(resultCallback);
+                            msg.ResultCallback?.Invoke(accepted);
                             return;
                         }
 
@@ -140,10 +140,10 @@ namespace Contexts.Game.Components
                                 var nextState = UpgradeData.WorkTime > 0 ? "Work" : "Complete";
                                 FSM.CurrentState.ChangeState(nextState);
                             });
-                            resultCallback = true;
+                            accepted = true;
                         }
 
-                        msg.ResultCallback?.Invoke(resultCallback);
+                        msg.ResultCallback?.Invoke(accepted);
                     })
                     .Message<FactoryResetSelectorStateMessage>((state, msg) =>
                     {

@@ -260,15 +260,15 @@ namespace Contexts.Game.Components
 
                     break;
                 case HolderUseModes.Component:
-                    var resultCallback = false;
+                    var accepted = false;
                     MessageRouter.Publish(new UseComponentMessage
                     {
                         ComponentId = _componentId,
-                        ResultCallback = i => resultCallback = i
+                        ResultCallback = i => accepted = i
                     });
                     // This relies on the listener answering synchronously while the message is
                     // published; otherwise the result stays false.
-                    if (resultCallback)
+                    if (accepted)
                     {
                         Cleanup(false);
                         return true;
