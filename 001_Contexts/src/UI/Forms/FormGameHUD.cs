@@ -143,7 +143,7 @@ namespace UI.Forms
 		{
 			// Progress is clamped to 0..1, e.g. 3 of 4 on a 200-wide bar gives a 150-wide fill;
 			// going past the target stays at full width.
-			var scaleFactor = Mathf.Clamp01((float)success / (float)count);
+			var scaleFactor = Mathf.Clamp01((float)success / count);
 			var size = new Vector2(_targetBar.sizeDelta.x * scaleFactor, _targetBar.sizeDelta.y);
 			_targetBarScale.DOSizeDelta(size, 0.33f);
 		}

@@ -84,7 +84,7 @@ namespace UI.Forms.Contents
             {
                 _targetIcon.Init(spriteid);
             }
-            float normTarget = (float)amount / (float)count;
+            float normTarget = (float)amount / count;
             // The bar is reset to zero first so the 0.33 s fill always animates from empty.
             _targetBar.value = 0;
             _targetBar.DOValue(normTarget, 0.33f);
