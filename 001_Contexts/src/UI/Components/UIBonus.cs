@@ -50,14 +50,13 @@ namespace UI.Components
 
             if (identity != null)
             {
-                var target = identity;
                 var bonus = LeanPool.Spawn(_bonusPrefab, Vector3.zero, Quaternion.identity, _container);
 
                 // Each spawned bonus gets the next index, so identities of simultaneous bonuses
                 // stay distinct.
                 bonus.Init(_counter++);
                 // Spawns half a unit below the likes icon, then flies up to it.
-                bonus.transform.position = target.Position + Vector3.down * 0.5f;
+                bonus.transform.position = identity.Position + Vector3.down * 0.5f;
                 bonus.SetActive(true);
                 bonus.Label.text = "BONUS: +" + count;
 
@@ -80,7 +79,7 @@ namespace UI.Components
                 s2.Append(bonus.transform.DOScale(1.25f, 0.15f));
                 s2.Append(bonus.transform.DOScale(1.0f, 0.05f));
                 s2.AppendInterval(0.25f);
-                s2.Append(bonus.transform.DOMove(target.Position, 0.2f));
+                s2.Append(bonus.transform.DOMove(identity.Position, 0.2f));
 
                 s1.OnComplete(() =>
                 {

@@ -175,11 +175,7 @@ namespace UI.Components
                     // instance stays in the container.
                     _icons[orderId] = orderIcon;
                     
-                    var size = Vector2.zero;
-                    
-                    size = CreateWishes(orderId, orderIcon);
-                    
-                    orderIcon.sizeDelta = size;
+                    orderIcon.sizeDelta = CreateWishes(orderId, orderIcon);
                     
                     var identity = orderIcon.GetComponent<global::Components.Identity>();
                     

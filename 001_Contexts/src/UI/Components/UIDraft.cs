@@ -42,7 +42,7 @@ namespace UI.Components
 
             _pointerDownCallback = pointerDownCallback;
             
-            var draft = ResourcesUtility.Instantiate<RectTransform>(
+            ResourcesUtility.Instantiate<RectTransform>(
                 $"Game/{_gameInstance.CurrentCity}/Segment_{_gameInstance.CurrentSegment}/Selector/{draftComponentId}",
                 _draftContainer);
         }

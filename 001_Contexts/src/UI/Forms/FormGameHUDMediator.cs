@@ -126,12 +126,10 @@ namespace UI.Forms
 			{
 				View.UpdateConditionLabel(GetOrderUsedLeft().ToString());
 				_gameSystem._TargetCharacterOrderUsed.Subscribe(i => {
-					var orderUsed = GetOrderUsedLeft();
-					View.UpdateConditionLabel(orderUsed.ToString());
+					View.UpdateConditionLabel(GetOrderUsedLeft().ToString());
 				}).AddTo(_disposable);
 				_gameSystem._CharacterOrderUsed.Subscribe(i => {
-					var orderUsed = GetOrderUsedLeft();
-					View.UpdateConditionLabel(orderUsed.ToString());
+					View.UpdateConditionLabel(GetOrderUsedLeft().ToString());
 				}).AddTo(_disposable);
 			}
 			else
