@@ -49,7 +49,7 @@ namespace UI.Forms
                 segment.Icon = Resources.Load<Image>($"PlainMap/{currentCity}/Segment_{i}/SegmentIcon").sprite;
                 // Only the first segment starts enabled, matching the left padding that centres
                 // it.
-                segment.Enabled = i == 0 ? true : false;
+                segment.Enabled = i == 0;
                 segment.Clicked += Segment_Clicked;
             }
 
