@@ -115,7 +115,7 @@ namespace UI.Components
             }
         }
 
-        protected void SetEnabled(bool flag)
+        protected void SetEnabled(bool isEnabled)
         {
             if (_canvasGroup == null)
             {
@@ -128,7 +128,7 @@ namespace UI.Components
                 }
             }
 
-            _canvasGroup.blocksRaycasts = flag;
+            _canvasGroup.blocksRaycasts = isEnabled;
         }
     }
 }

@@ -198,9 +198,9 @@ namespace UI.Components
             {
                 float scale = _container.rect.height / totalHeight;
                 
-                foreach (var reaction in _icons)
+                foreach (var icon in _icons)
                 {
-                    RectTransform rect = reaction.Value;
+                    RectTransform rect = icon.Value;
                     
                     rect.localScale = new Vector3(scale, scale);
                     
@@ -256,7 +256,7 @@ namespace UI.Components
             
             Vector2 maxSize = Vector2.zero;
             
-            var orders = new List<Transform>();
+            var productInstances = new List<Transform>();
             
             // For "Dress_11" the "Dress_1" product is not shown as its own piece.
             if (orderId == "Dress_11" && products.Contains("Dress_1"))
@@ -268,30 +268,30 @@ namespace UI.Components
             {
                 string skin = _skinsService.GetUsedSkin(product);
                 
-                var orderInstance = ResourcesUtility.Instantiate<RectTransform>(
+                var productInstance = ResourcesUtility.Instantiate<RectTransform>(
                     $"Game/{_gameInstance.CurrentCity}/Segment_{_gameInstance.CurrentSegment}/Bubble/{skin}",
                     container);
 
-                if (orderInstance != null)
+                if (productInstance != null)
                 {
-                    orders.Add(orderInstance);
+                    productInstances.Add(productInstance);
                     
                     var size = new Vector2(
-                        orderInstance.sizeDelta.x * orderInstance.localScale.x,
-                        orderInstance.sizeDelta.y * orderInstance.localScale.y);
+                        productInstance.sizeDelta.x * productInstance.localScale.x,
+                        productInstance.sizeDelta.y * productInstance.localScale.y);
                     
                     maxSize = Vector2.Max(maxSize, size);
 
                     // Pieces placed at z <= -1 are moved first among siblings so they draw behind
                     // the others.
-                    if (orderInstance.localPosition.z <= -1f)
+                    if (productInstance.localPosition.z <= -1f)
                     {
-                        orderInstance.SetSiblingIndex(0);
+                        productInstance.SetSiblingIndex(0);
                     }
                 }
             }
 
-            var bracelets = orders.Where(x => x.name.StartsWith("BraceletAccessory_"));
+            var bracelets = productInstances.Where(x => x.name.StartsWith("BraceletAccessory_"));
 
             int braceletsCount = bracelets.Count();
             

@@ -61,7 +61,7 @@ namespace UI.Forms
 		/// <summary>
 		/// The int argument is ignored; the count is read again from the provider.
 		/// </summary>
-		private void CommonDataProvider_LivesChanged(int gold)
+		private void CommonDataProvider_LivesChanged(int lives)
 		{
 			View.ShowRestartButton = _commonDataProvider.Lives > 0;
 		}

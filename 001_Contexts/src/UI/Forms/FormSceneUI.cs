@@ -161,12 +161,12 @@ namespace UI.Forms
 
             // Only a prefab that was found is cached, so a missing one is looked up again on each
             // call.
-            var load = Resources.Load<T>("UI/UIElements/" + typeof(T).Name);
-            if (load != null)
+            var prefab = Resources.Load<T>("UI/UIElements/" + typeof(T).Name);
+            if (prefab != null)
             {
-                _elements.Add(typeof(T), load);
+                _elements.Add(typeof(T), prefab);
             }
-            return load;
+            return prefab;
         }
     }
 }
