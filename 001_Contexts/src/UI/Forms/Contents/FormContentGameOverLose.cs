@@ -75,14 +75,14 @@ namespace UI.Forms.Contents
             // Order targets use the order id as their sprite id; every other target uses its type
             // name.
             bool isOrderUsed = levelTarget.Type == LevelTargetType.OrderUsed;
-            string spriteid = isOrderUsed ? levelTarget.Id : levelTarget.Type.ToString();
+            string iconKey = isOrderUsed ? levelTarget.Id : levelTarget.Type.ToString();
             if(isOrderUsed)
             {
-                _targetIcon.Init(spriteid, true);
+                _targetIcon.Init(iconKey, true);
             }
             else
             {
-                _targetIcon.Init(spriteid);
+                _targetIcon.Init(iconKey);
             }
             float normTarget = (float)amount / count;
             // The bar is reset to zero first so the 0.33 s fill always animates from empty.

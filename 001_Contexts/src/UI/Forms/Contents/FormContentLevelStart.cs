@@ -48,12 +48,12 @@ namespace UI.Forms.Contents
             var target = levelParameters.Target;
             var levelTargetItem = Instantiate(_levelTargetItemPrefab, _levelTargetsPanel);
             bool isOrderUsed = target.Type == LevelTargetType.OrderUsed;
-            string targetcount = target.Count.ToString();
+            string targetCount = target.Count.ToString();
             // The localization key is built from the type name in upper case, so each target type
             // needs a matching term.
             string targetDesc = I2.Loc.LocalizationManager.GetTranslation("LEVEL_PARAMETERS/TARGET/" + target.Type.ToString().ToUpperInvariant(), true, 0, true, false, null, null);
-            string spriteid = isOrderUsed ? target.Id : target.Type.ToString();
-            levelTargetItem.Init(targetcount, targetDesc, spriteid, isOrderUsed);
+            string iconKey = isOrderUsed ? target.Id : target.Type.ToString();
+            levelTargetItem.Init(targetCount, targetDesc, iconKey, isOrderUsed);
 
             var condition = levelParameters.Condition;
             // When both the target and the condition are about characters, only the target row is
