@@ -77,15 +77,14 @@ namespace Services.Data.Impl
                 bool wasFullLives   = _commonDataProvider.IsFullLives;
 
                 // Lives are always stored in the range 0..5.
-                SavesCommonData.Lives = Mathf.Clamp(value, 0, 5);
+                SavesCommonData.Lives = Mathf.Clamp(value, 0, Consts.Common.MaxLives);
 
                 // When lives were already below full, losing another one keeps the running timer,
                 // so restore times do not reset on every loss. Example: losing a life at full 5
                 // schedules the next restore for now + 600 s.
                 if (prevValue > SavesCommonData.Lives && wasFullLives)
                 {
-                    int timeForRelive = 10 * 60;
-                    SavesCommonData.NextLifeRestoreTimestamp = (int)(DateTime.UtcNow.ToUnixTimestamp() + timeForRelive);
+                    SavesCommonData.NextLifeRestoreTimestamp = (int)(DateTime.UtcNow.ToUnixTimestamp() + Consts.Common.LifeRestoringTime);
                 }
 
                 _playerSaves.SaveCommon();
@@ -100,8 +99,8 @@ namespace Services.Data.Impl
         }
         public bool    IsFullLives
         {
-            get { return Lives == 5; }
-            set { Lives = 5; }
+            get { return Lives == Consts.Common.MaxLives; }
+            set { Lives = Consts.Common.MaxLives; }
         }
 
         public int CurrentCityPasses
@@ -131,15 +130,13 @@ namespace Services.Data.Impl
         {
             if (_commonDataProvider.IsFullLives == false)
             {
-                int timeForRelive = 10 * 60;
-
                 int timeLeft = (int)(SavesCommonData.NextLifeRestoreTimestamp - (int)DateTimeUtility.GetUnixTimestamp());
                 // Each loop pass adds one life and moves the deadline forward 600 s. Example: 25
                 // minutes overdue with 2 lives gives 3 passes, ending at full 5. The loop stops
                 // once lives are full.
                 while (timeLeft <= 0 && _commonDataProvider.IsFullLives == false)
                 {
-                    SavesCommonData.NextLifeRestoreTimestamp += timeForRelive;
+                    SavesCommonData.NextLifeRestoreTimestamp += Consts.Common.LifeRestoringTime;
                     timeLeft = (int)(SavesCommonData.NextLifeRestoreTimestamp - (int)DateTimeUtility.GetUnixTimestamp());
                     Lives++;
                 }

@@ -128,7 +128,7 @@ namespace Services.GameCore.Impl
 		
 		private void PostRequest(string url, string body, Action<string> onComplete)
 		{
-			PostRequest(url, body, 3, 30, onComplete);
+			PostRequest(url, body, Consts.Network.ServerRequestTries, Consts.Network.ServerRequestTimeout, onComplete);
 		}
 		
 		private void PostRequest(string url, string body, int triesCount, int timeout, Action<string> onComplete)
@@ -282,7 +282,7 @@ namespace Services.GameCore.Impl
 			var reachability = NetworkReachability.NotReachable;
 
 			var ping = new Ping("8.8.8.8");
-			var endTime = Time.unscaledTime + 5f;
+			var endTime = Time.unscaledTime + Consts.Network.PingTimeout;
 			var isChecking = true;
 			while (isChecking)
 			{

@@ -43,7 +43,7 @@ namespace Services.GameCore.Migrations
             var version = GetVersion(data);
 
             int index_start = version;
-            int index_end = 3;
+            int index_end = Consts.App.SavesVersion;
             for(int i = index_start; i < index_end; ++i)
             {
                 int target_version = i + 1;
@@ -54,7 +54,7 @@ namespace Services.GameCore.Migrations
             return new MigrationResult
             {
                 Data = data,
-                IsDirty = version != 3
+                IsDirty = version != Consts.App.SavesVersion
             };
         }
 
@@ -63,7 +63,7 @@ namespace Services.GameCore.Migrations
             var version = GetVersion(data);
 
             int index_start = version;
-            int index_end = 3;
+            int index_end = Consts.App.SavesVersion;
             for (int i = index_start; i < index_end; ++i)
             {
                 int target_version = i + 1;
@@ -74,7 +74,7 @@ namespace Services.GameCore.Migrations
             return new MigrationResult
             {
                 Data = data,
-                IsDirty = version != 3
+                IsDirty = version != Consts.App.SavesVersion
             };
         }
 
@@ -83,7 +83,7 @@ namespace Services.GameCore.Migrations
             var version = GetVersion(data);
 
             int index_start = version;
-            int index_end = 3;
+            int index_end = Consts.App.SavesVersion;
             for (int i = index_start; i < index_end; ++i)
             {
                 int target_version = i + 1;
@@ -94,7 +94,7 @@ namespace Services.GameCore.Migrations
             return new MigrationResult
             {
                 Data = data,
-                IsDirty = version != 3
+                IsDirty = version != Consts.App.SavesVersion
             };
         }
 
@@ -139,7 +139,7 @@ namespace Services.GameCore.Migrations
 
         private bool ValidateVersions(Dictionary<int, IMigration> migrations)
         {
-            for(int i = 1; i <= 3; ++i)
+            for(int i = 1; i <= Consts.App.SavesVersion; ++i)
             {
                 if(!migrations.ContainsKey(i))
                 {
