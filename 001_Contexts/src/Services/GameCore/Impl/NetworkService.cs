@@ -139,7 +139,7 @@ namespace Services.GameCore.Impl
 		private IEnumerator PostRequestCoroutine(string url, string body, int triesCount, int timeout, Action<string> onComplete)
 		{
 			var success = false;
-			var rawResponse = (string)null;
+			string rawResponse = null;
 
 			var tryNumber = 0;
 			var needTry = true;
@@ -235,7 +235,7 @@ namespace Services.GameCore.Impl
 
 		private string GetServerRawResult(UnityWebRequest request)
 		{
-            var serverResult = (string)null;
+            string serverResult = null;
 
 			var headers = request.GetResponseHeaders();
             if (headers != null)

@@ -46,7 +46,7 @@ namespace Services.Social.Impl
 		{
 			get
 			{
-				var cachedTexture = (Texture2D)null;
+				Texture2D cachedTexture = null;
 				var path = UserAvatarPath;
                 if (File.Exists(path))
                 {
