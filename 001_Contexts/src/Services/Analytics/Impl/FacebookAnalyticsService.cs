@@ -55,13 +55,11 @@ namespace Services.Analytics.Impl
             // Shared parameters are merged after the event's own keys. If a shared key ever took
             // the same name as an event key, the merged value would be the one sent, so shared key
             // names must stay distinct from the per-event ones.
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
             // Level parameters are merged last and win over both earlier sets on a shared key
             // name.
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             // The second argument is the value to sum; null sends the event as a plain count.
             FB.LogAppEvent("context_changed", null, json);
@@ -74,11 +72,9 @@ namespace Services.Analytics.Impl
                 ["context_id"] = context
             };
 
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             FB.LogAppEvent("application_pause", null, json);
         }
@@ -90,11 +86,9 @@ namespace Services.Analytics.Impl
                 ["context_id"] = context
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             FB.LogAppEvent("application_resume", null, json);
         }
@@ -107,11 +101,9 @@ namespace Services.Analytics.Impl
                 ["skin_id"]    = skinId,
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
             
             FB.LogAppEvent("skin_unlocked", null, json);
         }
@@ -124,11 +116,9 @@ namespace Services.Analytics.Impl
                 ["skins_click"]    = skinsClick
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
             
             FB.LogAppEvent("skins_changed", null, json);
         }
@@ -145,11 +135,9 @@ namespace Services.Analytics.Impl
                 ["attempt"]       = attempt
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             FB.LogAppEvent("level_start", null, json);
         }
@@ -162,11 +150,9 @@ namespace Services.Analytics.Impl
                 ["attempt"]       = attempt
             };
 
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
             
             FB.LogAppEvent("level_complete", null, json);
         }
@@ -179,11 +165,9 @@ namespace Services.Analytics.Impl
                 ["attempt"]       = attempt
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             FB.LogAppEvent("level_fail", null, json);
         }
@@ -196,11 +180,9 @@ namespace Services.Analytics.Impl
                 ["attempt"]       = attempt
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
             
             FB.LogAppEvent("level_restart", null, json);
         }
@@ -213,11 +195,9 @@ namespace Services.Analytics.Impl
                 ["attempt"]       = attempt
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             FB.LogAppEvent("level_quit", null, json);
         }
@@ -230,11 +210,9 @@ namespace Services.Analytics.Impl
                 ["attempt"]       = attempt
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             FB.LogAppEvent("game_restart", null, json);
         }
@@ -247,11 +225,9 @@ namespace Services.Analytics.Impl
                 ["level_number"]  = levelNumber
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             FB.LogAppEvent("entity_unlock", null, json);
         }
@@ -266,8 +242,7 @@ namespace Services.Analytics.Impl
                 ["tutorial_id"]   = tutorialId
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
 
             FB.LogAppEvent("tutorial_start", null, json);
         }
@@ -279,8 +254,7 @@ namespace Services.Analytics.Impl
                 ["tutorial_id"]  = tutorialId,
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
 
             FB.LogAppEvent("tutorial_complete", null, json);
         }
@@ -292,8 +266,7 @@ namespace Services.Analytics.Impl
                 ["step_id"]  = stepId,
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
 
             FB.LogAppEvent("tutorial_step", null, json);
         }
@@ -311,11 +284,9 @@ namespace Services.Analytics.Impl
                 ["context_id"]   = _gameInstance.CurrentContext
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
             
-            var levelParams = GetLevelParameters();
-            json.AddRangeOverride(levelParams);
+            json.AddRangeOverride(GetLevelParameters());
 
             FB.LogAppEvent("booster_spent", null, json);
         }
@@ -323,7 +294,6 @@ namespace Services.Analytics.Impl
         public void IAPTransactionEvent(Product product)
         {
             var definition = product.definition;
-            var payout     = definition.payout;
 
             // Purchases go through LogPurchase rather than LogAppEvent, so this dictionary is sent
             // as the purchase's parameters and no event name is given.
@@ -333,8 +303,7 @@ namespace Services.Analytics.Impl
                 ["transaction_id"]    = product.transactionID,
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
 
             // localizedPrice is a decimal and LogPurchase takes a float, so the price is narrowed
             // here; the currency code comes from the same store metadata so amount and currency
@@ -354,8 +323,7 @@ namespace Services.Analytics.Impl
                 ["accrual_type"] = type,
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
 
             FB.LogAppEvent("gold_accrual", null, json);
         }
@@ -369,8 +337,7 @@ namespace Services.Analytics.Impl
                 ["product_id"]   = productId
             };
             
-            var globalParams = GetGlobalParameters();
-            json.AddRangeOverride(globalParams);
+            json.AddRangeOverride(GetGlobalParameters());
 
             FB.LogAppEvent("gold_spend", null, json);
         }
@@ -388,14 +355,12 @@ namespace Services.Analytics.Impl
         /// </summary>
         private Dictionary<string, object> GetGlobalParameters()
         {
-            var globalParams = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 ["levels_completed_count"]  = SharedAnalyticsHandler.LevelsCompletedCount,
                 ["products_purchased_count"]= SharedAnalyticsHandler.ProductsPurchasedCount,
                 ["boosters_spent_count"]    = SharedAnalyticsHandler.BoostersSpentCount
             };
-
-            return globalParams;
         }
         
         /// <summary>
@@ -405,14 +370,12 @@ namespace Services.Analytics.Impl
         /// </summary>
         private Dictionary<string, object> GetLevelParameters()
         {
-            var levelParams = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 ["city"]            = _gameInstance.CurrentCity,
                 ["segment_index"]   = _gameInstance.CurrentSegment,
                 ["level_index"]     = _gameInstance.CurrentLevel
             };
-
-            return levelParams;
         }
 
         #endregion

@@ -238,7 +238,6 @@ namespace Services.Analytics.Impl
         public void IAPTransactionEvent(Product product)
         {
             var definition = product.definition;
-            var payout = definition.payout;
             var eventData = new Dictionary<string, object>
             {
                 { "product_id", definition.id },
@@ -278,13 +277,12 @@ namespace Services.Analytics.Impl
         /// </summary>
         private Dictionary<string, object> GetGlobalParameters()
         {
-            var parameters = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 { "levels_completed_count", SharedAnalyticsHandler.LevelsCompletedCount },
                 { "products_purchased_count", SharedAnalyticsHandler.ProductsPurchasedCount },
                 { "boosters_spent_count", SharedAnalyticsHandler.BoostersSpentCount }
             };
-            return parameters;
         }
 
         /// <summary>
@@ -294,13 +292,12 @@ namespace Services.Analytics.Impl
         /// </summary>
         private Dictionary<string, object> GetLevelParameters()
         {
-            var parameters = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 { "city", _gameInstance.CurrentCity },
                 { "segment_index", _gameInstance.CurrentSegment },
                 { "level_index", _gameInstance.CurrentLevel }
             };
-            return parameters;
         }
     }
 }

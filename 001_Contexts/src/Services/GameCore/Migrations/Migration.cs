@@ -42,9 +42,7 @@ namespace Services.GameCore.Migrations
         {
             var version = GetVersion(data);
 
-            int index_start = version;
-            int index_end = Consts.App.SavesVersion;
-            for(int i = index_start; i < index_end; ++i)
+            for(int i = version; i < Consts.App.SavesVersion; ++i)
             {
                 int target_version = i + 1;
                 Debug.LogFormat("Migrate \"Common\": from {0} to {1}", target_version - 1, target_version);
@@ -62,9 +60,7 @@ namespace Services.GameCore.Migrations
         {
             var version = GetVersion(data);
 
-            int index_start = version;
-            int index_end = Consts.App.SavesVersion;
-            for (int i = index_start; i < index_end; ++i)
+            for (int i = version; i < Consts.App.SavesVersion; ++i)
             {
                 int target_version = i + 1;
                 Debug.LogFormat("Migrate \"City\": from {0} to {1}", target_version - 1, target_version);
@@ -82,9 +78,7 @@ namespace Services.GameCore.Migrations
         {
             var version = GetVersion(data);
 
-            int index_start = version;
-            int index_end = Consts.App.SavesVersion;
-            for (int i = index_start; i < index_end; ++i)
+            for (int i = version; i < Consts.App.SavesVersion; ++i)
             {
                 int target_version = i + 1;
                 Debug.LogFormat("Migrate \"Settings\": from {0} to {1}", target_version - 1, target_version);
@@ -103,8 +97,7 @@ namespace Services.GameCore.Migrations
             try
             {
                 var jobject = JObject.Parse(data);
-                var version = jobject["Version"].Value<int>();
-                return version;
+                return jobject["Version"].Value<int>();
             }
             catch { }
 
