@@ -18,10 +18,10 @@ namespace Services.GameCore
         /// Both counters travel with every save and load call, so they must be given in the same
         /// order each time.
         /// </summary>
-        void Save(uint counter_1, uint counter_2,
+        void Save(uint completedLevels, uint goldChanges,
                   string commonData, string cityName, string cityData);
 
-        void Load(uint counter_1, uint counter_2, string cityName,
+        void Load(uint completedLevels, uint goldChanges, string cityName,
                   Action<LoadResult> onComplete = null);
 
         void Config(string clientVersion, int configVersion, Action<ConfigResult> onComplete = null);

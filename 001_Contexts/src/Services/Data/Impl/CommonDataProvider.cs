@@ -36,7 +36,7 @@ namespace Services.Data.Impl
         /// The last reported time-left value, so the countdown event fires only when that value
         /// changes.
         /// </summary>
-        private int                 _lastLivesChangedDelta;
+        private int                 _lastTimeLeft;
 
         public int     Gold
         {
@@ -111,7 +111,7 @@ namespace Services.Data.Impl
 
         public void Awake()
         {
-            _lastLivesChangedDelta = 0;
+            _lastTimeLeft = 0;
         }
         public void Destroy()
         {
@@ -141,9 +141,9 @@ namespace Services.Data.Impl
                     Lives++;
                 }
 
-                if (timeLeft != _lastLivesChangedDelta)
+                if (timeLeft != _lastTimeLeft)
                 {
-                    _lastLivesChangedDelta = timeLeft;
+                    _lastTimeLeft = timeLeft;
                     // At full lives the countdown shown is 0 rather than a stale or negative time.
                     LifeNextRestoringTime = _commonDataProvider.IsFullLives ? 0 : timeLeft;
                     LifeNextRestoringTimeChanged.Invoke(LifeNextRestoringTime);

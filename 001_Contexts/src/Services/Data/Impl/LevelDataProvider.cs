@@ -164,10 +164,10 @@ namespace Services.Data.Impl
                     // A table already recorded under the same ItemId is dropped first, so a later
                     // level's entry replaces an earlier one and Add below never meets a duplicate
                     // key.
-                    var existSlice = _unlockedTable.Values.FirstOrDefault(x => x.Type == unlocksData.Type &&
+                    var existingTable = _unlockedTable.Values.FirstOrDefault(x => x.Type == unlocksData.Type &&
                                                                                x.ItemId == unlocksData.ItemId);
                     
-                    if (existSlice != null)
+                    if (existingTable != null)
                         _unlockedTable.Remove(unlocksData.ItemId);
 
                     // Level -1 marks a table as removed at this level: the earlier entry is gone

@@ -67,12 +67,12 @@ namespace Services.GameCore.Impl
 			});
 		}
 		
-		public void Save(uint counter_1, uint counter_2, string commonData, string cityName, string cityData)
+		public void Save(uint completedLevels, uint goldChanges, string commonData, string cityName, string cityData)
 		{
 			var postData = new Dictionary<string, object>
 			{
-				{"counter_1", counter_1},
-				{"counter_2", counter_2},
+				{"counter_1", completedLevels},
+				{"counter_2", goldChanges},
 				{"common", commonData},
 				{"city_name", cityName},
 				{"city", cityData},
@@ -82,12 +82,12 @@ namespace Services.GameCore.Impl
 			PostRequest(url, body);
 		}
 
-		public void Load(uint counter_1, uint counter_2, string cityName, Action<LoadResult> onComplete)
+		public void Load(uint completedLevels, uint goldChanges, string cityName, Action<LoadResult> onComplete)
 		{
 			var postData = new Dictionary<string, object>
 			{
-				{"counter_1", counter_1},
-				{"counter_2", counter_2},
+				{"counter_1", completedLevels},
+				{"counter_2", goldChanges},
 				{"city_name", cityName},
 			};
 			var body = Serialize(postData);

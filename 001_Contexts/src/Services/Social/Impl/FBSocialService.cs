@@ -193,9 +193,9 @@ namespace Services.Social.Impl
                 {
                     if (Facebook.Unity.Utilities.TryGetValue(data, "url", out string url))
                     {
-						_networkService.DownloadImage(url, (i) =>
+						_networkService.DownloadImage(url, (texture) =>
 						{
-							UserAvatar = i;
+							UserAvatar = texture;
 						});
                     }
                 }
