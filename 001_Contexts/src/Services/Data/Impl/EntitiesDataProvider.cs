@@ -228,7 +228,7 @@ namespace Services.Data.Impl
         public       Dictionary<string, int> GetProductsUnlockLevels(int segmentIndex)
         {
             int currentSegmentIndex = GetCurrentSegmentIndex(segmentIndex);
-            Dictionary<string, int> list = new Dictionary<string, int>();
+            Dictionary<string, int> unlockLevels = new Dictionary<string, int>();
 
             var declaredSegment = _dataService.Segments[currentSegmentIndex];
             int levelIndex = 0;
@@ -241,8 +241,8 @@ namespace Services.Data.Impl
                     {
                         foreach (var production in data.Production)
                         {
-                            if (!list.ContainsKey(production.Id))
-                                list.Add(production.Id, levelIndex);
+                            if (!unlockLevels.ContainsKey(production.Id))
+                                unlockLevels.Add(production.Id, levelIndex);
                         }
                     }
                 }
@@ -250,7 +250,7 @@ namespace Services.Data.Impl
                 ++levelIndex;
             }
 
-            return list;
+            return unlockLevels;
         }
 
         private Dictionary<string, ProductComponentData> GetProductComponents(int segmentIndex = -1) 
