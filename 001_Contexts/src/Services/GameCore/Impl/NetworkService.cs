@@ -67,12 +67,12 @@ namespace Services.GameCore.Impl
 			});
 		}
 		
-		public void Save(uint counter_1, uint counter_2, string commonData, string cityName, string cityData)
+		public void Save(uint completedLevels, uint goldChanges, string commonData, string cityName, string cityData)
 		{
 			var postData = new Dictionary<string, object>
 			{
-				{"counter_1", counter_1},
-				{"counter_2", counter_2},
+				{"counter_1", completedLevels},
+				{"counter_2", goldChanges},
 				{"common", commonData},
 				{"city_name", cityName},
 				{"city", cityData},
@@ -82,12 +82,12 @@ namespace Services.GameCore.Impl
 			PostRequest(url, body);
 		}
 
-		public void Load(uint counter_1, uint counter_2, string cityName, Action<LoadResult> onComplete)
+		public void Load(uint completedLevels, uint goldChanges, string cityName, Action<LoadResult> onComplete)
 		{
 			var postData = new Dictionary<string, object>
 			{
-				{"counter_1", counter_1},
-				{"counter_2", counter_2},
+				{"counter_1", completedLevels},
+				{"counter_2", goldChanges},
 				{"city_name", cityName},
 			};
 			var body = Serialize(postData);
@@ -128,7 +128,7 @@ namespace Services.GameCore.Impl
 		
 		private void PostRequest(string url, string body, Action<string> onComplete)
 		{
-			PostRequest(url, body, 3, 30, onComplete);
+			PostRequest(url, body, Consts.Network.ServerRequestTries, Consts.Network.ServerRequestTimeout, onComplete);
 		}
 		
 		private void PostRequest(string url, string body, int triesCount, int timeout, Action<string> onComplete)
@@ -139,7 +139,7 @@ namespace Services.GameCore.Impl
 		private IEnumerator PostRequestCoroutine(string url, string body, int triesCount, int timeout, Action<string> onComplete)
 		{
 			var success = false;
-			var rawResponse = (string)null;
+			string rawResponse = null;
 
 			var tryNumber = 0;
 			var needTry = true;
@@ -235,7 +235,7 @@ namespace Services.GameCore.Impl
 
 		private string GetServerRawResult(UnityWebRequest request)
 		{
-            var serverResult = (string)null;
+            string serverResult = null;
 
 			var headers = request.GetResponseHeaders();
             if (headers != null)
@@ -282,7 +282,7 @@ namespace Services.GameCore.Impl
 			var reachability = NetworkReachability.NotReachable;
 
 			var ping = new Ping("8.8.8.8");
-			var endTime = Time.unscaledTime + 5f;
+			var endTime = Time.unscaledTime + Consts.Network.PingTimeout;
 			var isChecking = true;
 			while (isChecking)
 			{

@@ -42,9 +42,7 @@ namespace Services.GameCore.Migrations
         {
             var version = GetVersion(data);
 
-            int index_start = version;
-            int index_end = 3;
-            for(int i = index_start; i < index_end; ++i)
+            for(int i = version; i < Consts.App.SavesVersion; ++i)
             {
                 int target_version = i + 1;
                 Debug.LogFormat("Migrate \"Common\": from {0} to {1}", target_version - 1, target_version);
@@ -54,7 +52,7 @@ namespace Services.GameCore.Migrations
             return new MigrationResult
             {
                 Data = data,
-                IsDirty = version != 3
+                IsDirty = version != Consts.App.SavesVersion
             };
         }
 
@@ -62,9 +60,7 @@ namespace Services.GameCore.Migrations
         {
             var version = GetVersion(data);
 
-            int index_start = version;
-            int index_end = 3;
-            for (int i = index_start; i < index_end; ++i)
+            for (int i = version; i < Consts.App.SavesVersion; ++i)
             {
                 int target_version = i + 1;
                 Debug.LogFormat("Migrate \"City\": from {0} to {1}", target_version - 1, target_version);
@@ -74,7 +70,7 @@ namespace Services.GameCore.Migrations
             return new MigrationResult
             {
                 Data = data,
-                IsDirty = version != 3
+                IsDirty = version != Consts.App.SavesVersion
             };
         }
 
@@ -82,9 +78,7 @@ namespace Services.GameCore.Migrations
         {
             var version = GetVersion(data);
 
-            int index_start = version;
-            int index_end = 3;
-            for (int i = index_start; i < index_end; ++i)
+            for (int i = version; i < Consts.App.SavesVersion; ++i)
             {
                 int target_version = i + 1;
                 Debug.LogFormat("Migrate \"Settings\": from {0} to {1}", target_version - 1, target_version);
@@ -94,7 +88,7 @@ namespace Services.GameCore.Migrations
             return new MigrationResult
             {
                 Data = data,
-                IsDirty = version != 3
+                IsDirty = version != Consts.App.SavesVersion
             };
         }
 
@@ -103,8 +97,7 @@ namespace Services.GameCore.Migrations
             try
             {
                 var jobject = JObject.Parse(data);
-                var version = jobject["Version"].Value<int>();
-                return version;
+                return jobject["Version"].Value<int>();
             }
             catch { }
 
@@ -139,7 +132,7 @@ namespace Services.GameCore.Migrations
 
         private bool ValidateVersions(Dictionary<int, IMigration> migrations)
         {
-            for(int i = 1; i <= 3; ++i)
+            for(int i = 1; i <= Consts.App.SavesVersion; ++i)
             {
                 if(!migrations.ContainsKey(i))
                 {

@@ -46,7 +46,7 @@ namespace Services.Social.Impl
 		{
 			get
 			{
-				var cachedTexture = (Texture2D)null;
+				Texture2D cachedTexture = null;
 				var path = UserAvatarPath;
                 if (File.Exists(path))
                 {
@@ -193,9 +193,9 @@ namespace Services.Social.Impl
                 {
                     if (Facebook.Unity.Utilities.TryGetValue(data, "url", out string url))
                     {
-						_networkService.DownloadImage(url, (i) =>
+						_networkService.DownloadImage(url, (texture) =>
 						{
-							UserAvatar = i;
+							UserAvatar = texture;
 						});
                     }
                 }
