@@ -234,7 +234,7 @@ namespace Contexts
             var notificationParams = new NotificationParams
             {
                 Id = Random.Range(0, Int32.MaxValue),
-                Delay = TimeSpan.FromMinutes(1440), // 24 часа
+                Delay = TimeSpan.FromMinutes(Consts.Common.ComeBackNotificationDelay), // 24 часа
                 Title = ScriptLocalization.COME_BACK_NOTIFICATION_TITLE,
                 Message = ScriptLocalization.COME_BACK_NOTIFICATION_TEXT,
                 Ticker = ScriptLocalization.COME_BACK_NOTIFICATION_TEXT,

@@ -63,7 +63,7 @@ namespace Contexts.Shop.Systems
                         // At most two items are marked recommended, taken in the group's iteration
                         // order. Items past that cap, or ones that cannot be recommended, are
                         // cleared explicitly.
-                        if (count >= 2 || !shopEntity.CanBeRecommended())
+                        if (count >= Consts.Shop.MaxShowRecommended || !shopEntity.CanBeRecommended())
                         {
                             shopEntity.ShowRecommended = false;
                         }
