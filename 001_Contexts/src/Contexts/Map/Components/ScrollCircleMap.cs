@@ -99,8 +99,7 @@ namespace Contexts.Map.Components
 
         public void Center(Vector3 position)
         {
-            var angle = GetAngleForPosition(position);
-            Angle = angle;
+            Angle = GetAngleForPosition(position);
             _velocity = 0;
             _isCentering = true;
         }
