@@ -97,7 +97,7 @@ namespace Contexts.Map
 
 			// Set when a cloud-save load finishes and cleared on entering SuggestLoadCloudSaves,
 			// so the prompt is pushed at most once per completed load.
-			var _cloudSavesLoaded = false;
+			var cloudSavesLoaded = false;
 
 			return new StateMachineBuilder(name)
 				.State("Root").Concrete(root)
@@ -112,7 +112,7 @@ namespace Contexts.Map
 						// pushed; scrolling and the cloud-save prompt both wait for that.
 						var isActive = state.ActiveChild == null; 
 						mainState.CanScrollMap = isActive;
-						if (_cloudSavesLoaded && isActive) {
+						if (cloudSavesLoaded && isActive) {
 							// Deferred to Update so a load that completes while a dialog is open
 							// is offered only after the dialog closes.
 							state.PushState("SuggestLoadCloudSaves");
@@ -134,7 +134,7 @@ namespace Contexts.Map
 					.Message<OpenShopGoldMessage>((state, msg) => state.PushState("Shop"))
 					.Message<OpenSettingsMessage>((state, msg) => state.PushState("Settings"))
 					.Message<SocialLoginMessage>((state, msg) => state.PushState("SocialLogin"))
-					.Message<LoadCloudSavesCompleteMessage>((state, msg) => { _cloudSavesLoaded = msg.CloudSavesLoaded; })
+					.Message<LoadCloudSavesCompleteMessage>((state, msg) => { cloudSavesLoaded = msg.CloudSavesLoaded; })
 					.Message<LoadLobbyMessage>((state, msg) => mainState.LoadLobby())
 					.Message<LoadShopMessage>((state, args) => mainState.LoadShop())
 					.Message<ChooseShopMessage>((state, msg) => {
@@ -206,7 +206,7 @@ namespace Contexts.Map
 							.End()
 
 					.State("SuggestLoadCloudSaves").Concrete(suggestLoadCloudSavesState)
-							.Enter((state) => { _cloudSavesLoaded = false; })
+							.Enter((state) => { cloudSavesLoaded = false; })
 							.Message<ConfirmOkMessage>((state, msg) => socialState.ApplyCloudSaves())
 							.Message<ConfirmCancelMessage>((state, msg) => { 
 								// Remembered on the game instance, so Main start skips the

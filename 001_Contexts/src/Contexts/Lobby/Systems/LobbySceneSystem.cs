@@ -82,11 +82,11 @@ namespace Contexts.Lobby.Systems
         private void GenerateSkins()
         {
             var level = _gameInstance.CurrentLevel;
-            foreach (var pair in IdentityManager.GetGroup("Entity"))
+            foreach (var idPair in IdentityManager.GetGroup("Entity"))
             {
-                foreach (var pair2 in pair.Value)
+                foreach (var indexPair in idPair.Value)
                 {
-                    var identity = pair2.Value;
+                    var identity = indexPair.Value;
                     CreateView(identity);
                 }
             }
@@ -106,7 +106,7 @@ namespace Contexts.Lobby.Systems
                 _views.Remove(itemId);
             }
 
-            var city = _gameInstance.CurrentSegment;
+            var segment = _gameInstance.CurrentSegment;
             var itemView = identity.GetComponent<Contexts.Lobby.Components.SkinItemView>();
             if (itemView == null)
             {
@@ -114,7 +114,7 @@ namespace Contexts.Lobby.Systems
                 return null;
             }
 
-            var unlocked = _entitiesDataProvider.GetUnlockedProducts(city).Contains(itemId);
+            var unlocked = _entitiesDataProvider.GetUnlockedProducts(segment).Contains(itemId);
             // A locked item always shows its own id as the prefab, never a chosen skin.
             var skinId = unlocked ? _skinsService.GetUsedSkin(itemId, true) : itemId;
             var viewPath = $"Lobby/{_gameInstance.CurrentCity}/Scene/{skinId}";
@@ -135,7 +135,7 @@ namespace Contexts.Lobby.Systems
             {
                 // The stored unlock value is converted to a level number for the current segment
                 // before it is shown.
-                itemView.SetLocked(_mapDataProvider.GetLevelNumber(city, _unlockLevels[itemId]));
+                itemView.SetLocked(_mapDataProvider.GetLevelNumber(segment, _unlockLevels[itemId]));
             }
             else
             {

@@ -47,7 +47,7 @@ namespace Contexts.Map.Components
 								var distance = _distanceMinMax.GetRandom();
 								// Spreads the children evenly around a circle, e.g. 4 children sit
 								// 90 degrees apart plus up to 10% jitter.
-								var sectorStartApngle = 360f/childCount;
+								var sectorAngle = 360f/childCount;
 								var startAngleDegree = Random.value*360;
 								foreach (Transform child in this.transform)
 								{
@@ -56,7 +56,7 @@ namespace Contexts.Map.Components
 							        var dirY = Mathf.Sin(startAngleRadians);
 
 									child.transform.localPosition = new Vector3(dirX, dirY, 0)*distance;
-									startAngleDegree += (sectorStartApngle) + Random.value*sectorStartApngle/10;
+									startAngleDegree += (sectorAngle) + Random.value*sectorAngle/10;
 								}
 							}
 

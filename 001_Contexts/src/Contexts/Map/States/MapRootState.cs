@@ -26,8 +26,8 @@ namespace Contexts.Map.States
 		void Awake()
 		{
 			_formMapUI = UIManager.CreateForm("MapUI", "Elements");
-			GameObject obj = GameObject.Find("MapUICanvas");
-			_formMapUI.transform.SetParent(obj.transform, true);
+			GameObject mapUICanvas = GameObject.Find("MapUICanvas");
+			_formMapUI.transform.SetParent(mapUICanvas.transform, true);
 
 			_formTutorial = UIManager.CreateForm("Tutorial", "Tutorial");
 			_formTopMostHUD = UIManager.CreateForm("TopMostHUD", "TopMost");

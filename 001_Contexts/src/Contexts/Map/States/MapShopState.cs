@@ -48,11 +48,11 @@ namespace Contexts.Map.States
 		{
 			_gameInstance.CurrentSegment = ShopIndex;
 			// Index of the segment's last level, used as the upper clamp.
-			var levelIndex = _dataService.Segments[ShopIndex].Levels.Count - 1;
-			var lastLevel = _playerSaves.GetOrAddSegmentData(ShopIndex).CompletedLevelIndex;
+			var lastLevelIndex = _dataService.Segments[ShopIndex].Levels.Count - 1;
+			var completedLevelIndex = _playerSaves.GetOrAddSegmentData(ShopIndex).CompletedLevelIndex;
 			// Plays the level after the last completed one, clamped to the last level; for example
 			// with 10 levels and index 9 completed, 10 clamps to 9.
-			_gameInstance.CurrentLevel = Mathf.Min(lastLevel + 1, levelIndex);
+			_gameInstance.CurrentLevel = Mathf.Min(completedLevelIndex + 1, lastLevelIndex);
 
 			ScreenFader.FadeIn(() => KernelApplication.LoadScene("Game"));
 		}

@@ -147,11 +147,11 @@ namespace Contexts.Shop.Components
         public bool CanBeRecommended()
         {
             // Null next-upgrade data or a null level means the item is never recommended.
-            var unlockLevel = _nextUpgradeData?.RecommendedLevel;
+            var recommendedLevel = _nextUpgradeData?.RecommendedLevel;
 
-            if (unlockLevel.HasValue)
+            if (recommendedLevel.HasValue)
             {
-                var index = Mathf.Max(0, unlockLevel.Value - 1);
+                var index = Mathf.Max(0, recommendedLevel.Value - 1);
 
                 return _mapDataProvider.IsLevelCompleted(_gameInstance.CurrentSegment, index);
             }
