@@ -4,7 +4,7 @@ using Kernel.HSM;
 namespace Contexts.Lobby
 {
 	/// <summary>
-	/// Routed by Main, which calls LoadLobby.
+	/// Routed by Main, which calls LoadMap.
 	/// </summary>
 	public class LoadMapMessage
 	{

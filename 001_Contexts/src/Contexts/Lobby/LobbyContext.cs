@@ -90,7 +90,7 @@ namespace Contexts.Lobby
                    })
                    .Message<LoadMapMessage>((state, msg) =>
                    {
-                       main.LoadLobby();
+                       main.LoadMap();
                    })
                    .Message<OpenShopGoldMessage>((state, msg) =>
                    {

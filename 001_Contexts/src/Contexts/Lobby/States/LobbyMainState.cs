@@ -75,7 +75,7 @@ namespace Contexts.Lobby.States
             _sceneSystem.ChangeSkin(itemId, skinId);
         }
 
-        public void LoadLobby()
+        public void LoadMap()
         {
             // The scene loads only after the fade-in has finished.
             ScreenFader.FadeIn(() => Kernel.Core.KernelApplication.LoadScene("Map"));
