@@ -9,21 +9,21 @@ namespace Contexts.PlainMap.States
     public class PlainMapRootState
     {
         private Form _topMostHUD;
-        private Form _formGameUI;
+        private Form _formPlainMapUI;
 
         protected void Awake()
         {
             // The empty second argument is passed as given, unlike the named layers used
             // elsewhere.
-            _formGameUI = UIManager.CreateForm("PlainMapUI", "");
+            _formPlainMapUI = UIManager.CreateForm("PlainMapUI", "");
             _topMostHUD = UIManager.CreateForm("TopMostHUD", "TopMost");
         }
 
         protected void OnDestroy()
         {
-            if (_formGameUI != null) 
+            if (_formPlainMapUI != null) 
             {
-                _formGameUI.Destroy();
+                _formPlainMapUI.Destroy();
             }
 
             if (_topMostHUD != null) 
@@ -34,7 +34,7 @@ namespace Contexts.PlainMap.States
 
         protected void OnEnter()
         {
-            _formGameUI.Open();
+            _formPlainMapUI.Open();
             _topMostHUD.Open();
 
             // Shares the "Map" playlist with the shop root state.
@@ -43,9 +43,9 @@ namespace Contexts.PlainMap.States
 
         protected void OnExit()
         {
-            if (_formGameUI != null)
+            if (_formPlainMapUI != null)
             {
-                _formGameUI.Close();
+                _formPlainMapUI.Close();
             }
 
             if (_topMostHUD != null)
