@@ -51,11 +51,11 @@ namespace Contexts.Shop.Systems
 
             var group = IdentityManager.GetGroup("Entity");
 
-            foreach (var typeDic in group)
+            foreach (var idPair in group)
             {
-                foreach (var idDic in typeDic.Value)
+                foreach (var indexPair in idPair.Value)
                 {
-                    var identity = idDic.Value;
+                    var identity = indexPair.Value;
                     var shopEntity = CreateEntity(identity);
 
                     if (shopEntity != null)
