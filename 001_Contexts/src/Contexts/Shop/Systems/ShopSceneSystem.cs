@@ -51,11 +51,11 @@ namespace Contexts.Shop.Systems
 
             var group = IdentityManager.GetGroup("Entity");
 
-            foreach (var typeDic in group)
+            foreach (var idPair in group)
             {
-                foreach (var idDic in typeDic.Value)
+                foreach (var indexPair in idPair.Value)
                 {
-                    var identity = idDic.Value;
+                    var identity = indexPair.Value;
                     var shopEntity = CreateEntity(identity);
 
                     if (shopEntity != null)
@@ -63,7 +63,7 @@ namespace Contexts.Shop.Systems
                         // At most two items are marked recommended, taken in the group's iteration
                         // order. Items past that cap, or ones that cannot be recommended, are
                         // cleared explicitly.
-                        if (count >= 2 || !shopEntity.CanBeRecommended())
+                        if (count >= Consts.Shop.MaxShowRecommended || !shopEntity.CanBeRecommended())
                         {
                             shopEntity.ShowRecommended = false;
                         }
