@@ -80,25 +80,25 @@ namespace Contexts.Game.States
                             // Every scene entity is resolved once on entering Root, before any
                             // message can arrive, so the handlers below compare against these
                             // cached references.
-                            var identity1 = IdentityManager.GetIdentity(IdentityGroup, DressStorageId);
-                            _dressStorageEntity = identity1.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var dressStorageIdentity = IdentityManager.GetIdentity(IdentityGroup, DressStorageId);
+                            _dressStorageEntity = dressStorageIdentity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
-                            var identity2 = IdentityManager.GetIdentity(IdentityGroup, SteamerFactoryId, 1);
-                            _steamerEntity = identity2.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var steamerIdentity = IdentityManager.GetIdentity(IdentityGroup, SteamerFactoryId, 1);
+                            _steamerEntity = steamerIdentity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
-                            var identity3 = IdentityManager.GetIdentity(IdentityGroup, DummyId, 1);
-                            _dressDummy1Entity = identity3.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var dressDummy1Identity = IdentityManager.GetIdentity(IdentityGroup, DummyId, 1);
+                            _dressDummy1Entity = dressDummy1Identity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
                             // Both dummies are resolved because the dress may be handed to either
                             // one; GiveDressToCharacter accepts a use of instance 1 or instance 2.
-                            var identity4 = IdentityManager.GetIdentity(IdentityGroup, DummyId, 2);
-                            _dressDummy2Entity = identity4.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var dressDummy2Identity = IdentityManager.GetIdentity(IdentityGroup, DummyId, 2);
+                            _dressDummy2Entity = dressDummy2Identity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
-                            var identity6 = IdentityManager.GetIdentity(IdentityGroup, "DressStyle_1");
-                            _dressStyleEntity = identity6.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var dressStyleIdentity = IdentityManager.GetIdentity(IdentityGroup, "DressStyle_1");
+                            _dressStyleEntity = dressStyleIdentity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
-                            var identity7 = IdentityManager.GetIdentity(IdentityGroup, "DressAccessory_1_2");
-                            _dressAccessoryEntity = identity7.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var dressAccessoryIdentity = IdentityManager.GetIdentity(IdentityGroup, "DressAccessory_1_2");
+                            _dressAccessoryEntity = dressAccessoryIdentity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
                             state.PushState("Idle");
 

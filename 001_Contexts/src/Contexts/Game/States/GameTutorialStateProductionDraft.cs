@@ -65,14 +65,14 @@ namespace Contexts.Game.States
                   .State("Root")
                         .Enter(state => {
 
-                            var identity1 = IdentityManager.GetIdentity(IdentityGroup, ComponentId);
-                            _component = identity1.GetComponent<Contexts.Game.Components.ComponentEntity>();
+                            var componentIdentity = IdentityManager.GetIdentity(IdentityGroup, ComponentId);
+                            _component = componentIdentity.GetComponent<Contexts.Game.Components.ComponentEntity>();
 
-                            var identity2 = IdentityManager.GetIdentity(IdentityGroup, DraftFactotyId);
-                            _draftFactory = identity2.GetComponent<Contexts.Game.Components.FactoryEntity>();
+                            var draftFactoryIdentity = IdentityManager.GetIdentity(IdentityGroup, DraftFactotyId);
+                            _draftFactory = draftFactoryIdentity.GetComponent<Contexts.Game.Components.FactoryEntity>();
 
-                            var identity3 = IdentityManager.GetIdentity(IdentityGroup, DraftHolderId, 1);
-                            _draftHolder = identity3.GetComponent<Contexts.Game.Components.HolderEntity>();
+                            var draftHolderIdentity = IdentityManager.GetIdentity(IdentityGroup, DraftHolderId, 1);
+                            _draftHolder = draftHolderIdentity.GetComponent<Contexts.Game.Components.HolderEntity>();
 
                             // Blocks input until the expected order appears; ShowOrder lifts it.
                             ScreenBlocker.Enable();

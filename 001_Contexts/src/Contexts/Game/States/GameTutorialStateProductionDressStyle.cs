@@ -74,19 +74,19 @@ namespace Contexts.Game.States
                   .State("Root")
                         .Enter(state => {
 
-                            var identity1 = IdentityManager.GetIdentity(IdentityGroup, DressStorageId);
-                            _dressStorageEntity = identity1.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var dressStorageIdentity = IdentityManager.GetIdentity(IdentityGroup, DressStorageId);
+                            _dressStorageEntity = dressStorageIdentity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
                             // The steamer and the dummy are looked up as instance 1 of their ids;
                             // storage and style station use the single-instance lookup.
-                            var identity2 = IdentityManager.GetIdentity(IdentityGroup, SteamerFactoryId, 1);
-                            _steamerEntity = identity2.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var steamerIdentity = IdentityManager.GetIdentity(IdentityGroup, SteamerFactoryId, 1);
+                            _steamerEntity = steamerIdentity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
-                            var identity3 = IdentityManager.GetIdentity(IdentityGroup, DummyId, 1);
-                            _dressDummyEntity = identity3.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var dressDummyIdentity = IdentityManager.GetIdentity(IdentityGroup, DummyId, 1);
+                            _dressDummyEntity = dressDummyIdentity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
-                            var identity6 = IdentityManager.GetIdentity(IdentityGroup, "DressStyle_1");
-                            _dressStyleEntity = identity6.GetComponent<Contexts.Game.Components.SceneEntity>();
+                            var dressStyleIdentity = IdentityManager.GetIdentity(IdentityGroup, "DressStyle_1");
+                            _dressStyleEntity = dressStyleIdentity.GetComponent<Contexts.Game.Components.SceneEntity>();
 
                             // Blocks input until the expected order is shown.
                             ScreenBlocker.Enable();
@@ -97,11 +97,11 @@ namespace Contexts.Game.States
 
                         .State("Idle")
                             .Message<CharacterOrdersShownMessage>((state, msg) => {
-                                var value = msg.Orders;
+                                var orders = msg.Orders;
                                 // Stricter than the other tutorials: the order list must hold
                                 // exactly one entry and it must be the first dress order; a list
                                 // of two including it is rejected and only logged.
-                                if(value.Count == 1 && value[0] == OrderId_1) {
+                                if(orders.Count == 1 && orders[0] == OrderId_1) {
                                     state.ChangeState("ShowCharacter_1");
                                 }
                                 else {

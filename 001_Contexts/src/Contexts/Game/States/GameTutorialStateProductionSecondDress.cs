@@ -48,8 +48,8 @@ namespace Contexts.Game.States
                   .State("Root")
                         .Enter(state => {
 
-                            var identity1 = IdentityManager.GetIdentity(IdentityGroup, SharedFactoryId, 1);
-                            _sharedFactory = identity1.GetComponent<Contexts.Game.Components.FactoryEntity>();
+                            var sharedFactoryIdentity = IdentityManager.GetIdentity(IdentityGroup, SharedFactoryId, 1);
+                            _sharedFactory = sharedFactoryIdentity.GetComponent<Contexts.Game.Components.FactoryEntity>();
 
                             state.PushState("Idle");
                         })

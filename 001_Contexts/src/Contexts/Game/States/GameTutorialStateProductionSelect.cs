@@ -64,11 +64,11 @@ namespace Contexts.Game.States
                   .State("Root")
                         .Enter(state => {
 
-                            var identity1 = IdentityManager.GetIdentity(IdentityGroup, SelectFactoryId);
-                            _selectFactory = identity1.GetComponent<Contexts.Game.Components.FactoryEntity>();
+                            var selectFactoryIdentity = IdentityManager.GetIdentity(IdentityGroup, SelectFactoryId);
+                            _selectFactory = selectFactoryIdentity.GetComponent<Contexts.Game.Components.FactoryEntity>();
 
-                            var identity2 = IdentityManager.GetIdentity(IdentityGroup, HolderId, 1);
-                            _holder = identity2.GetComponent<Contexts.Game.Components.HolderEntity>();
+                            var holderIdentity = IdentityManager.GetIdentity(IdentityGroup, HolderId, 1);
+                            _holder = holderIdentity.GetComponent<Contexts.Game.Components.HolderEntity>();
 
                             ScreenBlocker.Enable();
 
