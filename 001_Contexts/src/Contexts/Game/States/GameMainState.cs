@@ -118,8 +118,8 @@ namespace Contexts.Game.States
             
             // A win requires the target to be met and the lose condition, when present, not to be
             // finished; anything else is a loss.
-            bool isLoose = _gameStatusSystem.LevelLoseCondition != null && _gameStatusSystem.LevelLoseCondition.IsFinished;
-            _gameSystem.GameState = _gameStatusSystem.LevelTarget.IsSuccess && !isLoose ? Types.GameState.Win : Types.GameState.Lose;
+            bool isLost = _gameStatusSystem.LevelLoseCondition != null && _gameStatusSystem.LevelLoseCondition.IsFinished;
+            _gameSystem.GameState = _gameStatusSystem.LevelTarget.IsSuccess && !isLost ? Types.GameState.Win : Types.GameState.Lose;
             // send failed ids
             if (_gameSystem.GameState == Types.GameState.Lose)
             {

@@ -304,7 +304,7 @@ namespace Contexts.Game.States
                         .GroupBy(i => i.Value.Group);
 
                     bool expectedOrder = false;
-                    string expectedIndentity = string.Empty;
+                    string expectedIdentity = string.Empty;
                     // Stops at the first group none of whose orders can be finished; then the
                     // player is told to drop an item. With no orders at all, no group exists and
                     // the state returns to Idle.
@@ -319,7 +319,7 @@ namespace Contexts.Game.States
 
                         if (!canBeCompleted)
                         {
-                            expectedIndentity = declaredOrders.Key;
+                            expectedIdentity = declaredOrders.Key;
                             expectedOrder = true;
                             break;
                         }

@@ -38,7 +38,7 @@ namespace Contexts.Game.States
 
         private const string ComponentId = "Cloth_1";
         
-        private const string DraftFactotyId = "BagMaker";
+        private const string DraftFactoryId = "BagMaker";
         private const string DraftHolderId = "BagDummy";
 
         #endregion
@@ -68,7 +68,7 @@ namespace Contexts.Game.States
                             var componentIdentity = IdentityManager.GetIdentity(IdentityGroup, ComponentId);
                             _component = componentIdentity.GetComponent<Contexts.Game.Components.ComponentEntity>();
 
-                            var draftFactoryIdentity = IdentityManager.GetIdentity(IdentityGroup, DraftFactotyId);
+                            var draftFactoryIdentity = IdentityManager.GetIdentity(IdentityGroup, DraftFactoryId);
                             _draftFactory = draftFactoryIdentity.GetComponent<Contexts.Game.Components.FactoryEntity>();
 
                             var draftHolderIdentity = IdentityManager.GetIdentity(IdentityGroup, DraftHolderId, 1);
