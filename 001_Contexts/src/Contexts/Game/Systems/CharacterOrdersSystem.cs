@@ -267,7 +267,7 @@ namespace Contexts.Game.Systems
             Dictionary<string, int> groups = new Dictionary<string, int>();
             List<string> unique = new List<string>();
             List<string> ordersRandomized = orders.OrderBy(x => UnityEngine.Random.value).ToList();
-            for (int it = 0; it < 2; it++)
+            for (int pass = 0; pass < 2; pass++)
             {
                 for (int i = 0; i < ordersRandomized.Count; i++)
                 {
@@ -284,12 +284,12 @@ namespace Contexts.Game.Systems
 
                     OrderData data = _declaredOrders[order];
                     bool containsOrder = ContainsOrderInScene(order);
-                    if (it == 0 && containsOrder)
+                    if (pass == 0 && containsOrder)
                     {
                         continue;
                     }
 
-                    if (it == 1 && data.SingleOrder && containsOrder)
+                    if (pass == 1 && data.SingleOrder && containsOrder)
                     {
                         continue;
                     }

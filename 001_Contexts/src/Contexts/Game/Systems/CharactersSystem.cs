@@ -244,8 +244,8 @@ namespace Contexts.Game.Systems
 
         public Character UseOrder(string orderId)
         {
-            Transform t;
-            return UseOrder(orderId, out t);
+            Transform iconTransform;
+            return UseOrder(orderId, out iconTransform);
         }
 
         private Character CreateCharacter(PathInfo pathInfo)

@@ -21,11 +21,11 @@ namespace Contexts.Game.Systems
         public static bool CanConsume(List<string> products, string productId)
         {
             // Works on a copy so the caller's stack is left unchanged.
-            var tmp = new List<string>(products);
-            tmp.Add(productId);
+            var productsToCheck = new List<string>(products);
+            productsToCheck.Add(productId);
 
             foreach (var item in _levelDataProvider.GetDeclaredOrders())
-                if (CanConsumeLayer(item.Value.Layer, tmp))
+                if (CanConsumeLayer(item.Value.Layer, productsToCheck))
                     return true;
 
             return false;
@@ -33,9 +33,9 @@ namespace Contexts.Game.Systems
 
         public static string GetOrderId(string product)
         {
-            var tmp = new List<string>();
-            tmp.Add(product);
-            return GetOrderId(tmp);
+            var products = new List<string>();
+            products.Add(product);
+            return GetOrderId(products);
         }
 
         /// <summary>
@@ -58,31 +58,31 @@ namespace Contexts.Game.Systems
         /// </summary>
         public static bool CanConsumeLayer(OrderLayerData layer, List<string> products)
         {
-            var p = 0;
+            var productIndex = 0;
 
             while (layer != null)
             {
                 // Copy so that Remove does not alter the declared layer data; a duplicate product
                 // is consumed once per occurrence in the layer.
-                var tmp = new List<string>(layer.Products);
-                while (tmp.Count > 0)
+                var layerProducts = new List<string>(layer.Products);
+                while (layerProducts.Count > 0)
                 {
                     // достигли конца моного продукта, считаем что заказ валидный
-                    if (p >= products.Count)
+                    if (productIndex >= products.Count)
                         return true;
 
                     // первого продукта нет в данной ветки - определённо продукта не может подойти
-                    if (!tmp.Contains(products[p]))
+                    if (!layerProducts.Contains(products[productIndex]))
                         return false;
 
-                    tmp.Remove(products[p]);
-                    ++p;
+                    layerProducts.Remove(products[productIndex]);
+                    ++productIndex;
                 }
 
                 layer = layer.Layer;
             }
 
-            return p == products.Count;
+            return productIndex == products.Count;
         }
 
         /// <summary>
@@ -91,30 +91,30 @@ namespace Contexts.Game.Systems
         /// </summary>
         private static bool IsValidLayerOrderId(OrderLayerData layer, List<string> products)
         {
-            var p = 0;
+            var productIndex = 0;
 
             while (layer != null)
             {
-                var tmp = new List<string>(layer.Products);
-                while (tmp.Count > 0)
+                var layerProducts = new List<string>(layer.Products);
+                while (layerProducts.Count > 0)
                 {
                     // достигли конца моного продукта
-                    if (p >= products.Count)
+                    if (productIndex >= products.Count)
                         return false;
 
                     // первого продукта нет в данной ветки - определённо продукта не может подойти
-                    if (!tmp.Contains(products[p]))
+                    if (!layerProducts.Contains(products[productIndex]))
                         return false;
 
-                    tmp.Remove(products[p]);
-                    ++p;
+                    layerProducts.Remove(products[productIndex]);
+                    ++productIndex;
                 }
 
                 layer = layer.Layer;
             }
 
             // Leftover products beyond the last layer make the match fail.
-            return p == products.Count;
+            return productIndex == products.Count;
         }
     }
 }
