@@ -252,26 +252,26 @@ namespace Contexts.Game
 
                         var path = string.Format("Game/{0}/Segment_{1}/Animations/ProductAppearing/{2}", 
                             _gameInstance.CurrentCity, _gameInstance.CurrentSegment, productId);
-                        var animation = ResourcesUtility.Instantiate<Transform>(path, holder.View);
-                        if (animation == null)
+                        var animationObj = ResourcesUtility.Instantiate<Transform>(path, holder.View);
+                        if (animationObj == null)
                         {
                             // The loop always stops after the first available holder, whether or
                             // not its animation loaded.
                             break;
                         }
 
-                        var animationObj = animation.GetComponentInChildren<SkeletonAnimation>();
-                        if (animationObj == null)
+                        var animation = animationObj.GetComponentInChildren<SkeletonAnimation>();
+                        if (animation == null)
                         {
                             break;
                         }
 
-                        var currentTrack = animationObj.AnimationState.GetCurrent(0);
+                        var currentTrack = animation.AnimationState.GetCurrent(0);
                         // Scales the clip to fit the remaining 20% of the work time.
                         currentTrack.TimeScale = currentTrack.Animation.Duration / holderAnimDuration;
                         currentTrack.Complete += track =>
                         {
-                            Object.Destroy(animation.gameObject);
+                            Object.Destroy(animationObj.gameObject);
                         };
 
                         break;

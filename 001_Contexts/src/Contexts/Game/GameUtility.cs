@@ -77,8 +77,8 @@ namespace Contexts.Game
             int index = all.IndexOf(current);
 
             // The first level has no lower band, so its speed is zero.
-            float prev = index == 0 ? 0.0f : current.Progress - all[index - 1].Progress;
-            return prev / current.WaitTime;
+            float bandWidth = index == 0 ? 0.0f : current.Progress - all[index - 1].Progress;
+            return bandWidth / current.WaitTime;
         }
 
         public static bool GetIfOrderProgressDanger(float progress)
@@ -234,13 +234,13 @@ namespace Contexts.Game
             // The prefab path depends on the current city, segment and skin, so each combination
             // needs its own Holder asset.
             string skinId = _skinsService.GetUsedSkin(productId, true);
-            Transform obj = ResourcesUtility.Instantiate<Transform>($"Game/{_gameInstance.CurrentCity}/Segment_{_gameInstance.CurrentSegment}/Holder/{skinId}", pivot);
-            if (obj == null)
+            Transform productView = ResourcesUtility.Instantiate<Transform>($"Game/{_gameInstance.CurrentCity}/Segment_{_gameInstance.CurrentSegment}/Holder/{skinId}", pivot);
+            if (productView == null)
             {
                 return null;
             }
 
-            return obj;
+            return productView;
         }
 
         public static void DestroyProductViews(List<Transform> views)
