@@ -111,9 +111,7 @@ namespace Contexts.Game
         {
             Transform icon;
             // The icon is only needed by the call; this overload does not animate.
-            Character character = _charactersSystem.InteractOrder(orderId, state, out icon);
-
-            return character;
+            return _charactersSystem.InteractOrder(orderId, state, out icon);
         }
 
         /// <summary>
