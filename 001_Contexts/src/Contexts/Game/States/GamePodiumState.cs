@@ -45,7 +45,7 @@ namespace Contexts.Game.States
             if (_podiumContainer != null)
                 _podiumContainer.SetActive(true);
             // The celebration lasts 5 seconds before completion is published.
-            _timer = 5f;
+            _timer = Consts.Game.Common.PodiumShowTime;
             PlayAnimation();
         }
 

@@ -72,7 +72,7 @@ namespace Contexts.Game.Systems
         {
             Characters = new List<Character>();
             // The first spawn happens two seconds after starting.
-            _timer = 2;
+            _timer = Consts.Game.Character.FirstWait;
             _disposable = new CompositeDisposable();
             MessageRouter.Subscribe<CharacterStateChangedMessage>(CharacterStateChangedHandler).AddTo(_disposable);
 
