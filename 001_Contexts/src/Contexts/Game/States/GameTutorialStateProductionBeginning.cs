@@ -100,8 +100,8 @@ namespace Contexts.Game.States
                     }
 
                     {
-                        var dressStorageIdentity = IdentityManager.GetIdentity(IdentityGroup, ProductId_Extra);
-                        _dressExtra = dressStorageIdentity.GetComponent<SceneEntity>();
+                        var dressExtraIdentity = IdentityManager.GetIdentity(IdentityGroup, ProductId_Extra);
+                        _dressExtra = dressExtraIdentity.GetComponent<SceneEntity>();
                     }
 
                     // Input is blocked and characters paused during the one-second delay before
