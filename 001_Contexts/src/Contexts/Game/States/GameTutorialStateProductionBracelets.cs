@@ -13,7 +13,7 @@ namespace Contexts.Game.States
 	/// </summary>
 	public class GameTutorialStateProductionBracelets : TutorialBaseState
 	{
-		public new class States : BaseStates
+		public class States : BaseStates
 		{
 			public const string ShowCharacter_1 = "ShowCharacter_1";
 			public const string ShowCharacter_2 = "ShowCharacter_2";

@@ -13,7 +13,7 @@ namespace Contexts.Game.States
 	/// </summary>
 	public class GameTutorialStateProductionMakeup : TutorialBaseState
 	{
-		public new class States : BaseStates
+		public class States : BaseStates
 		{
 			public const string ShowOrder = "ShowOrder";
 			public const string ShowMakeup = "ShowMakeup";

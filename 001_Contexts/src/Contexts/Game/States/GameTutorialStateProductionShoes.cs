@@ -11,7 +11,7 @@ namespace Contexts.Game.States
     /// </summary>
     public class GameTutorialStateProductionShoes : TutorialBaseState
     {
-	    public new class States : BaseStates
+	    public class States : BaseStates
 	    {
 		    public const string ShowOrder_1 = "ShowOrder_1";
 		    public const string ConsumeDress_1 = "ConsumeDress_1";

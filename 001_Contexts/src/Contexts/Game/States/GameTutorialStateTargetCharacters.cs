@@ -9,7 +9,7 @@ namespace Contexts.Game.States
     /// </summary>
     public class GameTutorialStateTargetCharacters : TutorialBaseState
     {
-	    public new class States : BaseStates
+	    public class States : BaseStates
 	    {
 		    public const string ShowLevelTarget = "ShowLevelTarget";
 		    public const string ShowOrder = "ShowOrder";
