@@ -5,7 +5,7 @@ public static partial class Consts
     public static class App
     {
         public const int SavesVersion = 3;
-        public const string EncryprionKey = "ENCRYPTION_KEY_PLACEHOLDER";
+        public const string EncryptionKey = "ENCRYPTION_KEY_PLACEHOLDER";
         public const string AppsFlyerDevKey = "APPSFLYER_DEV_KEY_PLACEHOLDER";
         
         public static readonly string AppsFlyerAppID = Application.identifier;

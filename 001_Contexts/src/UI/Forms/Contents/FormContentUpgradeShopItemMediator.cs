@@ -41,40 +41,40 @@ namespace UI.Forms.Contents
             // The next level is fetched unchecked, so this form must not open for an entity
             // already at its top level.
             _nextUpgradeLevel = _upgradeLevel + 1;
-            EntityUpgradeData currentEntityUpgdateData = _entitiesDataProvider.GetEntityUpgradeData(_id, _upgradeLevel);
-            EntityUpgradeData nextEntityUpgdateData = _entitiesDataProvider.GetEntityUpgradeData(_id, _nextUpgradeLevel);
+            EntityUpgradeData currentEntityUpgradeData = _entitiesDataProvider.GetEntityUpgradeData(_id, _upgradeLevel);
+            EntityUpgradeData nextEntityUpgradeData = _entitiesDataProvider.GetEntityUpgradeData(_id, _nextUpgradeLevel);
             // The cost shown and sent is the price of the level being bought, not of the current
             // one.
-            _price = nextEntityUpgdateData.Price;
+            _price = nextEntityUpgradeData.Price;
 
             View.Title = I2.Loc.LocalizationManager.GetTranslation("SHOP_CONTEXT/" + _id.ToUpperInvariant());
 
             // Only the first differing parameter is compared, in the order count, work time, extra
             // likes; if none differ, no comparison is created.
-            if (currentEntityUpgdateData.Count != nextEntityUpgdateData.Count)
+            if (currentEntityUpgradeData.Count != nextEntityUpgradeData.Count)
             {
                 // Count icons are per city, segment and count, e.g.
                 // Shop/<city>/Segment_2/UpgradeIcons/<id>_Count-3.
-                string currentIconPath = string.Format("Shop/{0}/Segment_{1}/UpgradeIcons/{2}_Count-{3}", _gameInstance.CurrentCity, _gameInstance.CurrentSegment, _id, currentEntityUpgdateData.Count);
-                string nextIconPath = string.Format("Shop/{0}/Segment_{1}/UpgradeIcons/{2}_Count-{3}", _gameInstance.CurrentCity, _gameInstance.CurrentSegment, _id, nextEntityUpgdateData.Count);
+                string currentIconPath = string.Format("Shop/{0}/Segment_{1}/UpgradeIcons/{2}_Count-{3}", _gameInstance.CurrentCity, _gameInstance.CurrentSegment, _id, currentEntityUpgradeData.Count);
+                string nextIconPath = string.Format("Shop/{0}/Segment_{1}/UpgradeIcons/{2}_Count-{3}", _gameInstance.CurrentCity, _gameInstance.CurrentSegment, _id, nextEntityUpgradeData.Count);
                 View.CreateCompare(currentIconPath, nextIconPath);
             } 
-            else if (currentEntityUpgdateData.WorkTime != nextEntityUpgdateData.WorkTime)
+            else if (currentEntityUpgradeData.WorkTime != nextEntityUpgradeData.WorkTime)
             {
                 string iconPath = string.Format("Shop/{0}/Segment_{1}/UpgradeIcons/{2}_Default", _gameInstance.CurrentCity, _gameInstance.CurrentSegment, _id);
                 Sprite icon = _timeIcon;
-                string currentValue = string.Format("{0} {1}", currentEntityUpgdateData.WorkTime, I2.Loc.ScriptLocalization.SHOP_CONTEXT.PARAM_SEC);
-                string nextValue = string.Format("{0} {1}", nextEntityUpgdateData.WorkTime, I2.Loc.ScriptLocalization.SHOP_CONTEXT.PARAM_SEC);
+                string currentValue = string.Format("{0} {1}", currentEntityUpgradeData.WorkTime, I2.Loc.ScriptLocalization.SHOP_CONTEXT.PARAM_SEC);
+                string nextValue = string.Format("{0} {1}", nextEntityUpgradeData.WorkTime, I2.Loc.ScriptLocalization.SHOP_CONTEXT.PARAM_SEC);
                 // Both sides share the default icon; only the parameter values differ.
                 View.CreateCompare(iconPath, iconPath, icon, currentValue, nextValue);
             }
-            else if (currentEntityUpgdateData.ExtraLikes != nextEntityUpgdateData.ExtraLikes)
+            else if (currentEntityUpgradeData.ExtraLikes != nextEntityUpgradeData.ExtraLikes)
             {
                 string iconPath = string.Format("Shop/{0}/Segment_{1}/UpgradeIcons/{2}_Default", _gameInstance.CurrentCity, _gameInstance.CurrentSegment, _id);
                 Sprite icon = _likesIcon;
                 // Extra likes show just the next value, e.g. "+5 likes", with no current value.
                 string currentValue = null;
-                string nextValue = string.Format("+{0} {1}", nextEntityUpgdateData.ExtraLikes, I2.Loc.ScriptLocalization.SHOP_CONTEXT.PARAM_LIKES);
+                string nextValue = string.Format("+{0} {1}", nextEntityUpgradeData.ExtraLikes, I2.Loc.ScriptLocalization.SHOP_CONTEXT.PARAM_LIKES);
                 View.CreateCompare(iconPath, iconPath, icon, currentValue, nextValue);
             }
 
